@@ -1,0 +1,399 @@
+using System;
+using System.ComponentModel;
+using Tizen.UI;
+using Tizen.UI.Internal;
+using Tizen.UI.Layouts;
+using Tizen.UI.Components.Material;
+using AppSelectorGadget.ViewModels;
+using AppSelectorGadget.Models;
+using AppSelectorGadget.Services;
+
+namespace AppSelectorGadget.Views
+{
+    public class AppSelectorPage : Scaffold
+    {
+        private AppSelectorViewModel? _viewModel;
+        private ScrollView? _scrollView;
+        private HStack? _appListContainer;
+        private View? _buttonContainer;
+        private Button? _alwaysButton;
+        private Button? _justOnceButton;
+        private TextView? _titleLabel;
+
+        public AppSelectorPage()
+        {
+            InitializeViewModel();
+            InitializeUI();
+        }
+
+        private void InitializeViewModel()
+        {
+            _viewModel = new AppSelectorViewModel(new AppService());
+            _viewModel.PropertyChanged += OnViewModelPropertyChanged;
+            // This handler is bound to the collection present at construction; a replaced Apps
+            // collection gets its own handler in OnViewModelPropertyChanged.
+            _viewModel.Apps.CollectionChanged += (sender, e) =>
+            {
+                UpdateApps();
+            };
+            
+        }
+
+        private void InitializeUI()
+        {
+            WidthResizePolicy = ResizePolicy.FillToParent;
+            // The sheet's height follows its content, while the page width fills the parent.
+            HeightResizePolicy = ResizePolicy.Fit;
+            BackgroundColor = Color.White;
+            // Only the two top corners are rounded, since the sheet is anchored to the bottom
+            // edge.
+            CornerRadius = new CornerRadius((float)28.Dp(),  (float)28.Dp(), 0, 0);
+            
+            // 그림자 효과 추가 (웹의 sheet 컨테이너와 유사)
+            SetShadow(new Shadow()
+            {
+                BlurRadius = (float)16.Dp(),
+                Color = new Color(0, 0, 0, 0.2f),
+                Extends = new Size(0, -(float)4.Dp())
+            });
+
+            // 타이틀 라벨
+            _titleLabel = new TextView
+            {
+                Text = "Select Application",
+                FontSize = (float)38.Dp(),
+                TextColor = new Color(0.1f, 0.1f, 0.1f, 1.0f),  // 더 진한 색상
+                HorizontalAlignment = TextAlignment.Center,
+                VerticalAlignment = TextAlignment.Center,
+                HeightResizePolicy = ResizePolicy.Fit
+            };
+            _titleLabel.SetPadding(new Thickness(0, (float)32.Dp(), 0, (float)16.Dp()));
+
+            // 앱 목록 컨테이너 (더 넓은 간격)
+            _appListContainer = new HStack()
+            {
+                WidthResizePolicy = ResizePolicy.Fit,
+                HeightResizePolicy = ResizePolicy.Fit,
+                BackgroundColor = Color.Transparent,
+                Spacing = (float)32.Dp()  // 앱 간격 증가
+            };
+
+            // 스크롤 가능한 앱 목록 (더 넓은 패딩)
+            _scrollView = new ScrollView()
+            {
+                WidthResizePolicy = ResizePolicy.FillToParent,
+                HeightResizePolicy = ResizePolicy.Fit,
+                Content = _appListContainer,
+                ScrollDirection = ScrollDirection.Horizontal,
+                BackgroundColor = Color.Transparent,
+                Padding = new Thickness((float)48.Dp(), (float)16.Dp(), (float)48.Dp(), (float)24.Dp())
+            };
+
+            // Always 버튼
+            _alwaysButton = new Button
+            {
+                Text = "Always",
+                DesiredWidth = (float)180.Dp(),
+                DesiredHeight = (float)64.Dp(),
+                IsEnabled = false,
+                CornerRadius = new CornerRadius((float)30.Dp()),
+                BackgroundColor = new Color(0.35f, 0.25f, 0.75f, 1.0f),  // 보라색
+                TextColor = Color.White,
+                FontSize = (float)24.Dp()
+            };
+
+            // JustOnce 버튼 추가
+            _justOnceButton = new Button
+            {
+                Text = "Just Once",
+                DesiredWidth = (float)180.Dp(),
+                DesiredHeight = (float)64.Dp(),
+                IsEnabled = false,
+                CornerRadius = new CornerRadius((float)30.Dp()),
+                BackgroundColor = new Color(0.35f, 0.25f, 0.75f, 1.0f),  // 보라색
+                TextColor = Color.White,
+                FontSize = (float)24.Dp()
+            };
+
+            // 버튼 이벤트
+            _alwaysButton.Clicked += OnAlwaysButtonClicked;
+            _justOnceButton.Clicked += OnJustOnceButtonClicked;
+
+            // 버튼 컨테이너
+            _buttonContainer = new HStack()
+            {
+                WidthResizePolicy = ResizePolicy.FillToParent,
+                HeightResizePolicy = ResizePolicy.Fit,
+                ItemAlignment = LayoutAlignment.Center,
+                BackgroundColor = Color.White,
+                Spacing = (float)24.Dp(),
+                Padding = new Thickness((float)32.Dp(), (float)16.Dp(), (float)32.Dp(), (float)32.Dp())
+            };
+
+            (_buttonContainer as ViewGroup)?.Children.Add(_alwaysButton);    // 먼저 Always
+            (_buttonContainer as ViewGroup)?.Children.Add(_justOnceButton);  // 다음 JustOnce
+
+            // 메인 콘텐츠 (VStack으로 변경)
+            var mainContent = new VStack()
+            {
+                HeightResizePolicy = ResizePolicy.Fit
+            };
+            
+            (mainContent as ViewGroup)?.Children.Add(_titleLabel);
+            (mainContent as ViewGroup)?.Children.Add(_scrollView);
+            (mainContent as ViewGroup)?.Children.Add(_buttonContainer);
+            
+            // Title, app row and buttons are stacked in this order; the horizontal scroll view
+            // lets a long list exceed the sheet width.
+            Content = mainContent;
+
+            // 초기 UI 업데이트
+            UpdateUI();
+        }
+
+        public AppSelectorViewModel? BindingContext => _viewModel;
+
+        private void OnViewModelPropertyChanged(object? sender, PropertyChangedEventArgs e)
+        {
+            Tizen.Log.Info("AppSelector", "PropertyChanged: " + e.PropertyName);
+            
+            // Every Apps change adds another handler and none is removed, so a collection assigned
+            // more than once calls UpdateApps once per registration.
+            if (e.PropertyName == nameof(AppSelectorViewModel.Apps))
+            {
+                // ✅ Apps 속성이 변경될 때마다 CollectionChanged 이벤트 핸들러를 다시 등록
+                Tizen.Log.Info("AppSelector", $"Apps changed: Count={_viewModel?.Apps?.Count ?? 0}");
+                
+                if (_viewModel?.Apps != null)
+                {
+                    _viewModel.Apps.CollectionChanged += (s, args) =>
+                    {
+                        Tizen.Log.Info("AppSelector", "CollectionChanged event fired");
+                        UpdateApps();
+                    };
+                }
+                
+                UpdateApps();
+            }
+            else if (e.PropertyName == nameof(AppSelectorViewModel.LayoutConfig))
+            {
+                Tizen.Log.Info("AppSelector", $"LayoutConfig changed: PanelWidth={_viewModel?.LayoutConfig?.PanelWidth}");
+                UpdateApps();
+            }
+            else if (e.PropertyName == nameof(AppSelectorViewModel.IsLoading))
+            {
+                // IsLoading 제거
+            }
+            else if (e.PropertyName == nameof(AppSelectorViewModel.SelectedApp))
+            {
+                // Both selection and HasExtraList feed the buttons' enabled state, so each
+                // triggers a refresh.
+                UpdateButtons();
+            }
+            else if (e.PropertyName == nameof(AppSelectorViewModel.HasExtraList))
+            {
+                UpdateButtons();
+            }
+        }
+
+        private void UpdateUI()
+        {
+            UpdateApps();
+            UpdateButtons();
+        }
+
+        private void UpdateApps()
+        {
+            Tizen.Log.Info("AppSelector", $"UpdateApps called: Apps.Count={_viewModel?.Apps?.Count ?? 0}, LayoutConfig={(_viewModel?.LayoutConfig != null ? "set" : "null")}");
+            
+            // An empty or missing list clears the row even when LayoutConfig is absent, so stale
+            // items never remain.
+            if (_viewModel?.Apps == null || _viewModel.Apps.Count == 0)
+            {
+                Tizen.Log.Warn("AppSelector", "Apps is null or empty, clearing app list");
+                _appListContainer?.Children.Clear();
+                return;
+            }
+
+            // ✅ LayoutConfig가 null일 수 있으므로 체크 추가
+            if (_viewModel.LayoutConfig == null)
+            {
+                Tizen.Log.Warn("AppSelector", "LayoutConfig is null, skipping UpdateApps");
+                return;
+            }
+
+            Tizen.Log.Info("AppSelector", $"Creating app list: ItemsPerRow={_viewModel.LayoutConfig.ItemsPerRow}, PanelWidth={_viewModel.LayoutConfig.PanelWidth}");
+            // The row is rebuilt from scratch each time, which is why each item reads its
+            // selection state when it is created.
+            _appListContainer?.Children.Clear();
+
+            foreach (var app in _viewModel.Apps)
+            {
+                var appItemView = CreateAppItemView(app);
+                _appListContainer?.Add(appItemView);
+            }
+            
+            Tizen.Log.Info("AppSelector", $"UpdateApps completed: {_appListContainer?.Children.Count ?? 0} apps added");
+        }
+
+        private View CreateAppItemView(AppInfo app)
+        {
+            int itemWidth = _viewModel!.LayoutConfig.ItemWidth;
+            int itemHeight = _viewModel.LayoutConfig.ItemHeight;
+
+            // 앱 아이템 컨테이너
+            var itemView = new VStack()
+            {
+                Width = itemWidth,
+                Height = itemHeight,
+                Padding = new Thickness((float)10.Dp(), (float)20.Dp(), (float)10.Dp(), (float)20.Dp()),
+                BackgroundColor = app.IsSelected ? new Color(0.92f, 0.88f, 1.0f, 1.0f) : Color.Transparent,
+                CornerRadius = new CornerRadius((float)16.Dp())
+            }.Center<VStack>();
+
+            if (app.IsSelected)
+            {
+                itemView.BorderlineWidth = (float)2.Dp();
+                itemView.BorderlineColor = new Color(0.35f, 0.25f, 0.75f, 1.0f);
+            }
+
+            // AppInfo.PropertyChanged 이벤트는 CreateAppItemView 끝에서만 등록
+            
+            Tizen.Log.Info("AppSelector", $"AppItemView created for {app.Name}: Size={itemWidth}x{itemHeight}");
+
+            // ✅ 아이콘 경로 정리
+            string? iconPath = app?.IconPath;
+            
+            // file:// 프로토콜 제거
+            if (!string.IsNullOrEmpty(iconPath) && iconPath.StartsWith("file://"))
+            {
+                iconPath = iconPath.Substring(7);
+            }
+            
+            // 빈 경로면 기본 아이콘 사용
+            if (string.IsNullOrEmpty(iconPath))
+            {
+                // Both a missing path and a path that is empty after stripping fall back to this
+                // icon.
+                iconPath = "/usr/share/icons/A01-1_icon_Menu.png";
+            }
+
+            // 아이콘 컨테이너
+            var iconContainer = new VStack()
+            {
+                Width = _viewModel.LayoutConfig.ItemIconWidth + (float)16.Dp(),
+                Height = _viewModel.LayoutConfig.ItemIconHeight + (float)16.Dp(),
+                BackgroundColor = new Color(0.95f, 0.95f, 0.95f, 1.0f),
+                CornerRadius = new CornerRadius((_viewModel.LayoutConfig.ItemIconWidth + (float)16.Dp()) / 2)
+            };
+
+            // ImageView 생성
+            var iconView = new ImageView()
+            {
+                ResourceUrl = iconPath,
+                Width = _viewModel.LayoutConfig.ItemIconWidth,
+                Height = _viewModel.LayoutConfig.ItemIconHeight,
+                CornerRadius = _viewModel.LayoutConfig.ItemIconWidth / 2f
+            };
+
+            (iconContainer as ViewGroup)?.Add(iconView);
+            
+            (itemView as ViewGroup)?.Add(iconContainer);
+
+            // 앱 이름
+            var nameLabel = new TextView
+            {
+                Text = app.Name,
+                FontSize = (float)18.Dp(),  // 폰트 크기 증가
+                TextColor = app.IsSelected ? (new Color(0.35f, 0.25f, 0.75f, 1.0f)) : new Color(0.3f, 0.3f, 0.3f, 1.0f),
+                IsMultiline = true,
+                WidthResizePolicy = ResizePolicy.FillToParent,
+                HeightResizePolicy = ResizePolicy.Fit
+            }.Center<TextView>();
+
+            nameLabel.SetPadding(new Thickness(0, 0, (float)8.Dp(), 0));
+
+            (itemView as ViewGroup)?.Add(nameLabel);
+
+            // 이벤트 핸들러 등록 추가
+            app.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(AppInfo.IsSelected))
+                {
+                    itemView.BackgroundColor = app.IsSelected ? (new Color(0.92f, 0.88f, 1.0f, 1.0f)) : Color.Transparent;
+                    // A zero border width on deselection takes off the border set at creation.
+                    itemView.BorderlineWidth = app.IsSelected ? (float)2.Dp() : 0;
+                    itemView.BorderlineColor = app.IsSelected ? (new Color(0.35f, 0.25f, 0.75f, 1.0f)) : Color.Transparent;
+                    nameLabel.TextColor = app.IsSelected ? (new Color(0.35f, 0.25f, 0.75f, 1.0f)) : (new Color(0.3f, 0.3f, 0.3f, 1.0f));
+                }
+            };
+
+            // 클릭 이벤트 - 선택/해제 토글
+            itemView.TouchEvent += (sender, e) =>
+            {
+                Tizen.Log.Info("AppSelector", "App item clicked: " + app.Name);
+                
+                // 이전에 선택된 앱 해제
+                if (_viewModel.SelectedApp != null && _viewModel.SelectedApp != app)
+                {
+                    _viewModel.SelectedApp.IsSelected = false;
+                }
+                
+                // 현재 앱 선택
+                app.IsSelected = true;
+                // Setting SelectedApp raises the property change that refreshes the buttons; the
+                // command then acts on the same app.
+                _viewModel.SelectedApp = app;
+                _viewModel.SelectAppCommand.Execute(app);
+            };
+
+            return itemView;
+        }
+
+        private void UpdateButtons()
+        {
+            // 버튼 활성화 조건: SelectedApp이 있고, HasExtraList가 false
+            bool shouldEnable = !_viewModel!.HasExtraList && _viewModel.SelectedApp != null;
+            Tizen.Log.Info("AppSelector", $"UpdateButtons: HasExtraList={_viewModel.HasExtraList}, SelectedApp={_viewModel.SelectedApp?.Name ?? "null"}, shouldEnable={shouldEnable}");
+
+            _alwaysButton!.IsEnabled = shouldEnable;
+            _justOnceButton!.IsEnabled = shouldEnable;  // JustOnce 버튼 활성화
+
+            // 비활성화된 버튼도 보라색으로 표시하되 투명도 조절
+            _alwaysButton.Opacity = shouldEnable ? 1.0f : 0.5f;
+            _justOnceButton.Opacity = shouldEnable ? 1.0f : 0.5f;
+            
+            Tizen.Log.Info("AppSelector", $"Buttons enabled: {shouldEnable}");
+        }
+
+        private void OnAlwaysButtonClicked(object? sender, Tizen.UI.Components.InputEventArgs e)
+        {
+            Tizen.Log.Info("AppSelector", "Always button clicked!");
+            _viewModel!.AlwaysButtonCommand.Execute(null);
+        }
+
+        private void OnJustOnceButtonClicked(object? sender, Tizen.UI.Components.InputEventArgs e)
+        {
+            Tizen.Log.Info("AppSelector", "Just Once button clicked!");
+            _viewModel!.JustOnceButtonCommand.Execute(null);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            // The view-model handler is detached and the base dispose is called only on the
+            // finalizer path; on an explicit dispose both are skipped.
+            if (disposing)
+            {
+                // Dispose 코드에서 PropertyChanged 이벤트 참조 제거
+            }
+            else
+            {
+                if (_viewModel != null)
+                {
+                    _viewModel.PropertyChanged -= OnViewModelPropertyChanged;
+                }
+                base.Dispose(disposing);
+            }
+        }
+    }
+}
