@@ -1,0 +1,65 @@
+// Stand-in for the platform's application framework (Tizen.Applications): the application base classes whose
+// lifecycle the host loop (Host/Host.cs) drives, and the app control a program receives.
+using System;
+using System.Collections.Generic;
+using Tizen.Stubs;
+
+namespace Tizen.Applications
+{
+    public abstract class Application
+    {
+        protected Application()
+        {
+            Current = this;
+        }
+
+        public static Application Current { get; private set; }
+
+        /// <summary>The program's own folders; Resource is the res/ folder copied beside its binary.</summary>
+        public DirectoryInfo DirectoryInfo { get; } = new DirectoryInfo();
+
+        internal bool IsExiting { get; private set; }
+
+        public void Exit() => IsExiting = true;
+    }
+
+    public class DirectoryInfo
+    {
+        public string Resource => AppContext.BaseDirectory + "res/";
+    }
+
+    /// <summary>The lifecycle the platform drives: create, app controls, resume, terminate.</summary>
+    public abstract class CoreApplication : Application
+    {
+        public virtual void Run(string[] args) => Host.Run(this, args);
+
+        protected virtual void OnCreate() { }
+        protected virtual void OnAppControlReceived(AppControlReceivedEventArgs e) { }
+        protected virtual void OnResume() { }
+        protected virtual void OnTerminate() { }
+
+        internal void Create() => OnCreate();
+        internal void ReceiveAppControl(AppControl appControl) => OnAppControlReceived(new AppControlReceivedEventArgs(appControl));
+        internal void Resume() => OnResume();
+        internal void Terminate() => OnTerminate();
+    }
+
+    public class AppControlReceivedEventArgs : EventArgs
+    {
+        internal AppControlReceivedEventArgs(AppControl appControl) => ReceivedAppControl = appControl;
+
+        public AppControl ReceivedAppControl { get; }
+    }
+
+    public class AppControl
+    {
+        public string Operation { get; set; }
+        public string Uri { get; set; }
+        public string Mime { get; set; }
+        public string ApplicationId { get; set; }
+        public string CallerApplicationId { get; internal set; }
+
+        /// <summary>Extras by key: a string, or a string list for an extra given as a list.</summary>
+        internal Dictionary<string, object> Extras { get; } = new();
+    }
+}

@@ -1,0 +1,162 @@
+// Stand-in for the platform that starts a program and delivers its events: the host loop of DESIGN.md. It runs
+// the application's lifecycle, reads one command a line from standard input, and after each command prints every
+// shown window as a tree. Calls that leave the app are printed by the stand-ins themselves through Report.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using Tizen.Applications;
+using Tizen.Multimedia;
+using Tizen.UI;
+
+namespace Tizen.Stubs
+{
+    internal static class Host
+    {
+        /// <summary>The commands of the stand-in services, by their first word.</summary>
+        static readonly Dictionary<string, Func<string[], Action>> services = new()
+        {
+            ["audio"] = AudioManager.ParseCommand,
+        };
+
+        /// <summary>Prints a call that leaves the app for the platform, as "[service] what".</summary>
+        internal static void Report(string service, string what) => Console.WriteLine($"[{service}] {what}");
+
+        internal static string Number(float value) => value.ToString("0.##", CultureInfo.InvariantCulture);
+
+        internal static void Run(CoreApplication app, string[] args)
+        {
+            SynchronizationContext.SetSynchronizationContext(MainLoop.Instance);
+            app.Create();
+            app.ReceiveAppControl(ParseLaunch(args));
+            app.Resume();
+            MainLoop.Instance.RunPosted();
+            WindowDriver.Print();
+            string line;
+            while (!app.IsExiting && (line = Console.ReadLine()) != null)
+            {
+                var words = Split(line);
+                if (words.Length == 0)
+                    continue;
+                if (Console.IsInputRedirected)
+                    Console.WriteLine("> " + line.Trim());
+                if (words[0] == "quit")
+                    break;
+                Execute(app, words);
+                MainLoop.Instance.RunPosted();
+                WindowDriver.Print();
+            }
+            app.Terminate();
+            MainLoop.Instance.RunPosted();
+        }
+
+        static void Execute(CoreApplication app, string[] words)
+        {
+            Action command;
+            try
+            {
+                command = Parse(app, words);
+            }
+            catch (FormatException e)
+            {
+                Console.Error.WriteLine("host: " + e.Message);
+                return;
+            }
+            command();
+        }
+
+        /// <summary>Reads a command's words, so that a mistyped command is refused before anything runs. A service's
+        /// parser does the same with the words after its name.</summary>
+        static Action Parse(CoreApplication app, string[] words)
+        {
+            string Arg(int i) => i < words.Length ? words[i] : throw new FormatException($"'{words[0]}' needs more words");
+            float Float(int i) => float.Parse(Arg(i), CultureInfo.InvariantCulture);
+            View Target() => WindowDriver.Find(Arg(1)) ?? throw new FormatException($"no shown view is named '{words[1]}'");
+            switch (words[0])
+            {
+                case "key":
+                    string name = Arg(1);
+                    return () => WindowDriver.Key(name);
+                case "tap":
+                    View tapped = Target();
+                    return () => WindowDriver.Tap(tapped);
+                case "drag":
+                    View dragged = Target();
+                    float dx = Float(2), dy = Float(3);
+                    return () => WindowDriver.Drag(dragged, dx, dy);
+                case "slide":
+                    var slid = Target() as Tizen.UI.Components.InteractiveProgress
+                        ?? throw new FormatException($"'{words[1]}' is not a slider");
+                    float value = Float(2);
+                    return () => WindowDriver.Slide(slid, value);
+                case "appcontrol":
+                    AppControl appControl = ParseLaunch(words.Skip(1).ToArray());
+                    return () => app.ReceiveAppControl(appControl);
+                case "wait":
+                    int ms = int.Parse(Arg(1), CultureInfo.InvariantCulture);
+                    return () => MainLoop.Instance.Wait(ms);
+                default:
+                    string[] rest = words.Skip(1).ToArray();
+                    return services.TryGetValue(words[0], out var service)
+                        ? service(rest)
+                        : throw new FormatException($"unknown command '{words[0]}'");
+            }
+        }
+
+        /// <summary>The launch options of DESIGN.md, as the app control they describe.</summary>
+        internal static AppControl ParseLaunch(string[] args)
+        {
+            var appControl = new AppControl();
+            for (int i = 0; i + 1 < args.Length; i += 2)
+            {
+                string value = args[i + 1];
+                string[] pair = value.Split('=', 2);
+                switch (args[i])
+                {
+                    case "--operation": appControl.Operation = value; break;
+                    case "--uri": appControl.Uri = value; break;
+                    case "--mime": appControl.Mime = value; break;
+                    case "--app-id": appControl.ApplicationId = value; break;
+                    case "--caller": appControl.CallerApplicationId = value; break;
+                    case "--extra": appControl.Extras[pair[0]] = pair.Length > 1 ? pair[1] : ""; break;
+                    case "--extra-list": appControl.Extras[pair[0]] = pair.Length > 1 ? pair[1].Split(',') : Array.Empty<string>(); break;
+                    default: throw new FormatException($"unknown launch option '{args[i]}'");
+                }
+            }
+            return appControl;
+        }
+
+        /// <summary>Splits a command line into words; a word in double quotes may hold spaces.</summary>
+        internal static string[] Split(string line)
+        {
+            var words = new List<string>();
+            var word = new StringBuilder();
+            bool quoted = false, any = false;
+            foreach (char c in line)
+            {
+                if (c == '"')
+                {
+                    quoted = !quoted;
+                    any = true;
+                }
+                else if (char.IsWhiteSpace(c) && !quoted)
+                {
+                    if (any)
+                        words.Add(word.ToString());
+                    word.Clear();
+                    any = false;
+                }
+                else
+                {
+                    word.Append(c);
+                    any = true;
+                }
+            }
+            if (any)
+                words.Add(word.ToString());
+            return words.ToArray();
+        }
+    }
+}
