@@ -25,6 +25,9 @@ public class Transcript
     public string this[int command] => blocks[command];
     public string All => string.Concat(blocks);
 
+    /// <summary>How many commands the program read before it ended.</summary>
+    public int Commands => blocks.Count - 1;
+
     public static Transcript Run(string part, string program, string script, params string[] launch)
     {
         var info = new ProcessStartInfo("dotnet")

@@ -132,8 +132,9 @@ namespace AskuserPopup
 			// removes this request at once if it is at the head.
 			reqs.Add(req);
 
-			/** Display User Consent Popup if there is no other requests, or continue to display pending requests */
-			DisplayUserConsentPopup();
+			/** Display User Consent Popup if there is no other requests; a later one waits until those before it are answered */
+			if (reqs.First() == req)
+				DisplayUserConsentPopup();
 
 			Log.Debug(POPUP_APP_TAG, "OnAppControlReceived() ended");
 		}

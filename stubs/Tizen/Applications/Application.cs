@@ -1,7 +1,6 @@
 // Stand-in for the platform's application framework (Tizen.Applications): the application base classes whose
-// lifecycle the host loop (Host/Host.cs) drives, and the app control a program receives.
+// lifecycle the host loop (Host/Host.cs) drives.
 using System;
-using System.Collections.Generic;
 using Tizen.Stubs;
 
 namespace Tizen.Applications
@@ -20,6 +19,7 @@ namespace Tizen.Applications
 
         internal bool IsExiting { get; private set; }
 
+        /// <summary>Asks the loop to end once the current event is handled.</summary>
         public void Exit() => IsExiting = true;
     }
 
@@ -39,27 +39,15 @@ namespace Tizen.Applications
         protected virtual void OnTerminate() { }
 
         internal void Create() => OnCreate();
-        internal void ReceiveAppControl(AppControl appControl) => OnAppControlReceived(new AppControlReceivedEventArgs(appControl));
+        internal void ReceiveAppControl(ReceivedAppControl appControl) => OnAppControlReceived(new AppControlReceivedEventArgs(appControl));
         internal void Resume() => OnResume();
         internal void Terminate() => OnTerminate();
     }
 
     public class AppControlReceivedEventArgs : EventArgs
     {
-        internal AppControlReceivedEventArgs(AppControl appControl) => ReceivedAppControl = appControl;
+        internal AppControlReceivedEventArgs(ReceivedAppControl appControl) => ReceivedAppControl = appControl;
 
-        public AppControl ReceivedAppControl { get; }
-    }
-
-    public class AppControl
-    {
-        public string Operation { get; set; }
-        public string Uri { get; set; }
-        public string Mime { get; set; }
-        public string ApplicationId { get; set; }
-        public string CallerApplicationId { get; internal set; }
-
-        /// <summary>Extras by key: a string, or a string list for an extra given as a list.</summary>
-        internal Dictionary<string, object> Extras { get; } = new();
+        public ReceivedAppControl ReceivedAppControl { get; }
     }
 }

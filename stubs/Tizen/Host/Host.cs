@@ -9,7 +9,6 @@ using System.Text;
 using System.Threading;
 using Tizen.Applications;
 using Tizen.Multimedia;
-using Tizen.UI;
 
 namespace Tizen.Stubs
 {
@@ -29,11 +28,18 @@ namespace Tizen.Stubs
         internal static void Run(CoreApplication app, string[] args)
         {
             SynchronizationContext.SetSynchronizationContext(MainLoop.Instance);
+            int window = Array.IndexOf(args, "--window");
+            if (window >= 0 && window + 1 < args.Length)
+            {
+                var size = args[window + 1].Split('x').Select(int.Parse).ToArray();
+                Screen.DefaultSize = (size[0], size[1]);
+                args = args.Where((_, i) => i != window && i != window + 1).ToArray();
+            }
             app.Create();
             app.ReceiveAppControl(ParseLaunch(args));
             app.Resume();
             MainLoop.Instance.RunPosted();
-            WindowDriver.Print();
+            Screen.Print();
             string line;
             while (!app.IsExiting && (line = Console.ReadLine()) != null)
             {
@@ -46,7 +52,7 @@ namespace Tizen.Stubs
                     break;
                 Execute(app, words);
                 MainLoop.Instance.RunPosted();
-                WindowDriver.Print();
+                Screen.Print();
             }
             app.Terminate();
             MainLoop.Instance.RunPosted();
@@ -73,26 +79,28 @@ namespace Tizen.Stubs
         {
             string Arg(int i) => i < words.Length ? words[i] : throw new FormatException($"'{words[0]}' needs more words");
             float Float(int i) => float.Parse(Arg(i), CultureInfo.InvariantCulture);
-            View Target() => WindowDriver.Find(Arg(1)) ?? throw new FormatException($"no shown view is named '{words[1]}'");
+            (IScreenWindow Window, IScreenView View) Target() =>
+                Screen.Find(Arg(1)) ?? throw new FormatException($"no shown view is named '{words[1]}'");
             switch (words[0])
             {
                 case "key":
                     string name = Arg(1);
-                    return () => WindowDriver.Key(name);
+                    return () => Screen.Key(name);
                 case "tap":
-                    View tapped = Target();
-                    return () => WindowDriver.Tap(tapped);
+                    var tapped = Target();
+                    return () => Screen.Tap(tapped.Window, tapped.View);
                 case "drag":
-                    View dragged = Target();
+                    var dragged = Target();
                     float dx = Float(2), dy = Float(3);
-                    return () => WindowDriver.Drag(dragged, dx, dy);
+                    return () => Screen.Drag(dragged.Window, dragged.View, dx, dy);
                 case "slide":
-                    var slid = Target() as Tizen.UI.Components.InteractiveProgress
-                        ?? throw new FormatException($"'{words[1]}' is not a slider");
+                    var slid = Target();
+                    if (slid.View is not IScreenSlider)
+                        throw new FormatException($"'{words[1]}' is not a slider");
                     float value = Float(2);
-                    return () => WindowDriver.Slide(slid, value);
+                    return () => Screen.Slide(slid.Window, slid.View, value);
                 case "appcontrol":
-                    AppControl appControl = ParseLaunch(words.Skip(1).ToArray());
+                    var appControl = ParseLaunch(words.Skip(1).ToArray());
                     return () => app.ReceiveAppControl(appControl);
                 case "wait":
                     int ms = int.Parse(Arg(1), CultureInfo.InvariantCulture);
@@ -106,9 +114,9 @@ namespace Tizen.Stubs
         }
 
         /// <summary>The launch options of DESIGN.md, as the app control they describe.</summary>
-        internal static AppControl ParseLaunch(string[] args)
+        internal static ReceivedAppControl ParseLaunch(string[] args)
         {
-            var appControl = new AppControl();
+            var appControl = new ReceivedAppControl();
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 string value = args[i + 1];
@@ -120,8 +128,8 @@ namespace Tizen.Stubs
                     case "--mime": appControl.Mime = value; break;
                     case "--app-id": appControl.ApplicationId = value; break;
                     case "--caller": appControl.CallerApplicationId = value; break;
-                    case "--extra": appControl.Extras[pair[0]] = pair.Length > 1 ? pair[1] : ""; break;
-                    case "--extra-list": appControl.Extras[pair[0]] = pair.Length > 1 ? pair[1].Split(',') : Array.Empty<string>(); break;
+                    case "--extra": appControl.ExtraData.Add(pair[0], pair.Length > 1 ? pair[1] : ""); break;
+                    case "--extra-list": appControl.ExtraData.Add(pair[0], pair.Length > 1 ? pair[1].Split(',') : Array.Empty<string>()); break;
                     default: throw new FormatException($"unknown launch option '{args[i]}'");
                 }
             }

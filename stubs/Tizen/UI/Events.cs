@@ -1,5 +1,6 @@
 // Stand-in for the input events of the platform's UI toolkit (Tizen.UI), as the host loop raises them.
 using System;
+using Tizen.Stubs;
 
 namespace Tizen.UI
 {
@@ -45,7 +46,8 @@ namespace Tizen.UI
 
     public class TouchEventArgs : EventArgs
     {
-        internal TouchEventArgs(TouchState state) => Touch = new Touch(new TouchPoint(state));
+        internal TouchEventArgs(TouchKind kind) =>
+            Touch = new Touch(new TouchPoint(kind switch { TouchKind.Down => TouchState.Down, TouchKind.Motion => TouchState.Motion, _ => TouchState.Up }));
 
         public Touch Touch { get; }
         public bool Handled { get; set; }

@@ -4,10 +4,11 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using Tizen.Stubs;
 
 namespace Tizen.UI
 {
-    public class View : IDisposable
+    public class View : IDisposable, IScreenView
     {
         public float X { get; set; }
         public float Y { get; set; }
@@ -51,15 +52,22 @@ namespace Tizen.UI
         {
         }
 
-        /// <summary>What the printed tree shows after the type, and what a command's target may name.</summary>
         internal virtual string Caption => null;
-
         internal virtual string State => IsEnabled ? null : "[disabled]";
-
-        /// <summary>The views printed under this one.</summary>
         internal virtual IEnumerable<View> Shown => Enumerable.Empty<View>();
 
-        internal void RaiseTouch(TouchEventArgs e) => TouchEvent?.Invoke(this, e);
+        IScreenView IScreenView.ScreenParent => Parent;
+        IEnumerable<IScreenView> IScreenView.ScreenChildren => Shown;
+        string IScreenView.Caption => Caption;
+        string IScreenView.State => State;
+        bool IScreenView.Click() => false;
+
+        bool IScreenView.Touch(TouchKind kind)
+        {
+            var e = new TouchEventArgs(kind);
+            TouchEvent?.Invoke(this, e);
+            return e.Handled;
+        }
     }
 
     public class ViewGroup : View
@@ -82,9 +90,9 @@ namespace Tizen.UI
     /// <summary>A window's layer of top-level views.</summary>
     public class Layer : ViewGroup
     {
-        internal Layer(Window window) => Window = window;
-
-        internal Window Window { get; }
+        internal Layer()
+        {
+        }
     }
 
     /// <summary>Children that know their parent; adding a view takes it from its earlier parent.</summary>

@@ -7,33 +7,28 @@ using Tizen.Stubs;
 
 namespace Tizen.UI
 {
-    public class Window
+    public class Window : IScreenWindow
     {
         static Window defaultWindow;
 
-        /// <summary>Every window, bottom first.</summary>
-        internal static readonly List<Window> Stack = new();
-
-        Size size = new(1920, 1080);
+        Size size = new(Screen.DefaultSize.Width, Screen.DefaultSize.Height);
 
         public Window(string title)
         {
             Title = title;
-            DefaultLayer = new Layer(this);
-            Stack.Add(this);
+            Screen.Add(this);
         }
 
         /// <summary>The program's own window, titled after the program, shown from the start.</summary>
         public static Window Default => defaultWindow ??= new Window(Assembly.GetEntryAssembly()?.GetName().Name) { IsShown = true };
 
-        public Layer DefaultLayer { get; }
+        public Layer DefaultLayer { get; } = new();
 
         public event EventHandler<KeyEventArgs> KeyEvent;
         public event EventHandler<TouchEventArgs> TouchEvent;
 
-        internal string Title { get; }
-        internal bool IsShown { get; private set; }
-        internal bool IsLowered { get; private set; }
+        public string Title { get; }
+        public bool IsShown { get; private set; }
 
         public Size GetSize() => size;
 
@@ -47,6 +42,7 @@ namespace Tizen.UI
 
         public void SetTransparency(bool transparent) => Report(transparent ? "transparent" : "opaque");
 
+        /// <summary>Nothing is drawn here, so the colour is not kept.</summary>
         public void SetBackgroundColor(Color color)
         {
         }
@@ -65,17 +61,13 @@ namespace Tizen.UI
 
         public void Raise()
         {
-            Stack.Remove(this);
-            Stack.Add(this);
-            IsLowered = false;
+            Screen.Raise(this);
             Report("raised");
         }
 
         public void Lower()
         {
-            Stack.Remove(this);
-            Stack.Insert(0, this);
-            IsLowered = true;
+            Screen.Lower(this);
             Report("lowered");
         }
 
@@ -91,10 +83,14 @@ namespace Tizen.UI
             return true;
         }
 
-        internal void RaiseKey(KeyEventArgs e) => KeyEvent?.Invoke(this, e);
-
-        internal void RaiseTouch(TouchEventArgs e) => TouchEvent?.Invoke(this, e);
-
         void Report(string what) => Host.Report("window", $"{Title}: {what}");
+
+        IEnumerable<IScreenView> IScreenWindow.ScreenChildren => DefaultLayer.Children;
+
+        void IScreenWindow.Key(string name, bool down) =>
+            KeyEvent?.Invoke(this, new KeyEventArgs(new KeyEvent(name, down ? KeyState.Down : KeyState.Up)));
+
+        void IScreenWindow.Touch(TouchKind kind) =>
+            TouchEvent?.Invoke(this, new TouchEventArgs(kind));
     }
 }

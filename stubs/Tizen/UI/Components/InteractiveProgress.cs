@@ -14,7 +14,7 @@ namespace Tizen.UI.Components
         }
     }
 
-    public class InteractiveProgress : View
+    public class InteractiveProgress : View, IScreenSlider
     {
         readonly float minimum, maximum;
         float value;
@@ -56,8 +56,8 @@ namespace Tizen.UI.Components
         }
         View body;
 
-        /// <summary>The value a slide moves to at its motion; the host loop sets it, as a finger's position would.</summary>
-        internal float? SlideTarget { get; set; }
+        /// <summary>The value a slide moves to at its motion, as a finger's position would give it.</summary>
+        float? slideTarget;
 
         internal override string State => $"[value {Host.Number(value)}]" + (IsEnabled ? "" : " [disabled]");
 
@@ -75,7 +75,7 @@ namespace Tizen.UI.Components
                 case TouchState.Down:
                     ValueChangeStarted?.Invoke(this, args);
                     break;
-                case TouchState.Motion when SlideTarget is float target:
+                case TouchState.Motion when slideTarget is float target:
                     SetValue(target, KeyDeviceClass.Touch);
                     break;
                 case TouchState.Up:
@@ -91,6 +91,11 @@ namespace Tizen.UI.Components
         protected virtual bool OnAccessibilityActionReceived(AccessibilityAction actionType) => false;
 
         protected virtual float GetKeyStep() => 1;
+
+        float? IScreenSlider.SlideTarget
+        {
+            set => slideTarget = value;
+        }
 
         void SetValue(float newValue, KeyDeviceClass device)
         {

@@ -1,0 +1,162 @@
+// Stand-in for the platform's display and input: the shown windows of every UI toolkit, stacked, receiving the host
+// loop's key, tap, drag and slide commands, and printed as trees after each command.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Tizen.Stubs
+{
+    internal enum TouchKind { Down, Motion, Up }
+
+    /// <summary>A view as the screen sees it, in either toolkit.</summary>
+    internal interface IScreenView
+    {
+        IScreenView ScreenParent { get; }
+
+        /// <summary>The views printed under this one; a control's own parts are drawn as the control.</summary>
+        IEnumerable<IScreenView> ScreenChildren { get; }
+
+        /// <summary>What the printed line shows after the type, and what a command's target may name.</summary>
+        string Caption { get; }
+
+        /// <summary>The view's state as printed, such as [on] or [disabled]; null for none.</summary>
+        string State { get; }
+
+        /// <summary>Raises the view's touch event; true when a handler consumed it.</summary>
+        bool Touch(TouchKind kind);
+
+        /// <summary>Clicks the view; false when it is not something that clicks.</summary>
+        bool Click();
+    }
+
+    internal interface IScreenSlider
+    {
+        /// <summary>The value the slider's next motion moves it to, as a finger's position would give it.</summary>
+        float? SlideTarget { set; }
+    }
+
+    internal interface IScreenWindow
+    {
+        string Title { get; }
+        bool IsShown { get; }
+        IEnumerable<IScreenView> ScreenChildren { get; }
+        void Key(string name, bool down);
+        void Touch(TouchKind kind);
+    }
+
+    internal static class Screen
+    {
+        /// <summary>Every window, bottom first.</summary>
+        static readonly List<IScreenWindow> stack = new();
+        static readonly HashSet<IScreenWindow> lowered = new();
+
+        /// <summary>The size of a program's default window; the launch option --window WxH sets another.</summary>
+        internal static (int Width, int Height) DefaultSize { get; set; } = (1920, 1080);
+
+        static IEnumerable<IScreenWindow> ShownTopFirst => stack.AsEnumerable().Reverse().Where(w => w.IsShown);
+
+        internal static void Add(IScreenWindow window) => stack.Add(window);
+
+        internal static void Raise(IScreenWindow window)
+        {
+            stack.Remove(window);
+            stack.Add(window);
+            lowered.Remove(window);
+        }
+
+        internal static void Lower(IScreenWindow window)
+        {
+            stack.Remove(window);
+            stack.Insert(0, window);
+            lowered.Add(window);
+        }
+
+        /// <summary>Key down then up on the focused window: the top shown one, else the top one.</summary>
+        internal static void Key(string name)
+        {
+            var window = ShownTopFirst.FirstOrDefault() ?? stack.LastOrDefault();
+            window?.Key(name, true);
+            window?.Key(name, false);
+        }
+
+        /// <summary>The first shown view that the target names by its caption or its type; a window's title names
+        /// the window itself, where a touch reaches no view (View is then null).</summary>
+        internal static (IScreenWindow Window, IScreenView View)? Find(string target)
+        {
+            foreach (var window in ShownTopFirst)
+            {
+                if (window.Title == target)
+                    return (window, null);
+                var found = window.ScreenChildren.SelectMany(Descendants)
+                    .FirstOrDefault(v => v.Caption == target || v.GetType().Name == target);
+                if (found != null)
+                    return (window, found);
+            }
+            return null;
+        }
+
+        static IEnumerable<IScreenView> Descendants(IScreenView view) => view.ScreenChildren.SelectMany(Descendants).Prepend(view);
+
+        /// <summary>Touch down and up, then a click on the view or the nearest parent that clicks.</summary>
+        internal static void Tap(IScreenWindow window, IScreenView view)
+        {
+            Touch(window, view, TouchKind.Down);
+            Touch(window, view, TouchKind.Up);
+            var clicked = view;
+            while (clicked != null && !clicked.Click())
+                clicked = clicked.ScreenParent;
+        }
+
+        internal static void Drag(IScreenWindow window, IScreenView view, float dx, float dy)
+        {
+            Touch(window, view, TouchKind.Down);
+            for (int step = 1; step <= 4; step++)
+                Touch(window, view, TouchKind.Motion);
+            Touch(window, view, TouchKind.Up);
+        }
+
+        /// <summary>Moves a slider to a value as a drag would: down, a motion to the value, up.</summary>
+        internal static void Slide(IScreenWindow window, IScreenView view, float value)
+        {
+            var slider = (IScreenSlider)view;
+            Touch(window, view, TouchKind.Down);
+            slider.SlideTarget = value;
+            Touch(window, view, TouchKind.Motion);
+            slider.SlideTarget = null;
+            Touch(window, view, TouchKind.Up);
+        }
+
+        /// <summary>A touch goes to the view, then up through its parents until one consumes it, then to the window.</summary>
+        internal static void Touch(IScreenWindow window, IScreenView view, TouchKind kind)
+        {
+            for (var v = view; v != null; v = v.ScreenParent)
+            {
+                if (v.Touch(kind))
+                    return;
+            }
+            window.Touch(kind);
+        }
+
+        internal static void Print()
+        {
+            foreach (var window in ShownTopFirst)
+            {
+                Console.WriteLine($"Window \"{window.Title}\"" + (lowered.Contains(window) ? " [lowered]" : ""));
+                foreach (var view in window.ScreenChildren)
+                    Print(view, 1);
+            }
+        }
+
+        static void Print(IScreenView view, int depth)
+        {
+            var line = new List<string> { new string(' ', depth * 2) + view.GetType().Name };
+            if (view.Caption != null)
+                line.Add($"\"{view.Caption.Replace("\r", "").Replace("\n", "\\n")}\"");
+            if (view.State != null)
+                line.Add(view.State);
+            Console.WriteLine(string.Join(" ", line));
+            foreach (var child in view.ScreenChildren)
+                Print(child, depth + 1);
+        }
+    }
+}

@@ -1,0 +1,143 @@
+// Stand-in for the value types of the platform's older UI toolkit (Tizen.NUI): colours, sizes, alignments and the
+// layouts that views take. There is no layout engine: a layout keeps its settings.
+namespace Tizen.NUI
+{
+    public delegate TResult EventHandlerWithReturnType<T, TEventArgs, TResult>(T source, TEventArgs e);
+
+    public readonly struct Color
+    {
+        public Color(float r, float g, float b, float a)
+        {
+            R = r;
+            G = g;
+            B = b;
+            A = a;
+        }
+
+        public float R { get; }
+        public float G { get; }
+        public float B { get; }
+        public float A { get; }
+
+        public static Color Transparent => new(0, 0, 0, 0);
+        public static Color White => new(1, 1, 1, 1);
+        public static Color Black => new(0, 0, 0, 1);
+        public static Color Blue => new(0, 0, 1, 1);
+    }
+
+    public readonly struct Size
+    {
+        public Size(float width, float height)
+        {
+            Width = width;
+            Height = height;
+        }
+
+        public float Width { get; }
+        public float Height { get; }
+    }
+
+    public readonly struct Size2D
+    {
+        public Size2D(int width, int height)
+        {
+            Width = width;
+            Height = height;
+        }
+
+        public int Width { get; }
+        public int Height { get; }
+    }
+
+    public readonly struct Position2D
+    {
+        public Position2D(int x, int y)
+        {
+            X = x;
+            Y = y;
+        }
+
+        public int X { get; }
+        public int Y { get; }
+    }
+
+    /// <summary>Four numbers, such as the radii of a view's corners; one number stands for all four.</summary>
+    public readonly struct Vector4
+    {
+        public Vector4(float x, float y, float z, float w)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+            W = w;
+        }
+
+        public float X { get; }
+        public float Y { get; }
+        public float Z { get; }
+        public float W { get; }
+
+        public static implicit operator Vector4(float all) => new(all, all, all, all);
+    }
+
+    public readonly struct Extents
+    {
+        public Extents(ushort start, ushort end, ushort top, ushort bottom)
+        {
+            Start = start;
+            End = end;
+            Top = top;
+            Bottom = bottom;
+        }
+
+        public ushort Start { get; }
+        public ushort End { get; }
+        public ushort Top { get; }
+        public ushort Bottom { get; }
+    }
+
+    /// <summary>A value for each state of a control.</summary>
+    public class Selector<T>
+    {
+        public T Normal { get; set; }
+        public T Pressed { get; set; }
+        public T Disabled { get; set; }
+    }
+
+    public enum HorizontalAlignment { Begin, Center, End }
+
+    public enum VerticalAlignment { Top, Center, Bottom }
+
+    public enum HorizontalAlignmentType { Left, Center, Right }
+
+    /// <summary>Width and height specifications that are not a number of pixels.</summary>
+    public static class LayoutParamPolicies
+    {
+        public const int MatchParent = -1;
+        public const int WrapContent = -2;
+    }
+
+    public class LayoutItem
+    {
+    }
+
+    public class LinearLayout : LayoutItem
+    {
+        public enum Orientation { Horizontal, Vertical }
+
+        public Orientation LinearOrientation { get; set; }
+        public HorizontalAlignment HorizontalAlignment { get; set; }
+        public VerticalAlignment VerticalAlignment { get; set; }
+        public Size2D CellPadding { get; set; }
+    }
+
+    public class FlexLayout : LayoutItem
+    {
+        public enum FlexDirection { Column, Row }
+
+        public enum FlexJustification { SpaceBetween, SpaceAround }
+
+        public FlexDirection Direction { get; set; }
+        public FlexJustification Justification { get; set; }
+    }
+}

@@ -1,0 +1,125 @@
+// Stand-in for the views of the platform's older UI toolkit (Tizen.NUI.BaseComponents): a view keeps its
+// properties and children, passes its binding context down, and raises the touch events the host loop delivers.
+// There is no layout engine and no drawing.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Tizen.NUI.Binding;
+using Tizen.Stubs;
+
+namespace Tizen.NUI.BaseComponents
+{
+    public class View : BindableObject, IDisposable, IScreenView
+    {
+        readonly List<View> children = new();
+
+        public Size Size { get; set; }
+        public float PositionY { get; set; }
+        public Color BackgroundColor { get; set; }
+        public Vector4 CornerRadius { get; set; }
+        public LayoutItem Layout { get; set; }
+        public int WidthSpecification { get; set; }
+        public int HeightSpecification { get; set; }
+        public Extents Margin { get; set; }
+        public HorizontalAlignmentType CellHorizontalAlignment { get; set; }
+        public bool AllowOnlyOwnTouch { get; set; }
+        public bool IsEnabled { get; set; } = true;
+
+        /// <summary>A handler that returns true consumes the touch; otherwise it goes on to the parent.</summary>
+        public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
+
+        internal View Parent { get; private set; }
+
+        /// <summary>Adds a child, taking it from its earlier parent.</summary>
+        public void Add(View child)
+        {
+            child.Parent?.Remove(child);
+            children.Add(child);
+            child.Parent = this;
+            Inherit(child);
+        }
+
+        /// <summary>Removes a child; a view that is not a child is left alone.</summary>
+        public void Remove(View child)
+        {
+            if (children.Remove(child))
+                child.Parent = null;
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+        }
+
+        internal override IEnumerable<BindableObject> ContextChildren => children;
+
+        internal IReadOnlyList<View> Children => children;
+        internal virtual IEnumerable<View> Shown => children;
+        internal virtual string Caption => null;
+        internal virtual string State => IsEnabled ? null : "[disabled]";
+        internal virtual bool Click() => false;
+
+        IScreenView IScreenView.ScreenParent => Parent;
+        IEnumerable<IScreenView> IScreenView.ScreenChildren => Shown;
+        string IScreenView.Caption => Caption;
+        string IScreenView.State => State;
+        bool IScreenView.Click() => Click();
+
+        bool IScreenView.Touch(TouchKind kind) => Touch(kind);
+
+        internal virtual bool Touch(TouchKind kind) => TouchEvent?.Invoke(this, new TouchEventArgs()) ?? false;
+
+        public class TouchEventArgs : EventArgs
+        {
+            internal TouchEventArgs()
+            {
+            }
+        }
+    }
+
+    public class TextLabel : View
+    {
+        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(TextLabel), "");
+
+        public string Text
+        {
+            get => (string)GetValue(TextProperty);
+            set => SetValue(TextProperty, value);
+        }
+
+        public bool MultiLine { get; set; }
+        public HorizontalAlignment HorizontalAlignment { get; set; }
+        public VerticalAlignment VerticalAlignment { get; set; }
+        public float PixelSize { get; set; }
+        public float PointSize { get; set; }
+
+        internal override string Caption => Text;
+    }
+
+    public class ImageView : View
+    {
+        public static readonly BindableProperty ResourceUrlProperty = BindableProperty.Create(nameof(ResourceUrl), typeof(string), typeof(ImageView));
+
+        public string ResourceUrl
+        {
+            get => (string)GetValue(ResourceUrlProperty);
+            set => SetValue(ResourceUrlProperty, value);
+        }
+
+        internal override string Caption => ResourceUrl == null ? null : Path.GetFileName(ResourceUrl);
+    }
+
+    public class TextLabelStyle
+    {
+        public Color TextColor { get; set; }
+        public float PixelSize { get; set; }
+        public HorizontalAlignment HorizontalAlignment { get; set; }
+        public VerticalAlignment VerticalAlignment { get; set; }
+        public bool MultiLine { get; set; }
+    }
+}

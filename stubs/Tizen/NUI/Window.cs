@@ -1,0 +1,107 @@
+// Stand-in for the application and window of the platform's older UI toolkit (Tizen.NUI) and for the window system
+// behind them: each call that reaches the window system (move, resize, transparency) is printed.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Tizen.Applications;
+using Tizen.NUI.BaseComponents;
+using Tizen.NUI.Components;
+using Tizen.Stubs;
+
+namespace Tizen.NUI
+{
+    public class NUIApplication : CoreApplication
+    {
+        static Window defaultWindow;
+
+        public static bool IsUsingXaml { get; set; }
+
+        /// <summary>The program's own window, titled after the program, shown from the start.</summary>
+        public static Window GetDefaultWindow() => defaultWindow ??= new Window(Assembly.GetEntryAssembly()?.GetName().Name);
+    }
+
+    public class Key
+    {
+        public enum StateType { Down, Up }
+
+        internal Key(string name, StateType state)
+        {
+            KeyPressedName = name;
+            State = state;
+        }
+
+        public string KeyPressedName { get; }
+        public StateType State { get; }
+    }
+
+    public class Window : IScreenWindow
+    {
+        readonly List<View> views = new();
+        Size2D size = new(Screen.DefaultSize.Width, Screen.DefaultSize.Height);
+        Navigator navigator;
+
+        internal Window(string title)
+        {
+            Title = title;
+            Screen.Add(this);
+        }
+
+        public event EventHandler<KeyEventArgs> KeyEvent;
+
+        public string Title { get; }
+        public bool IsShown => true;
+
+        public Size2D WindowSize
+        {
+            get => size;
+            set
+            {
+                size = value;
+                Report($"resized to {value.Width}x{value.Height}");
+            }
+        }
+
+        public Size2D Size => WindowSize;
+
+        public Position2D WindowPosition
+        {
+            set => Report($"moved to {value.X},{value.Y}");
+        }
+
+        /// <summary>Nothing is drawn here, so the colour is kept and not shown.</summary>
+        public Color BackgroundColor { get; set; }
+
+        public void SetTransparency(bool transparent) => Report(transparent ? "transparent" : "opaque");
+
+        public void Add(View view)
+        {
+            views.Add(view);
+        }
+
+        /// <summary>The window's page stack, made on first use.</summary>
+        public Navigator GetDefaultNavigator()
+        {
+            if (navigator == null)
+                Add(navigator = new Navigator());
+            return navigator;
+        }
+
+        void Report(string what) => Host.Report("window", $"{Title}: {what}");
+
+        IEnumerable<IScreenView> IScreenWindow.ScreenChildren => views;
+
+        void IScreenWindow.Key(string name, bool down) =>
+            KeyEvent?.Invoke(this, new KeyEventArgs(new Key(name, down ? Key.StateType.Down : Key.StateType.Up)));
+
+        void IScreenWindow.Touch(TouchKind kind)
+        {
+        }
+
+        public class KeyEventArgs : EventArgs
+        {
+            internal KeyEventArgs(Key key) => Key = key;
+
+            public Key Key { get; }
+        }
+    }
+}
