@@ -79,10 +79,10 @@ class BottomPanel : AbsoluteLayout
             // far right third gives 1.
             _align = (int)(center / (Width / 3)) * 0.5f;
         }
-        else
+        else if (_isGrabed)
         {
-            // Any other state, including cancel, ends the drag and snaps to the last computed
-            // alignment.
+            // Any other state of a grabbed drag, including cancel, ends it and snaps to the last
+            // computed alignment.
             _isGrabed = false;
             AlignContent(_align);
 

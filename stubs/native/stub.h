@@ -12,7 +12,7 @@
 #include <unistd.h>
 
 /* Prints "[service] what" as one unbuffered write, so it keeps its order with the program's own lines. */
-static void stub_report(const char *service, const char *format, ...)
+static inline void stub_report(const char *service, const char *format, ...)
 {
 	char line[4096];
 	int length = snprintf(line, sizeof line, "[%s] ", service);
@@ -28,7 +28,7 @@ static void stub_report(const char *service, const char *format, ...)
 }
 
 /* Opens a data file of the stand-in: from TIZEN_STUB_DATA, else from stub-data/ beside this library. */
-static FILE *stub_data_open(const char *file)
+static inline FILE *stub_data_open(const char *file)
 {
 	char path[4096];
 	const char *folder = getenv("TIZEN_STUB_DATA");
@@ -46,7 +46,7 @@ static FILE *stub_data_open(const char *file)
 }
 
 /* Looks up a key in a data file of "key<TAB>value" lines; returns a copy of the value, or NULL. */
-static char *stub_data_lookup(const char *file, const char *key)
+static inline char *stub_data_lookup(const char *file, const char *key)
 {
 	FILE *data = stub_data_open(file);
 	char line[4096];

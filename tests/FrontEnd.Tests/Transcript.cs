@@ -10,8 +10,9 @@ public class Transcript
 {
     readonly List<string> blocks = new() { "" };
 
-    Transcript(string output)
+    Transcript(string output, string log)
     {
+        Log = log;
         foreach (var line in output.Split('\n'))
         {
             if (line.StartsWith("> "))
@@ -24,6 +25,9 @@ public class Transcript
     public string Start => blocks[0];
     public string this[int command] => blocks[command];
     public string All => string.Concat(blocks);
+
+    /// <summary>What the program logged on standard error.</summary>
+    public string Log { get; }
 
     /// <summary>How many commands the program read before it ended.</summary>
     public int Commands => blocks.Count - 1;
@@ -48,7 +52,7 @@ public class Transcript
         if (!process.WaitForExit(60_000))
             process.Kill();
         Assert.True(process.ExitCode == 0, $"{program} exited with {process.ExitCode}:\n{error.Result}");
-        return new Transcript(output);
+        return new Transcript(output, error.Result);
     }
 
     static string Root

@@ -349,6 +349,8 @@ namespace AppSelectorGadget.Services
                 // Any exception from SendLaunchRequest is reported as false rather than rethrown.
                 AppControl.SendLaunchRequest(appControl);
                 Log.Info("AppSelector", $"SendLaunchRequest succeeded: appId={app.AppId}");
+                // Marked as started, as after a forward, so the caller is not told it was cancelled.
+                request.ExportedBundle?.AddItem(APP_SVC_START_INFO, app.AppId);
                 return Task.FromResult(true);
             }
             catch (Exception ex)

@@ -1,9 +1,9 @@
-// Stand-in for the platform's app controls (Tizen.Applications): the request an app receives, and the launch
-// requests it sends, which the stand-in prints as "[launch] ..." for the application that the data names.
+// Stand-in for the platform's app controls (Tizen.Applications): the request an app receives, the launch requests it
+// sends (printed as "[launch] ..."; the launcher's answer is not stood in for), the applications that can take a
+// request and the default application for one (from stubs/data/apps.json).
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Tizen.Applications.Exceptions;
 using Tizen.Stubs;
 
 namespace Tizen.Applications
@@ -11,6 +11,7 @@ namespace Tizen.Applications
     public static class AppControlOperations
     {
         public const string Default = "http://tizen.org/appcontrol/operation/default";
+        public const string Main = "http://tizen.org/appcontrol/operation/main";
     }
 
     public class AppControl
@@ -21,18 +22,48 @@ namespace Tizen.Applications
         public string ApplicationId { get; set; }
         public ExtraDataCollection ExtraData { get; } = new();
 
-        /// <summary>Sends the request to the platform's launcher; an application that is not installed is not found.</summary>
-        public static void SendLaunchRequest(AppControl launchRequest)
+        /// <summary>Sends the request to the platform's launcher.</summary>
+        public static void SendLaunchRequest(AppControl launchRequest) => Host.Report("launch", launchRequest.Describe());
+
+        /// <summary>The installed applications with a filter that takes the request.</summary>
+        public static IEnumerable<string> GetMatchedApplicationIds(AppControl control) =>
+            Packages.Installed.SelectMany(p => p.Apps).Where(app => app.Controls.Any(filter => Takes(filter, control))).Select(app => app.Id).ToList();
+
+        /// <summary>Makes the application the default one for requests like this (operation, MIME type, URI scheme).</summary>
+        public static void SetDefaultApplication(AppControl control, string applicationId) =>
+            Host.Report("launch", $"default {applicationId} for {control.DescribeFields()}");
+
+        /// <summary>A filter takes a request of its operation, and of the MIME type (a "type/*" filter takes any of that
+        /// type) and URI scheme that it names, if it names them.</summary>
+        static bool Takes(Packages.ControlFilter filter, AppControl control) =>
+            filter.Operation == control.Operation &&
+            (filter.Mime == null || control.Mime != null &&
+                (filter.Mime == control.Mime || filter.Mime.EndsWith("/*") && control.Mime.StartsWith(filter.Mime[..^1]))) &&
+            (filter.Uri == null || control.Uri != null && control.Uri.StartsWith(filter.Uri + ":"));
+
+        /// <summary>The request as the platform's launcher keeps it: its extras, and the application it was sent to
+        /// under __AUL_ORG_APPID__.</summary>
+        public Bundle ExportAsBundle()
         {
-            if (launchRequest.ApplicationId != null && Packages.FindApplication(launchRequest.ApplicationId) == null)
-                throw new AppNotFoundException($"{launchRequest.ApplicationId} is not installed");
-            Host.Report("launch", launchRequest.Describe());
+            var bundle = new Bundle();
+            if (ApplicationId != null)
+                bundle.AddItem("__AUL_ORG_APPID__", ApplicationId);
+            foreach (var (key, value) in ExtraData.Items)
+            {
+                if (value is string text)
+                    bundle.AddItem(key, text);
+                else
+                    bundle.AddItem(key, (List<string>)value);
+            }
+            return bundle;
         }
 
         /// <summary>The request as printed: the application, then each field that is set.</summary>
-        internal string Describe()
+        internal string Describe() => (ApplicationId ?? "(any application)") + " " + DescribeFields();
+
+        internal string DescribeFields()
         {
-            var parts = new List<string> { ApplicationId ?? "(any application)" };
+            var parts = new List<string>();
             if (Operation != null)
                 parts.Add("operation=" + Operation);
             if (Uri != null)

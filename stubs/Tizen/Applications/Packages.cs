@@ -2,6 +2,7 @@
 // applications come from stubs/data/apps.json.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Tizen.Stubs;
 
@@ -21,11 +22,33 @@ namespace Tizen.Applications
             public string Id { get; set; }
             public string Label { get; set; }
             public string Icon { get; set; }
+            public bool Preload { get; set; }
+            public List<ControlFilter> Controls { get; set; } = new();
         }
 
-        static List<PackageData> installed;
+        /// <summary>A kind of request the application takes.</summary>
+        internal class ControlFilter
+        {
+            public string Operation { get; set; }
+            public string Mime { get; set; }
+            public string Uri { get; set; }
+        }
 
-        internal static List<PackageData> Installed => installed ??= StubData.Load<Dictionary<string, List<PackageData>>>("apps.json")["packages"];
+        internal class AppsData
+        {
+            public List<PackageData> Packages { get; set; } = new();
+
+            /// <summary>The usage tags by the caller that recorded them, most recent first.</summary>
+            public Dictionary<string, List<string>> Usage { get; set; } = new();
+
+            public List<string> Recent { get; set; } = new();
+        }
+
+        static AppsData data;
+
+        internal static AppsData Data => data ??= StubData.Load<AppsData>("apps.json");
+
+        internal static List<PackageData> Installed => Data.Packages;
 
         internal static (PackageData Package, AppData App)? FindApplication(string applicationId)
         {
@@ -51,13 +74,25 @@ namespace Tizen.Applications
             ApplicationId = app.Id;
             PackageId = package.Id;
             Label = app.Label;
-            IconPath = app.Icon;
+            IconPath = app.Icon == null ? null : Path.Combine(StubData.Folder, app.Icon);
+            IsPreload = app.Preload;
         }
 
         public string ApplicationId { get; }
         public string PackageId { get; }
         public string Label { get; }
+
+        /// <summary>The icon file; the data names it within the data folder.</summary>
         public string IconPath { get; }
+
+        public bool IsPreload { get; }
+    }
+
+    public class RecentApplicationInfo
+    {
+        internal RecentApplicationInfo(string applicationId) => ApplicationId = applicationId;
+
+        public string ApplicationId { get; }
     }
 
     public static class ApplicationManager
@@ -65,6 +100,12 @@ namespace Tizen.Applications
         /// <summary>The installed application, or null when there is none of that id.</summary>
         public static ApplicationInfo GetInstalledApplication(string applicationId) =>
             Packages.FindApplication(applicationId) != null ? new ApplicationInfo(applicationId) : null;
+
+        /// <summary>The usage tags recorded for a caller's tag, most recent first.</summary>
+        public static IEnumerable<string> GetRuaStatTags(string tag) => Packages.Data.Usage.GetValueOrDefault(tag) ?? new List<string>();
+
+        public static IEnumerable<RecentApplicationInfo> GetRecentApplications() =>
+            Packages.Data.Recent.Select(id => new RecentApplicationInfo(id)).ToList();
     }
 
     public class Package

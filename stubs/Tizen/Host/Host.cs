@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using Tizen.Applications;
@@ -18,6 +19,8 @@ namespace Tizen.Stubs
         static readonly Dictionary<string, Func<string[], Action>> services = new()
         {
             ["audio"] = AudioManager.ParseCommand,
+            ["vconf"] = ParseVconf,
+            ["window"] = ParseWindow,
         };
 
         /// <summary>Prints a call that leaves the app for the platform, as "[service] what".</summary>
@@ -112,6 +115,19 @@ namespace Tizen.Stubs
                         : throw new FormatException($"unknown command '{words[0]}'");
             }
         }
+
+        /// <summary>"vconf set KEY VALUE": a settings key changed outside the app; the key's callbacks run.</summary>
+        static Action ParseVconf(string[] words) => words.Length == 3 && words[0] == "set"
+            ? () => stub_vconf_change(words[1], words[2])
+            : throw new FormatException("usage: vconf set KEY VALUE");
+
+        [DllImport("libvconf.so.0")]
+        static extern int stub_vconf_change(string key, string value);
+
+        /// <summary>"window other-app": another application comes to the front and takes the focus.</summary>
+        static Action ParseWindow(string[] words) => words is ["other-app"]
+            ? Screen.OtherApplicationInFront
+            : throw new FormatException("usage: window other-app");
 
         /// <summary>The launch options of DESIGN.md, as the app control they describe.</summary>
         internal static ReceivedAppControl ParseLaunch(string[] args)

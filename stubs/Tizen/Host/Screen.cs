@@ -22,8 +22,14 @@ namespace Tizen.Stubs
         /// <summary>The view's state as printed, such as [on] or [disabled]; null for none.</summary>
         string State { get; }
 
-        /// <summary>Raises the view's touch event; true when a handler consumed it.</summary>
-        bool Touch(TouchKind kind);
+        /// <summary>Where the view's centre is in its window, for the touches a command aims at it.</summary>
+        (float X, float Y) Centre { get; }
+
+        /// <summary>Offers a touch meant for a view inside this one; true when this one takes it.</summary>
+        bool Intercept(TouchKind kind, float x, float y);
+
+        /// <summary>Raises the view's touch event at window position (x, y); true when a handler consumed it.</summary>
+        bool Touch(TouchKind kind, float x, float y);
 
         /// <summary>Clicks the view; false when it is not something that clicks.</summary>
         bool Click();
@@ -41,7 +47,8 @@ namespace Tizen.Stubs
         bool IsShown { get; }
         IEnumerable<IScreenView> ScreenChildren { get; }
         void Key(string name, bool down);
-        void Touch(TouchKind kind);
+        void Touch(TouchKind kind, float x, float y);
+        void Focus(bool hasFocus);
     }
 
     internal static class Screen
@@ -49,6 +56,7 @@ namespace Tizen.Stubs
         /// <summary>Every window, bottom first.</summary>
         static readonly List<IScreenWindow> stack = new();
         static readonly HashSet<IScreenWindow> lowered = new();
+        static IScreenWindow focused;
 
         /// <summary>The size of a program's default window; the launch option --window WxH sets another.</summary>
         internal static (int Width, int Height) DefaultSize { get; set; } = (1920, 1080);
@@ -57,11 +65,19 @@ namespace Tizen.Stubs
 
         internal static void Add(IScreenWindow window) => stack.Add(window);
 
+        internal static void Remove(IScreenWindow window)
+        {
+            stack.Remove(window);
+            lowered.Remove(window);
+            UpdateFocus();
+        }
+
         internal static void Raise(IScreenWindow window)
         {
             stack.Remove(window);
             stack.Add(window);
             lowered.Remove(window);
+            UpdateFocus();
         }
 
         internal static void Lower(IScreenWindow window)
@@ -69,15 +85,37 @@ namespace Tizen.Stubs
             stack.Remove(window);
             stack.Insert(0, window);
             lowered.Add(window);
+            UpdateFocus();
+        }
+
+        /// <summary>The focus follows the top shown window: the one that loses it and the one that gets it are told.</summary>
+        internal static void UpdateFocus()
+        {
+            var top = ShownTopFirst.FirstOrDefault();
+            if (top == focused)
+                return;
+            var old = focused;
+            focused = top;
+            old?.Focus(false);
+            top?.Focus(true);
+        }
+
+        /// <summary>Another application comes to the front: the focused window loses the focus.</summary>
+        internal static void OtherApplicationInFront()
+        {
+            var old = focused;
+            focused = null;
+            old?.Focus(false);
         }
 
         /// <summary>Key down then up on the focused window: the top shown one, else the top one.</summary>
         internal static void Key(string name)
         {
-            var window = ShownTopFirst.FirstOrDefault() ?? stack.LastOrDefault();
-            window?.Key(name, true);
-            window?.Key(name, false);
+            SendKey(name, true);
+            SendKey(name, false);
         }
+
+        internal static void SendKey(string name, bool down) => (ShownTopFirst.FirstOrDefault() ?? stack.LastOrDefault())?.Key(name, down);
 
         /// <summary>The first shown view that the target names by its caption or its type; a window's title names
         /// the window itself, where a touch reaches no view (View is then null).</summary>
@@ -97,44 +135,53 @@ namespace Tizen.Stubs
 
         static IEnumerable<IScreenView> Descendants(IScreenView view) => view.ScreenChildren.SelectMany(Descendants).Prepend(view);
 
-        /// <summary>Touch down and up, then a click on the view or the nearest parent that clicks.</summary>
+        /// <summary>Touch down and up at the view's centre, then a click on the view or the nearest parent that clicks.</summary>
         internal static void Tap(IScreenWindow window, IScreenView view)
         {
-            Touch(window, view, TouchKind.Down);
-            Touch(window, view, TouchKind.Up);
+            var (x, y) = view?.Centre ?? (0, 0);
+            Touch(window, view, TouchKind.Down, x, y);
+            Touch(window, view, TouchKind.Up, x, y);
             var clicked = view;
             while (clicked != null && !clicked.Click())
                 clicked = clicked.ScreenParent;
         }
 
+        /// <summary>Touch down at the view's centre, five motions that add up to (dx, dy), then up.</summary>
         internal static void Drag(IScreenWindow window, IScreenView view, float dx, float dy)
         {
-            Touch(window, view, TouchKind.Down);
-            for (int step = 1; step <= 4; step++)
-                Touch(window, view, TouchKind.Motion);
-            Touch(window, view, TouchKind.Up);
+            var (x, y) = view?.Centre ?? (0, 0);
+            Touch(window, view, TouchKind.Down, x, y);
+            for (int step = 1; step <= 5; step++)
+                Touch(window, view, TouchKind.Motion, x + dx * step / 5, y + dy * step / 5);
+            Touch(window, view, TouchKind.Up, x + dx, y + dy);
         }
 
         /// <summary>Moves a slider to a value as a drag would: down, a motion to the value, up.</summary>
         internal static void Slide(IScreenWindow window, IScreenView view, float value)
         {
             var slider = (IScreenSlider)view;
-            Touch(window, view, TouchKind.Down);
+            var (x, y) = view.Centre;
+            Touch(window, view, TouchKind.Down, x, y);
             slider.SlideTarget = value;
-            Touch(window, view, TouchKind.Motion);
+            Touch(window, view, TouchKind.Motion, x, y);
             slider.SlideTarget = null;
-            Touch(window, view, TouchKind.Up);
+            Touch(window, view, TouchKind.Up, x, y);
         }
 
-        /// <summary>A touch goes to the view, then up through its parents until one consumes it, then to the window.</summary>
-        internal static void Touch(IScreenWindow window, IScreenView view, TouchKind kind)
+        /// <summary>A touch is first offered to the view and its parents, outermost first, and goes to the first that
+        /// takes it, else to the view; from there up through the parents until one consumes it, then to the window.</summary>
+        internal static void Touch(IScreenWindow window, IScreenView view, TouchKind kind, float x, float y)
         {
+            var path = new List<IScreenView>();
+            for (var v = view; v != null; v = v.ScreenParent)
+                path.Insert(0, v);
+            view = path.FirstOrDefault(p => p.Intercept(kind, x, y)) ?? view;
             for (var v = view; v != null; v = v.ScreenParent)
             {
-                if (v.Touch(kind))
+                if (v.Touch(kind, x, y))
                     return;
             }
-            window.Touch(kind);
+            window.Touch(kind, x, y);
         }
 
         internal static void Print()

@@ -70,7 +70,9 @@ namespace Tizen.NUI.BaseComponents
         string IScreenView.State => State;
         bool IScreenView.Click() => Click();
 
-        bool IScreenView.Touch(TouchKind kind) => Touch(kind);
+        (float X, float Y) IScreenView.Centre => (0, 0);
+        bool IScreenView.Intercept(TouchKind kind, float x, float y) => false;
+        bool IScreenView.Touch(TouchKind kind, float x, float y) => Touch(kind);
 
         internal virtual bool Touch(TouchKind kind) => TouchEvent?.Invoke(this, new TouchEventArgs()) ?? false;
 

@@ -17,7 +17,15 @@ namespace Tizen.NUI
         public static bool IsUsingXaml { get; set; }
 
         /// <summary>The program's own window, titled after the program, shown from the start.</summary>
-        public static Window GetDefaultWindow() => defaultWindow ??= new Window(Assembly.GetEntryAssembly()?.GetName().Name);
+        public static Window GetDefaultWindow()
+        {
+            if (defaultWindow == null)
+            {
+                defaultWindow = new Window(Assembly.GetEntryAssembly()?.GetName().Name);
+                Screen.UpdateFocus();
+            }
+            return defaultWindow;
+        }
     }
 
     public class Key
@@ -93,7 +101,11 @@ namespace Tizen.NUI
         void IScreenWindow.Key(string name, bool down) =>
             KeyEvent?.Invoke(this, new KeyEventArgs(new Key(name, down ? Key.StateType.Down : Key.StateType.Up)));
 
-        void IScreenWindow.Touch(TouchKind kind)
+        void IScreenWindow.Touch(TouchKind kind, float x, float y)
+        {
+        }
+
+        void IScreenWindow.Focus(bool hasFocus)
         {
         }
 

@@ -24,6 +24,8 @@ namespace Tizen.UI
 
         public ViewAnimation Animate(View view) => new(view, ends);
 
+        public void AnimateTo(View view, AnimatablePropertyValue value) => ends.Add(() => value.Apply(view));
+
         public void Play()
         {
             foreach (var end in ends)
@@ -31,6 +33,25 @@ namespace Tizen.UI
         }
 
         public void Clear() => ends.Clear();
+    }
+
+    /// <summary>A property's end value, for AnimateTo.</summary>
+    public class AnimatablePropertyValue
+    {
+        internal Action<View> Apply { get; private init; }
+
+        public static AnimatablePropertyValue CreateCornerRadiusValue(CornerRadius radius) => new() { Apply = v => v.CornerRadius = radius };
+
+        public static AnimatablePropertyValue CreatePositionValue(float x, float y) => new()
+        {
+            Apply = v =>
+            {
+                v.X = x;
+                v.Y = y;
+            },
+        };
+
+        public static AnimatablePropertyValue CreateBackgroundColorValue(Color color) => new() { Apply = v => v.BackgroundColor = color };
     }
 
     /// <summary>The animated properties of one view.</summary>

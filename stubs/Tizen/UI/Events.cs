@@ -6,6 +6,13 @@ namespace Tizen.UI
 {
     public enum KeyState { Down, Up }
 
+    public class WindowFocusChangedEventArgs : EventArgs
+    {
+        internal WindowFocusChangedEventArgs(bool hasFocus) => HasFocus = hasFocus;
+
+        public bool HasFocus { get; }
+    }
+
     public enum TouchState { Down, Up, Motion, Leave, Interrupted }
 
     public class KeyEvent
@@ -29,9 +36,16 @@ namespace Tizen.UI
 
     public class TouchPoint
     {
-        internal TouchPoint(TouchState state) => State = state;
+        internal TouchPoint(TouchState state, Point position)
+        {
+            State = state;
+            Position = position;
+        }
 
         public TouchState State { get; }
+
+        /// <summary>Where the touch is, in the window.</summary>
+        internal Point Position { get; }
     }
 
     /// <summary>The touch points of one touch event; the host loop makes one point a touch.</summary>
@@ -46,8 +60,8 @@ namespace Tizen.UI
 
     public class TouchEventArgs : EventArgs
     {
-        internal TouchEventArgs(TouchKind kind) =>
-            Touch = new Touch(new TouchPoint(kind switch { TouchKind.Down => TouchState.Down, TouchKind.Motion => TouchState.Motion, _ => TouchState.Up }));
+        internal TouchEventArgs(TouchKind kind, float x, float y) => Touch = new Touch(new TouchPoint(
+            kind switch { TouchKind.Down => TouchState.Down, TouchKind.Motion => TouchState.Motion, _ => TouchState.Up }, new Point(x, y)));
 
         public Touch Touch { get; }
         public bool Handled { get; set; }

@@ -21,6 +21,9 @@ namespace Tizen.UI
 
         public static Color Transparent => new(0, 0, 0, 0);
         public static Color White => new(1, 1, 1, 1);
+        public static Color Black => new(0, 0, 0, 1);
+
+        public Color WithAlpha(float alpha) => new(R, G, B, alpha);
 
         /// <summary>A colour written "#RRGGBB".</summary>
         public static Color FromHex(string hex)
@@ -68,6 +71,9 @@ namespace Tizen.UI
         public float Y { get; }
         public float Width { get; }
         public float Height { get; }
+        public float Left => X;
+        public float Right => X + Width;
+        public Point Center => new(X + Width / 2, Y + Height / 2);
     }
 
     public readonly struct Thickness
@@ -75,6 +81,14 @@ namespace Tizen.UI
         public Thickness(float uniform)
         {
             Left = Top = Right = Bottom = uniform;
+        }
+
+        public Thickness(float left, float top, float right, float bottom)
+        {
+            Left = left;
+            Top = top;
+            Right = right;
+            Bottom = bottom;
         }
 
         public float Left { get; }
@@ -91,6 +105,14 @@ namespace Tizen.UI
             TopLeft = TopRight = BottomRight = BottomLeft = uniform;
         }
 
+        public CornerRadius(float topLeft, float topRight, float bottomRight, float bottomLeft)
+        {
+            TopLeft = topLeft;
+            TopRight = topRight;
+            BottomRight = bottomRight;
+            BottomLeft = bottomLeft;
+        }
+
         public float TopLeft { get; }
         public float TopRight { get; }
         public float BottomRight { get; }
@@ -104,6 +126,7 @@ namespace Tizen.UI
         public float BlurRadius { get; set; }
         public Color Color { get; set; }
         public Point Offset { get; set; }
+        public Size Extends { get; set; }
     }
 
     /// <summary>Anchor points, as fractions of a view's size.</summary>
@@ -114,7 +137,11 @@ namespace Tizen.UI
 
     public enum LayoutAlignment { Start, Center, End }
 
-    public enum ResizePolicy { Fixed, Fill }
+    public enum ResizePolicy { Fixed, Fill, FillToParent, Fit }
+
+    public enum TextAlignment { Start, Center, End }
+
+    public enum ScrollDirection { Vertical, Horizontal }
 
     public enum ClippingMode { Disabled, ClipToBoundingBox }
 

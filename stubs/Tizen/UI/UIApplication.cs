@@ -12,6 +12,16 @@ namespace Tizen.UI
     {
     }
 
+    public class FocusManager
+    {
+        public static FocusManager Instance { get; } = new();
+
+        /// <summary>Nothing is drawn here, so there is no indicator to show.</summary>
+        public void EnableFocusIndicator(bool enable)
+        {
+        }
+    }
+
     public static class UIConfigManager
     {
         public static void Init(UIConfig config)
@@ -31,6 +41,8 @@ namespace Tizen.UI
         }
 
         public static float Dp(this float value) => value * dpScale;
+
+        public static float Dp(this int value) => value * dpScale;
 
         public static float Spx(this int value) => value * spxScale;
     }
