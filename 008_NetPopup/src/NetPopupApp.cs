@@ -48,8 +48,12 @@ namespace NetPopup
             // When the catalog has no entry, or dgettext returns null, the message id itself is
             // used as the text. A missing translation therefore shows the raw key instead of
             // failing.
-            var ptr = Interop.NativeMethods.dgettext("net-popup", key);
+            // Without a translation dgettext returns the id it was given, so the id stays allocated
+            // until the result is read.
+            IntPtr id = Marshal.StringToHGlobalAnsi(key);
+            var ptr = Interop.NativeMethods.dgettext("net-popup", id);
             string str = ptr != IntPtr.Zero ? Marshal.PtrToStringAnsi(ptr) : key;
+            Marshal.FreeHGlobal(id);
             // Convert C printf format specifiers (%s/%d) to .NET format (RegEx replace reordering sequentially)
             int idx = 0;
             // Each C "%s" or "%d" becomes the next positional placeholder in order, so "%s of %d"

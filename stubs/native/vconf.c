@@ -1,6 +1,7 @@
 /* Stand-in for the platform's settings store (libvconf.so.0): keys start from stub-data/vconf.tsv ("key<TAB>value"
- * lines), are kept in memory, and a change runs the callbacks registered for that key. stub_vconf_change is the
- * host loop's way in, for a change made outside the app (the command "vconf set KEY VALUE"). */
+ * lines; a boolean is 1 or 0), are kept in memory, and a change runs the callbacks registered for that key. A value
+ * the app sets is printed. stub_vconf_change is the host loop's way in, for a change made outside the app (the
+ * command "vconf set KEY VALUE"). */
 #include "stub.h"
 
 typedef struct keynode {
@@ -73,6 +74,16 @@ int vconf_notify_key_changed(const char *key, vconf_callback_fn callback, void *
 	w->user_data = user_data;
 	w->next = watches;
 	watches = w;
+	return 0;
+}
+
+/* A value the app sets is printed. */
+int vconf_set_bool(const char *key, int value)
+{
+	if (!key)
+		return -1;
+	stub_report("vconf", "%s set to %s", key, value ? "true" : "false");
+	key_set(key, value ? "1" : "0");
 	return 0;
 }
 

@@ -81,7 +81,7 @@ namespace NetPopup.Interop
 
         // gettext - localization
         [DllImport("libc.so.6", CharSet = CharSet.Ansi)]
-        internal static extern IntPtr dgettext(string domainname, string msgid);
+        internal static extern IntPtr dgettext(string domainname, IntPtr msgid);
         
         /// <summary>
         /// Must run before dgettext for the domain, or lookups fall back to the message ID itself.

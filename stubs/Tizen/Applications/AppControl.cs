@@ -1,10 +1,11 @@
-// Stand-in for the platform's app controls (Tizen.Applications): the request an app receives, the launch requests it
-// sends (printed as "[launch] ..."; the launcher's answer is not stood in for), the applications that can take a
-// request and the default application for one (from stubs/data/apps.json).
+// Stand-in for the platform's app controls (Tizen.Applications), over the native app-control stand-in
+// (libcapi-appfw-app-control.so.0): the request an app receives, the launch requests it sends and the default
+// application it sets (printed there; the launcher's answer is not stood in for), and the applications that can take
+// a request (from stubs/data/apps.json).
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Tizen.Stubs;
+using System.Runtime.InteropServices;
 
 namespace Tizen.Applications
 {
@@ -22,16 +23,27 @@ namespace Tizen.Applications
         public string ApplicationId { get; set; }
         public ExtraDataCollection ExtraData { get; } = new();
 
+        /// <summary>The request as the native stand-in holds it, made when first asked for.</summary>
+        public SafeAppControlHandle SafeAppControlHandle => handle ??= ToNative();
+        SafeAppControlHandle handle;
+
         /// <summary>Sends the request to the platform's launcher.</summary>
-        public static void SendLaunchRequest(AppControl launchRequest) => Host.Report("launch", launchRequest.Describe());
+        public static void SendLaunchRequest(AppControl launchRequest)
+        {
+            using var native = launchRequest.ToNative();
+            Native.app_control_send_launch_request(native, IntPtr.Zero, IntPtr.Zero);
+        }
 
         /// <summary>The installed applications with a filter that takes the request.</summary>
         public static IEnumerable<string> GetMatchedApplicationIds(AppControl control) =>
             Packages.Installed.SelectMany(p => p.Apps).Where(app => app.Controls.Any(filter => Takes(filter, control))).Select(app => app.Id).ToList();
 
         /// <summary>Makes the application the default one for requests like this (operation, MIME type, URI scheme).</summary>
-        public static void SetDefaultApplication(AppControl control, string applicationId) =>
-            Host.Report("launch", $"default {applicationId} for {control.DescribeFields()}");
+        public static void SetDefaultApplication(AppControl control, string applicationId)
+        {
+            using var native = control.ToNative();
+            Native.app_control_set_defapp(native, applicationId);
+        }
 
         /// <summary>A filter takes a request of its operation, and of the MIME type (a "type/*" filter takes any of that
         /// type) and URI scheme that it names, if it names them.</summary>
@@ -58,20 +70,41 @@ namespace Tizen.Applications
             return bundle;
         }
 
-        /// <summary>The request as printed: the application, then each field that is set.</summary>
-        internal string Describe() => (ApplicationId ?? "(any application)") + " " + DescribeFields();
-
-        internal string DescribeFields()
+        /// <summary>A native copy of the request as it stands.</summary>
+        internal SafeAppControlHandle ToNative()
         {
-            var parts = new List<string>();
-            if (Operation != null)
-                parts.Add("operation=" + Operation);
-            if (Uri != null)
-                parts.Add("uri=" + Uri);
-            if (Mime != null)
-                parts.Add("mime=" + Mime);
-            parts.AddRange(ExtraData.Items.Select(e => $"{e.Key}={(e.Value as string ?? string.Join(",", (List<string>)e.Value))}"));
-            return string.Join(" ", parts);
+            Native.app_control_create(out IntPtr created);
+            var native = new SafeAppControlHandle(created);
+            Native.app_control_set_operation(native, Operation);
+            Native.app_control_set_app_id(native, ApplicationId);
+            Native.app_control_set_uri(native, Uri);
+            Native.app_control_set_mime(native, Mime);
+            Native.stub_app_control_set_caller(native, (this as ReceivedAppControl)?.CallerApplicationId);
+            foreach (var (key, value) in ExtraData.Items)
+            {
+                if (value is string text)
+                    Native.app_control_add_extra_data(native, key, text);
+                else
+                    Native.app_control_add_extra_data_array(native, key, ((List<string>)value).ToArray(), ((List<string>)value).Count);
+            }
+            return native;
+        }
+
+        internal static class Native
+        {
+            const string Library = "libcapi-appfw-app-control.so.0";
+
+            [DllImport(Library)] internal static extern int app_control_create(out IntPtr handle);
+            [DllImport(Library)] internal static extern int app_control_destroy(IntPtr handle);
+            [DllImport(Library)] internal static extern int app_control_set_operation(SafeAppControlHandle handle, string operation);
+            [DllImport(Library)] internal static extern int app_control_set_app_id(SafeAppControlHandle handle, string appId);
+            [DllImport(Library)] internal static extern int app_control_set_uri(SafeAppControlHandle handle, string uri);
+            [DllImport(Library)] internal static extern int app_control_set_mime(SafeAppControlHandle handle, string mime);
+            [DllImport(Library)] internal static extern int stub_app_control_set_caller(SafeAppControlHandle handle, string caller);
+            [DllImport(Library)] internal static extern int app_control_add_extra_data(SafeAppControlHandle handle, string key, string value);
+            [DllImport(Library)] internal static extern int app_control_add_extra_data_array(SafeAppControlHandle handle, string key, string[] values, int length);
+            [DllImport(Library)] internal static extern int app_control_send_launch_request(SafeAppControlHandle handle, IntPtr callback, IntPtr userData);
+            [DllImport(Library)] internal static extern int app_control_set_defapp(SafeAppControlHandle handle, string appId);
         }
 
         /// <summary>Extras by key: a string, or a list of strings.</summary>
@@ -99,6 +132,15 @@ namespace Tizen.Applications
                 return value != null;
             }
         }
+    }
+
+    public class SafeAppControlHandle : SafeHandle
+    {
+        internal SafeAppControlHandle(IntPtr handle) : base(IntPtr.Zero, true) => SetHandle(handle);
+
+        public override bool IsInvalid => handle == IntPtr.Zero;
+
+        protected override bool ReleaseHandle() => AppControl.Native.app_control_destroy(handle) == 0;
     }
 
     /// <summary>An app control as the receiving app sees it, with the application that sent it.</summary>

@@ -36,6 +36,7 @@ namespace Tizen.Applications
         protected virtual void OnCreate() { }
         protected virtual void OnAppControlReceived(AppControlReceivedEventArgs e) { }
         protected virtual void OnResume() { }
+        protected virtual void OnPause() { }
         protected virtual void OnTerminate() { }
 
         internal void Create() => OnCreate();

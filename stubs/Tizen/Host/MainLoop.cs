@@ -83,3 +83,41 @@ namespace Tizen.Stubs
         }
     }
 }
+
+namespace Tizen.Stubs
+{
+    /// <summary>A timer on the main loop, behind each toolkit's Timer: it ticks again while its tick returns true and
+    /// it was not stopped; Start while it runs starts the countdown again.</summary>
+    internal sealed class LoopTimer
+    {
+        readonly int interval;
+        readonly Func<bool> tick;
+        bool running;
+
+        internal LoopTimer(int interval, Func<bool> tick)
+        {
+            this.interval = interval;
+            this.tick = tick;
+        }
+
+        internal void Start()
+        {
+            running = true;
+            MainLoop.Instance.Schedule(this, interval, Tick);
+        }
+
+        internal void Stop()
+        {
+            running = false;
+            MainLoop.Instance.Cancel(this);
+        }
+
+        void Tick()
+        {
+            if (tick() && running)
+                Start();
+            else
+                running = false;
+        }
+    }
+}

@@ -67,9 +67,31 @@ namespace Tizen.NUI.Components
         }
     }
 
+    public class SelectedChangedEventArgs : EventArgs
+    {
+        internal SelectedChangedEventArgs(bool isSelected) => IsSelected = isSelected;
+
+        public bool IsSelected { get; }
+    }
+
     public class CheckBox : Button
     {
-        public bool IsSelected { get; set; }
+        bool selected;
+
+        /// <summary>A change raises SelectedChanged.</summary>
+        public bool IsSelected
+        {
+            get => selected;
+            set
+            {
+                if (selected == value)
+                    return;
+                selected = value;
+                SelectedChanged?.Invoke(this, new SelectedChangedEventArgs(value));
+            }
+        }
+
+        public event EventHandler<SelectedChangedEventArgs> SelectedChanged;
 
         internal override string State => (IsSelected ? "[on]" : "[off]") + (IsEnabled ? "" : " [disabled]");
 
@@ -84,11 +106,31 @@ namespace Tizen.NUI.Components
         public Extents Padding { get; set; }
     }
 
+    /// <summary>A dialog: its title, then its message, content, action content and actions, each a part of it.</summary>
     public class AlertDialog : View
     {
-        View content, actionContent;
+        View message, content, actionContent, actions;
 
         public string Title { get; set; }
+
+        public string Message
+        {
+            get => (message as TextLabel)?.Text;
+            set => Replace(ref message, new TextLabel { Text = value });
+        }
+
+        /// <summary>The dialog's buttons, in a row of its own.</summary>
+        public IEnumerable<View> Actions
+        {
+            get => actions?.Children;
+            set
+            {
+                var row = new View();
+                foreach (var action in value)
+                    row.Add(action);
+                Replace(ref actions, row);
+            }
+        }
 
         public View Content
         {

@@ -104,6 +104,35 @@ namespace Tizen.NUI
         public T Disabled { get; set; }
     }
 
+    /// <summary>A point as fractions of a view's size, for anchors.</summary>
+    public class Position
+    {
+        public Position(float x, float y, float z)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+        }
+
+        public float X { get; }
+        public float Y { get; }
+        public float Z { get; }
+    }
+
+    public static class ParentOrigin
+    {
+        public static Position Center => new(0.5f, 0.5f, 0.5f);
+    }
+
+    public static class PivotPoint
+    {
+        public static Position Center => new(0.5f, 0.5f, 0.5f);
+    }
+
+    public enum ResizePolicyType { Fixed, FillToParent }
+
+    public enum LineWrapMode { Word, Character, Mixed }
+
     public enum HorizontalAlignment { Begin, Center, End }
 
     public enum VerticalAlignment { Top, Center, Bottom }

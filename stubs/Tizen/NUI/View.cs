@@ -23,6 +23,11 @@ namespace Tizen.NUI.BaseComponents
         public Extents Margin { get; set; }
         public HorizontalAlignmentType CellHorizontalAlignment { get; set; }
         public bool AllowOnlyOwnTouch { get; set; }
+        public ResizePolicyType WidthResizePolicy { get; set; }
+        public ResizePolicyType HeightResizePolicy { get; set; }
+        public bool PositionUsesPivotPoint { get; set; }
+        public Position ParentOrigin { get; set; }
+        public Position PivotPoint { get; set; }
         public bool IsEnabled { get; set; } = true;
 
         /// <summary>A handler that returns true consumes the touch; otherwise it goes on to the parent.</summary>
@@ -95,6 +100,7 @@ namespace Tizen.NUI.BaseComponents
         }
 
         public bool MultiLine { get; set; }
+        public LineWrapMode LineWrapMode { get; set; }
         public HorizontalAlignment HorizontalAlignment { get; set; }
         public VerticalAlignment VerticalAlignment { get; set; }
         public float PixelSize { get; set; }

@@ -28,17 +28,20 @@ namespace Tizen.NUI
         }
     }
 
+    /// <summary>A key event's key: the host loop gives its name as both KeyPressedName and KeyString.</summary>
     public class Key
     {
         public enum StateType { Down, Up }
 
         internal Key(string name, StateType state)
         {
-            KeyPressedName = name;
+            KeyPressedName = KeyString = name;
             State = state;
         }
 
         public string KeyPressedName { get; }
+        public string KeyString { get; }
+        public int KeyCode => 0;
         public StateType State { get; }
     }
 
@@ -55,6 +58,9 @@ namespace Tizen.NUI
         }
 
         public event EventHandler<KeyEventArgs> KeyEvent;
+
+        /// <summary>The program's own window.</summary>
+        public static Window Instance => NUIApplication.GetDefaultWindow();
 
         public string Title { get; }
         public bool IsShown => true;
@@ -81,10 +87,9 @@ namespace Tizen.NUI
 
         public void SetTransparency(bool transparent) => Report(transparent ? "transparent" : "opaque");
 
-        public void Add(View view)
-        {
-            views.Add(view);
-        }
+        public void Add(View view) => views.Add(view);
+
+        public void Remove(View view) => views.Remove(view);
 
         /// <summary>The window's page stack, made on first use.</summary>
         public Navigator GetDefaultNavigator()

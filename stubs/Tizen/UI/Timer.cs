@@ -6,34 +6,16 @@ namespace Tizen.UI
 {
     public class Timer
     {
-        readonly int interval;
-        bool running;
+        readonly LoopTimer timer;
 
-        public Timer(int interval) => this.interval = interval;
+        public Timer(int interval) => timer = new LoopTimer(interval, () => TickHandler?.Invoke() ?? false);
 
         /// <summary>Runs at each tick; the timer goes on while it returns true and is not stopped.</summary>
         public event Func<bool> TickHandler;
 
         /// <summary>Starts the countdown, or starts it again from now.</summary>
-        public void Start()
-        {
-            running = true;
-            MainLoop.Instance.Schedule(this, interval, Tick);
-        }
+        public void Start() => timer.Start();
 
-        public void Stop()
-        {
-            running = false;
-            MainLoop.Instance.Cancel(this);
-        }
-
-        void Tick()
-        {
-            bool again = TickHandler?.Invoke() ?? false;
-            if (again && running)
-                Start();
-            else
-                running = false;
-        }
+        public void Stop() => timer.Stop();
     }
 }
