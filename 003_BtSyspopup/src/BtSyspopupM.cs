@@ -32,8 +32,12 @@ internal class BtSyspopupM
         // If the package has no translation, the key comes back as the text. Every caller then
         // passes the result to string.Format, so any literal brace in a translation makes that
         // Format call throw.
-        IntPtr ptr = dgettext(BtCommonPkg, key);
+        // Without a translation dgettext returns the id it was given, so the id stays allocated
+        // until the result is read.
+        IntPtr id = Marshal.StringToHGlobalAnsi(key);
+        IntPtr ptr = dgettext(BtCommonPkg, id);
         string result = ptr != IntPtr.Zero ? Marshal.PtrToStringAnsi(ptr) : key;
+        Marshal.FreeHGlobal(id);
 
         // dgettext() may return positional format specifiers (%1$s, %2$s, %3$d, etc.)
         // Convert them to .NET {0}, {1}, etc. for string.Format.
@@ -913,6 +917,9 @@ internal class BtSyspopupM
                 GDBusEmitSignalInt(_gdbusConn, "/org/projectx/bt_syspopup_res", "User.Bluetooth.syspopup", "Response", 1);
                 break;
             case BtPopupEventType.PushAuthorizeRequest:
+                // The file offer is answered on the OBEX proxy, as its OK and Cancel are.
+                GDBusProxyCallU(_obexProxy, "ReplyAuthorize", (uint)BtAgentAcceptType.Cancel);
+                break;
             case BtPopupEventType.ExchangeRequest:
             case BtPopupEventType.PhonebookRequest:
             case BtPopupEventType.MessageRequest:
@@ -961,9 +968,9 @@ internal class BtSyspopupM
     private void DrawAuthPopup(string title, string btn1Text, string btn2Text, EventHandler<Tizen.NUI.Components.ClickedEventArgs> callback)
     {
         Log.Info("DrawAuthPopup()");
-        // The trust flag starts set for this popup, and the checkbox then overwrites it with its
-        // own state whenever toggled.
-        _makeTrusted = true;
+        // The trust flag starts clear, as the checkbox does, and follows the checkbox whenever it
+        // is toggled.
+        _makeTrusted = false;
         var dialog = new AlertDialog();
         dialog.Title = StrAllowAppPermission;
 
@@ -1429,8 +1436,10 @@ internal class BtSyspopupM
             case BtPopupEventType.PasskeyConfirmRequest:
                 GDBusProxyCallU(_agentProxy, "ReplyConfirmation", (uint)BtAgentAcceptType.Cancel);
                 break;
-            case BtPopupEventType.AuthorizeRequest:
             case BtPopupEventType.PushAuthorizeRequest:
+                GDBusProxyCallU(_obexProxy, "ReplyAuthorize", (uint)BtAgentAcceptType.Cancel);
+                break;
+            case BtPopupEventType.AuthorizeRequest:
             case BtPopupEventType.ExchangeRequest:
             case BtPopupEventType.PhonebookRequest:
             case BtPopupEventType.MessageRequest:

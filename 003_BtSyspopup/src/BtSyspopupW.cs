@@ -65,8 +65,12 @@ internal class BtSyspopupW
     // Localized string properties
     private static string T(string key)
     {
-        var ptr = NativeMethods.dgettext(BtCommonPkg, key);
+        // Without a translation dgettext returns the id it was given, so the id stays allocated
+        // until the result is read.
+        var id = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(key);
+        var ptr = NativeMethods.dgettext(BtCommonPkg, id);
         string raw = ptr != nint.Zero ? System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptr) ?? key : key;
+        System.Runtime.InteropServices.Marshal.FreeHGlobal(id);
         // Convert C printf-style tokens (%s, %d, %1$s, %2$d) to {N} placeholders matching arguments
         int index = 0;
         // Records whether any positional token was seen. That decides whether bare %s/%d get

@@ -102,6 +102,17 @@ int app_control_get_extra_data(app_control *handle, const char *key, char **valu
 	return 0;
 }
 
+/* A new bundle with the request's extras, which the caller frees with bundle_free. */
+int app_control_export_as_bundle(app_control *handle, bundle **data)
+{
+	if (!handle)
+		return -22;
+	*data = calloc(1, sizeof(bundle));
+	for (bundle_item *item = handle->extras.first; item; item = item->next)
+		bundle_put(*data, item->key, item->type, (const char **)item->values, item->count, 1);
+	return 0;
+}
+
 /* "operation=OP uri=URI mime=TYPE KEY=VALUE..." for the fields that are set. */
 static void describe(app_control *handle, char *out, size_t size)
 {

@@ -64,6 +64,13 @@ int vconf_get_int(const char *key, int *value)
 	return 0;
 }
 
+/* A copy that the caller frees, or NULL for a key that is not there. */
+char *vconf_get_str(const char *key)
+{
+	keynode_t *node = key ? key_find(key) : NULL;
+	return node ? strdup(node->value) : NULL;
+}
+
 int vconf_notify_key_changed(const char *key, vconf_callback_fn callback, void *user_data)
 {
 	if (!key || !callback)

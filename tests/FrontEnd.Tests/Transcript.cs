@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Text.RegularExpressions;
 
 namespace FrontEnd.Tests;
 
@@ -10,9 +11,10 @@ public class Transcript
 {
     readonly List<string> blocks = new() { "" };
 
-    Transcript(string output, string log)
+    Transcript(string output, string log, List<string> bus)
     {
         Log = log;
+        Bus = bus;
         foreach (var line in output.Split('\n'))
         {
             if (line.StartsWith("> "))
@@ -32,27 +34,76 @@ public class Transcript
     /// <summary>How many commands the program read before it ended.</summary>
     public int Commands => blocks.Count - 1;
 
-    public static Transcript Run(string part, string program, string script, params string[] launch)
+    /// <summary>The method calls and signals the program sent on the session bus, one a line, such as
+    /// "call org.projectx.bt /org/bluez/agent org.bluez.Agent1.ReplyPinCode(0, "1234")".</summary>
+    public List<string> Bus { get; }
+
+    public static Transcript Run(string part, string program, string script, params string[] launch) =>
+        Launch(part, program, script, launch, false, null);
+
+    /// <summary>Runs the program on a session bus of its own, with a bus monitor beside it, and with the stand-in data
+    /// files named by <paramref name="data"/> replaced.</summary>
+    public static Transcript RunOnBus(string part, string program, string script, Dictionary<string, string> data, params string[] launch) =>
+        Launch(part, program, script, launch, true, data);
+
+    static Transcript Launch(string part, string program, string script, string[] launch, bool onBus, Dictionary<string, string> data)
     {
-        var info = new ProcessStartInfo("dotnet")
+        string output = Path.Combine(Root, part, "bin", Configuration, "net10.0");
+        string monitor = Path.GetTempFileName();
+        var info = new ProcessStartInfo(onBus ? "dbus-run-session" : "dotnet")
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,
             RedirectStandardError = true,
             WorkingDirectory = Path.Combine(Root, part),
         };
-        info.ArgumentList.Add(Path.Combine(Root, part, "bin", Configuration, "net10.0", program + ".dll"));
+        if (onBus)
+        {
+            // The monitor is up (it has printed its first line) before the program starts.
+            string shell = "dbus-monitor --session > \"$1\" 2>/dev/null & m=$!; until [ -s \"$1\" ]; do sleep 0.05; done; " +
+                "shift; dotnet \"$@\"; s=$?; sleep 0.3; kill $m; exit $s";
+            foreach (var arg in new[] { "--", "sh", "-c", shell, "sh", monitor })
+                info.ArgumentList.Add(arg);
+        }
+        info.ArgumentList.Add(Path.Combine(output, program + ".dll"));
         foreach (var arg in launch)
             info.ArgumentList.Add(arg);
+        if (data != null)
+        {
+            string folder = Directory.CreateTempSubdirectory("stub-data").FullName;
+            foreach (var file in Directory.GetFiles(Path.Combine(output, "stub-data")))
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            foreach (var (file, content) in data)
+                File.WriteAllText(Path.Combine(folder, file), content);
+            info.Environment["TIZEN_STUB_DATA"] = folder;
+        }
         using var process = Process.Start(info)!;
         var error = process.StandardError.ReadToEndAsync();
         process.StandardInput.Write(script.Replace("; ", "\n") + "\n");
         process.StandardInput.Close();
-        string output = process.StandardOutput.ReadToEnd();
+        string printed = process.StandardOutput.ReadToEnd();
         if (!process.WaitForExit(60_000))
-            process.Kill();
+            process.Kill(true);
         Assert.True(process.ExitCode == 0, $"{program} exited with {process.ExitCode}:\n{error.Result}");
-        return new Transcript(output, error.Result);
+        var bus = onBus ? BusMessages(File.ReadAllText(monitor)) : new List<string>();
+        File.Delete(monitor);
+        return new Transcript(printed, error.Result, bus);
+    }
+
+    /// <summary>The calls and signals in a dbus-monitor log, leaving out the bus's own.</summary>
+    static List<string> BusMessages(string log)
+    {
+        var messages = new List<string>();
+        foreach (Match message in Regex.Matches(log,
+            @"^(method call|signal) .*?(?:destination=(\S+) )?serial=\d+ path=([^;]+); interface=([^;]+); member=(\S+)\n((?:   .*\n)*)", RegexOptions.Multiline))
+        {
+            if (message.Groups[4].Value == "org.freedesktop.DBus")
+                continue;
+            var args = Regex.Matches(message.Groups[6].Value, @"^   \S+ (.*)$", RegexOptions.Multiline).Select(a => a.Groups[1].Value);
+            string kind = message.Groups[1].Value == "signal" ? "signal" : "call " + message.Groups[2].Value;
+            messages.Add($"{kind} {message.Groups[3].Value} {message.Groups[4].Value}.{message.Groups[5].Value}({string.Join(", ", args)})");
+        }
+        return messages;
     }
 
     static string Root

@@ -15,10 +15,11 @@ namespace BtSyspopup.Interop
         internal const string APP_CONTROL_OPERATION_SETTING_BT_VISIBILITY = "http://tizen.org/appcontrol/operation/setting/bt_visibility";
         internal const string APP_CONTROL_OPERATION_SETTING_BT_ENABLE = "http://tizen.org/appcontrol/operation/setting/bt_enable";
         internal const int DEVICE_DISPLAY_STATE_NORMAL = 0;
+        internal const int G_DBUS_PROXY_FLAGS_NONE = 0;
         
         // Use libc gettext for proper translation support
         [DllImport("libc.so.6", CharSet = CharSet.Ansi)]
-        internal static extern IntPtr dgettext(string domainname, string msgid);
+        internal static extern IntPtr dgettext(string domainname, IntPtr msgid);
         
         [DllImport("libc.so.6", CharSet = CharSet.Ansi)]
         internal static extern IntPtr bindtextdomain(string domainname, string dirname);

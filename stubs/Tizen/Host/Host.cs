@@ -102,6 +102,10 @@ namespace Tizen.Stubs
                         throw new FormatException($"'{words[1]}' is not a slider");
                     float value = Float(2);
                     return () => Screen.Slide(slid.Window, slid.View, value);
+                case "type":
+                    var field = Target().View as IScreenTextField ?? throw new FormatException($"'{words[1]}' is not a text field");
+                    string typed = string.Join(" ", words.Skip(2));
+                    return () => field.Type(typed);
                 case "appcontrol":
                     var appControl = ParseLaunch(words.Skip(1).ToArray());
                     return () => app.ReceiveAppControl(appControl);

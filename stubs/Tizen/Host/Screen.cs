@@ -41,6 +41,12 @@ namespace Tizen.Stubs
         float? SlideTarget { set; }
     }
 
+    internal interface IScreenTextField
+    {
+        /// <summary>Sets the text as typing it would, raising the field's text-changed event.</summary>
+        void Type(string text);
+    }
+
     internal interface IScreenWindow
     {
         string Title { get; }

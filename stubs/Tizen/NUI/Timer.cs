@@ -5,7 +5,7 @@ using Tizen.Stubs;
 
 namespace Tizen.NUI
 {
-    public class Timer
+    public class Timer : IDisposable
     {
         readonly LoopTimer timer;
 
@@ -15,6 +15,10 @@ namespace Tizen.NUI
         public event EventHandlerWithReturnType<object, TickEventArgs, bool> Tick;
 
         public void Start() => timer.Start();
+
+        public void Stop() => timer.Stop();
+
+        public void Dispose() => timer.Stop();
 
         public class TickEventArgs : EventArgs
         {

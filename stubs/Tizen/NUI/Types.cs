@@ -1,5 +1,7 @@
 // Stand-in for the value types of the platform's older UI toolkit (Tizen.NUI): colours, sizes, alignments and the
 // layouts that views take. There is no layout engine: a layout keeps its settings.
+using System.Collections.Generic;
+
 namespace Tizen.NUI
 {
     public delegate TResult EventHandlerWithReturnType<T, TEventArgs, TResult>(T source, TEventArgs e);
@@ -130,6 +132,29 @@ namespace Tizen.NUI
     }
 
     public enum ResizePolicyType { Fixed, FillToParent }
+
+    public enum NotificationLevel { High, Top }
+
+    /// <summary>Settings by key, such as a text field's hidden-input settings.</summary>
+    public class PropertyMap
+    {
+        internal Dictionary<int, PropertyValue> Values { get; } = new();
+
+        public void Add(int key, PropertyValue value) => Values[key] = value;
+    }
+
+    public class PropertyValue
+    {
+        public PropertyValue(int value) => Value = value;
+
+        internal int Value { get; }
+    }
+
+    /// <summary>The keys of a text field's hidden-input settings; Mode 1 hides every character, 0 none.</summary>
+    public static class HiddenInputProperty
+    {
+        public const int Mode = 0;
+    }
 
     public enum LineWrapMode { Word, Character, Mixed }
 

@@ -109,6 +109,42 @@ namespace Tizen.NUI.BaseComponents
         internal override string Caption => Text;
     }
 
+    /// <summary>A text field: the host loop's `type` command sets its text as typing would, up to MaxLength. Hidden
+    /// input is printed as one * a character; an empty field shows its placeholder.</summary>
+    public class TextField : View, IScreenTextField
+    {
+        string text = "";
+
+        public string Text
+        {
+            get => text;
+            set
+            {
+                text = value ?? "";
+                TextChanged?.Invoke(this, new TextChangedEventArgs());
+            }
+        }
+
+        public string PlaceholderText { get; set; }
+        public int MaxLength { get; set; } = int.MaxValue;
+        public PropertyMap HiddenInputSettings { get; set; }
+
+        public event EventHandler<TextChangedEventArgs> TextChanged;
+
+        bool Hidden => HiddenInputSettings?.Values.GetValueOrDefault(HiddenInputProperty.Mode)?.Value == 1;
+
+        internal override string Caption => text.Length == 0 ? PlaceholderText : Hidden ? new string('*', text.Length) : text;
+
+        void IScreenTextField.Type(string typed) => Text = typed.Length > MaxLength ? typed[..MaxLength] : typed;
+
+        public class TextChangedEventArgs : EventArgs
+        {
+            internal TextChangedEventArgs()
+            {
+            }
+        }
+    }
+
     public class ImageView : View
     {
         public static readonly BindableProperty ResourceUrlProperty = BindableProperty.Create(nameof(ResourceUrl), typeof(string), typeof(ImageView));

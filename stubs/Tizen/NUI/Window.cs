@@ -45,8 +45,24 @@ namespace Tizen.NUI
         public StateType State { get; }
     }
 
+    public class WindowOrientationChangedEventArgs : EventArgs
+    {
+        internal WindowOrientationChangedEventArgs(Window.WindowOrientation orientation) => WindowOrientation = orientation;
+
+        public Window.WindowOrientation WindowOrientation { get; }
+    }
+
     public class Window : IScreenWindow
     {
+        /// <summary>The window's rotation, in degrees.</summary>
+        public enum WindowOrientation
+        {
+            Portrait = 0,
+            Landscape = 90,
+            PortraitInverse = 180,
+            LandscapeInverse = 270,
+        }
+
         readonly List<View> views = new();
         Size2D size = new(Screen.DefaultSize.Width, Screen.DefaultSize.Height);
         Navigator navigator;
@@ -58,6 +74,9 @@ namespace Tizen.NUI
         }
 
         public event EventHandler<KeyEventArgs> KeyEvent;
+
+        /// <summary>Raised by the display when the device turns; it does not turn here.</summary>
+        public event EventHandler<WindowOrientationChangedEventArgs> OrientationChanged;
 
         /// <summary>The program's own window.</summary>
         public static Window Instance => NUIApplication.GetDefaultWindow();
@@ -86,6 +105,17 @@ namespace Tizen.NUI
         public Color BackgroundColor { get; set; }
 
         public void SetTransparency(bool transparent) => Report(transparent ? "transparent" : "opaque");
+
+        /// <summary>How far above other windows a notification window stays.</summary>
+        public bool SetNotificationLevel(NotificationLevel level)
+        {
+            Report($"notification level {level.ToString().ToLowerInvariant()}");
+            return true;
+        }
+
+        public void SetAcceptFocus(bool accept) => Report(accept ? "accepts focus" : "refuses focus");
+
+        public void Show() => Report("shown");
 
         public void Add(View view) => views.Add(view);
 

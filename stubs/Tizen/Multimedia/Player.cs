@@ -1,0 +1,57 @@
+// Stand-in for the platform's media player (Tizen.Multimedia): nothing is heard here, so starting a player prints
+// what it plays and under which sound policy.
+using System;
+using System.Threading.Tasks;
+using Tizen.Stubs;
+
+namespace Tizen.Multimedia
+{
+    public enum AudioStreamType { Notification }
+
+    public class AudioStreamPolicy
+    {
+        public AudioStreamPolicy(AudioStreamType streamType) => StreamType = streamType;
+
+        internal AudioStreamType StreamType { get; }
+    }
+
+    public abstract class MediaSource
+    {
+        internal abstract string Describe();
+    }
+
+    public class MediaUriSource : MediaSource
+    {
+        readonly string uri;
+
+        public MediaUriSource(string uri) => this.uri = uri;
+
+        internal override string Describe() => uri;
+    }
+
+    public class Player : IDisposable
+    {
+        AudioStreamPolicy policy;
+        MediaSource source;
+
+        /// <summary>Raised when the sound has played to its end; a sound does not play here.</summary>
+        public event EventHandler<EventArgs> PlaybackCompleted;
+
+        public void ApplyAudioStreamPolicy(AudioStreamPolicy policy) => this.policy = policy;
+
+        public void SetSource(MediaSource source) => this.source = source;
+
+        public Task PrepareAsync() => source != null ? Task.CompletedTask : throw new InvalidOperationException("no source is set");
+
+        public void Start() =>
+            Host.Report("player", $"playing {source.Describe()} as {policy?.StreamType.ToString().ToLowerInvariant() ?? "media"}");
+
+        public void Unprepare()
+        {
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
