@@ -156,6 +156,7 @@ namespace SettingVoiceControl
         {
             Bundle appBundle = Bundle.Decode(contentInfo);
             window.BackgroundColor = Tizen.NUI.Color.Transparent;
+            window.EnableBorder(new SettingView.SettingVoiceControlBorder());
             mWindow = window;
             mNavigator = window.GetDefaultNavigator();
 

@@ -54,3 +54,16 @@ int bundle_del(bundle *b, const char *key)
 	}
 	return -126;
 }
+
+/* The host's way to read a bundle's string items in order: the item at index, or -1 past the end. */
+int stub_bundle_string_at(bundle *b, int index, char **key, char **value)
+{
+	for (bundle_item *item = b ? b->first : NULL; item; item = item->next) {
+		if (item->type == BUNDLE_STR && index-- == 0) {
+			*key = item->key;
+			*value = item->values[0];
+			return 0;
+		}
+	}
+	return -1;
+}

@@ -39,10 +39,25 @@ namespace Tizen.Applications
         protected virtual void OnPause() { }
         protected virtual void OnTerminate() { }
 
-        internal void Create() => OnCreate();
+        /// <summary>What the application type itself does once the program's OnCreate has run, and before its
+        /// OnTerminate runs.</summary>
+        internal virtual void AfterCreate() { }
+        internal virtual void BeforeTerminate() { }
+
+        internal void Create()
+        {
+            OnCreate();
+            AfterCreate();
+        }
+
         internal void ReceiveAppControl(ReceivedAppControl appControl) => OnAppControlReceived(new AppControlReceivedEventArgs(appControl));
         internal void Resume() => OnResume();
-        internal void Terminate() => OnTerminate();
+
+        internal void Terminate()
+        {
+            BeforeTerminate();
+            OnTerminate();
+        }
     }
 
     public class AppControlReceivedEventArgs : EventArgs

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace Tizen.Applications
 {
@@ -52,6 +53,32 @@ namespace Tizen.Applications
 
         public void Dispose() => SafeBundleHandle.Dispose();
 
+        /// <summary>The bundle's string items as one text: key and value, item after item, in base64.</summary>
+        public string Encode() =>
+            Convert.ToBase64String(Encoding.UTF8.GetBytes(string.Concat(Strings.Select(item => $"{item.Key}\u001f{item.Value}\u001e"))));
+
+        /// <summary>A bundle from Encode's text; no text gives an empty bundle.</summary>
+        public static Bundle Decode(string bundleRaw)
+        {
+            var bundle = new Bundle();
+            foreach (var item in Encoding.UTF8.GetString(Convert.FromBase64String(bundleRaw ?? "")).Split('\u001e', StringSplitOptions.RemoveEmptyEntries))
+            {
+                var pair = item.Split('\u001f', 2);
+                bundle.AddItem(pair[0], pair.Length > 1 ? pair[1] : "");
+            }
+            return bundle;
+        }
+
+        /// <summary>The string items in the order they were added.</summary>
+        internal IEnumerable<KeyValuePair<string, string>> Strings
+        {
+            get
+            {
+                for (int i = 0; Native.stub_bundle_string_at(SafeBundleHandle, i, out IntPtr key, out IntPtr value) == 0; i++)
+                    yield return new(Marshal.PtrToStringUTF8(key), Marshal.PtrToStringUTF8(value));
+            }
+        }
+
         internal static class Native
         {
             const string Library = "libbundle.so.0";
@@ -63,6 +90,7 @@ namespace Tizen.Applications
             [DllImport(Library)] internal static extern int bundle_add_str_array(SafeBundleHandle bundle, string key, string[] values, int count);
             [DllImport(Library)] internal static extern int bundle_get_str(SafeBundleHandle bundle, string key, out IntPtr value);
             [DllImport(Library)] internal static extern int bundle_del(SafeBundleHandle bundle, string key);
+            [DllImport(Library)] internal static extern int stub_bundle_string_at(SafeBundleHandle bundle, int index, out IntPtr key, out IntPtr value);
         }
     }
 }

@@ -2,6 +2,7 @@
 // box turns its selection first), dialogs, pages and the navigator that shows its top page.
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using Tizen.NUI.BaseComponents;
@@ -29,7 +30,11 @@ namespace Tizen.NUI.Components
             Add(Icon);
         }
 
-        public string Text { get; set; }
+        public Button(ButtonStyle style) : this() => IconURL = style.IconUrl;
+
+        public virtual string Text { get; set; }
+
+        public HorizontalAlignment ItemHorizontalAlignment { get; set; }
 
         public string IconURL
         {
@@ -74,11 +79,11 @@ namespace Tizen.NUI.Components
         public bool IsSelected { get; }
     }
 
-    public class CheckBox : Button
+    /// <summary>A button that is selected or not; a click turns its selection, which raises SelectedChanged.</summary>
+    public class SelectButton : Button
     {
         bool selected;
 
-        /// <summary>A change raises SelectedChanged.</summary>
         public bool IsSelected
         {
             get => selected;
@@ -98,8 +103,19 @@ namespace Tizen.NUI.Components
         internal override void OnClick() => IsSelected = !IsSelected;
     }
 
-    public class ButtonStyle
+    public class CheckBox : SelectButton
     {
+    }
+
+    public class Switch : SelectButton
+    {
+    }
+
+    public class ButtonStyle : ViewStyle
+    {
+        /// <summary>The icon a button made with this style shows.</summary>
+        internal string IconUrl { get; init; }
+
         public Selector<Color> BackgroundColor { get; set; }
         public TextLabelStyle Text { get; set; }
         public Vector4 CornerRadius { get; set; }
@@ -116,7 +132,7 @@ namespace Tizen.NUI.Components
         public string Message
         {
             get => (message as TextLabel)?.Text;
-            set => Replace(ref message, new TextLabel { Text = value });
+            set => Replace(ref message, new TextLabel { Text = value }, Children.Count);
         }
 
         /// <summary>The dialog's buttons, in a row of its own.</summary>
@@ -128,37 +144,193 @@ namespace Tizen.NUI.Components
                 var row = new View();
                 foreach (var action in value)
                     row.Add(action);
-                Replace(ref actions, row);
+                Replace(ref actions, row, Children.Count);
             }
         }
 
         public View Content
         {
             get => content;
-            set => Replace(ref content, value);
+            set => Replace(ref content, value, Children.Count);
         }
 
         /// <summary>The dialog's buttons, placed below its content; a view taken from elsewhere moves here.</summary>
         public View ActionContent
         {
             get => actionContent;
-            set => Replace(ref actionContent, value);
+            set => Replace(ref actionContent, value, Children.Count);
         }
 
         internal override string Caption => Title;
-
-        void Replace(ref View part, View value)
-        {
-            if (part != null)
-                Remove(part);
-            part = value;
-            if (value != null)
-                Add(value);
-        }
     }
 
     public class Page : View
     {
+    }
+
+    /// <summary>A page with an app bar above its content.</summary>
+    public class ContentPage : Page
+    {
+        View appBar, content;
+
+        public AppBar AppBar
+        {
+            get => (AppBar)appBar;
+            set => Replace(ref appBar, value, 0);
+        }
+
+        public View Content
+        {
+            get => content;
+            set => Replace(ref content, value, appBar == null ? 0 : 1);
+        }
+    }
+
+    /// <summary>A page's title bar. Unless told otherwise it shows a back button that closes its page.</summary>
+    public class AppBar : View
+    {
+        View navigation;
+        readonly Button back = new(new ButtonStyle { IconUrl = AppBarStyle.BackIcon });
+
+        public AppBar()
+        {
+            back.Clicked += (_, _) => FindNavigator()?.Pop();
+            NavigationContent = back;
+        }
+
+        public string Title { get; set; }
+
+        public bool AutoNavigationContent
+        {
+            get => navigation == back;
+            set => NavigationContent = value ? back : navigation == back ? null : navigation;
+        }
+
+        public View NavigationContent
+        {
+            get => navigation;
+            set => Replace(ref navigation, value, 0);
+        }
+
+        internal override string Caption => Title;
+
+        Navigator FindNavigator()
+        {
+            var view = Parent;
+            while (view != null && view is not Navigator)
+                view = view.Parent;
+            return view as Navigator;
+        }
+    }
+
+    public class AppBarStyle : ViewStyle
+    {
+        internal const string BackIcon = "/usr/share/icons/navigation/back.png";
+
+        public ButtonStyle BackButton { get; set; }
+    }
+
+    /// <summary>A view that scrolls its children; nothing is drawn here, so all of them show.</summary>
+    public class ScrollableBase : View
+    {
+        public enum Direction { Horizontal, Vertical }
+
+        public Direction ScrollingDirection { get; set; }
+        public bool HideScrollbar { get; set; }
+    }
+
+    /// <summary>A list row: its text, and an extra view at its end (a switch, say). A click on it has the row as sender.</summary>
+    public class DefaultLinearItem : Button
+    {
+        View extra;
+
+        public TextLabel Label { get; } = new();
+
+        public override string Text
+        {
+            get => Label.Text;
+            set => Label.Text = value;
+        }
+
+        public string SubText { get; set; }
+        public bool IsSelectable { get; set; }
+
+        public View Extra
+        {
+            get => extra;
+            set => Replace(ref extra, value, Children.Count);
+        }
+
+        internal override IEnumerable<View> Shown => extra == null ? Enumerable.Empty<View>() : new[] { extra };
+    }
+
+    public class ValueChangedEventArgs : EventArgs
+    {
+        internal ValueChangedEventArgs()
+        {
+        }
+    }
+
+    /// <summary>A choice of one value from a list, numbered from 1. Its values show as items; a tap on one picks it.</summary>
+    public class Picker : View
+    {
+        int current;
+        ReadOnlyCollection<string> values = new(new List<string>());
+
+        public int MinValue { get; set; }
+        public int MaxValue { get; set; }
+
+        /// <summary>A change raises ValueChanged.</summary>
+        public int CurrentValue
+        {
+            get => current;
+            set
+            {
+                if (current == value)
+                    return;
+                current = value;
+                ValueChanged?.Invoke(this, new ValueChangedEventArgs());
+            }
+        }
+
+        public ReadOnlyCollection<string> DisplayedValues
+        {
+            get => values;
+            set
+            {
+                values = value;
+                foreach (var item in Children.ToList())
+                    Remove(item);
+                for (int i = 0; i < value.Count; i++)
+                    Add(new PickerItem(this, i + 1, value[i]));
+            }
+        }
+
+        public event EventHandler<ValueChangedEventArgs> ValueChanged;
+
+        internal override string State => $"[value {current}]";
+
+        /// <summary>One of a picker's values.</summary>
+        class PickerItem : TextLabel
+        {
+            readonly Picker picker;
+            readonly int number;
+
+            internal PickerItem(Picker picker, int number, string text)
+            {
+                this.picker = picker;
+                this.number = number;
+                Text = text;
+            }
+
+            internal override string State => picker.CurrentValue == number ? "[on]" : null;
+
+            internal override bool Click()
+            {
+                picker.CurrentValue = number;
+                return true;
+            }
+        }
     }
 
     public class DialogPage : Page
@@ -170,14 +342,7 @@ namespace Tizen.NUI.Components
         public View Content
         {
             get => content;
-            set
-            {
-                if (content != null)
-                    Remove(content);
-                content = value;
-                if (value != null)
-                    Add(value);
-            }
+            set => Replace(ref content, value, Children.Count);
         }
     }
 

@@ -135,6 +135,27 @@ namespace Tizen.NUI
 
     public enum NotificationLevel { High, Top }
 
+    public enum VisualTransformPolicyType { Absolute, Relative }
+
+    /// <summary>The theme's style of each kind of view, by the view type's full name.</summary>
+    public static class ThemeManager
+    {
+        public static BaseComponents.ViewStyle GetStyle(string styleName) => styleName == typeof(Components.AppBar).FullName
+            ? new Components.AppBarStyle { BackButton = new Components.ButtonStyle { IconUrl = Components.AppBarStyle.BackIcon } }
+            : null;
+    }
+
+    /// <summary>A window's border: a frame view the window makes for it when the border is enabled.</summary>
+    public class DefaultBorder
+    {
+        public uint BorderLineThickness { get; set; }
+        public Window.BorderResizePolicyType ResizePolicy { get; set; }
+
+        public virtual void CreateBorderView(BaseComponents.View borderView) { }
+
+        public virtual void OnCreated(BaseComponents.View borderView) { }
+    }
+
     /// <summary>Settings by key, such as a text field's hidden-input settings.</summary>
     public class PropertyMap
     {
@@ -193,5 +214,13 @@ namespace Tizen.NUI
 
         public FlexDirection Direction { get; set; }
         public FlexJustification Justification { get; set; }
+    }
+}
+
+namespace Tizen.NUI.Accessibility
+{
+    /// <summary>The parts import this namespace and use nothing from it; a type must be in it for it to exist.</summary>
+    internal static class AccessibilityNamespace
+    {
     }
 }

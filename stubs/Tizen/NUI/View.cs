@@ -29,6 +29,11 @@ namespace Tizen.NUI.BaseComponents
         public Position ParentOrigin { get; set; }
         public Position PivotPoint { get; set; }
         public bool IsEnabled { get; set; } = true;
+        public float SizeWidth { get; set; }
+        public float SizeHeight { get; set; }
+        public VisualTransformPolicyType CornerRadiusPolicy { get; set; }
+        public Extents Padding { get; set; }
+        public ControlState PropagatableControlStates { get; set; }
 
         /// <summary>A handler that returns true consumes the touch; otherwise it goes on to the parent.</summary>
         public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
@@ -38,10 +43,8 @@ namespace Tizen.NUI.BaseComponents
         /// <summary>Adds a child, taking it from its earlier parent.</summary>
         public void Add(View child)
         {
-            child.Parent?.Remove(child);
-            children.Add(child);
-            child.Parent = this;
-            Inherit(child);
+            View added = null;
+            Replace(ref added, child, children.Count);
         }
 
         /// <summary>Removes a child; a view that is not a child is left alone.</summary>
@@ -49,6 +52,20 @@ namespace Tizen.NUI.BaseComponents
         {
             if (children.Remove(child))
                 child.Parent = null;
+        }
+
+        /// <summary>Puts a part of this view in place of the earlier one, at the given place among its children.</summary>
+        internal void Replace(ref View part, View value, int index)
+        {
+            if (part != null)
+                Remove(part);
+            part = value;
+            if (value == null)
+                return;
+            value.Parent?.Remove(value);
+            children.Insert(Math.Min(index, children.Count), value);
+            value.Parent = this;
+            Inherit(value);
         }
 
         public void Dispose()
@@ -105,6 +122,7 @@ namespace Tizen.NUI.BaseComponents
         public VerticalAlignment VerticalAlignment { get; set; }
         public float PixelSize { get; set; }
         public float PointSize { get; set; }
+        public Color TextColor { get; set; }
 
         internal override string Caption => Text;
     }
@@ -156,6 +174,20 @@ namespace Tizen.NUI.BaseComponents
         }
 
         internal override string Caption => ResourceUrl == null ? null : Path.GetFileName(ResourceUrl);
+    }
+
+    /// <summary>The look of a kind of view, as the theme gives it.</summary>
+    public class ViewStyle
+    {
+    }
+
+    public class ControlState
+    {
+        ControlState()
+        {
+        }
+
+        public static ControlState Disabled { get; } = new();
     }
 
     public class TextLabelStyle

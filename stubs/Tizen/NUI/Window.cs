@@ -54,6 +54,8 @@ namespace Tizen.NUI
 
     public class Window : IScreenWindow
     {
+        public enum BorderResizePolicyType { Fixed, Free }
+
         /// <summary>The window's rotation, in degrees.</summary>
         public enum WindowOrientation
         {
@@ -116,6 +118,16 @@ namespace Tizen.NUI
         public void SetAcceptFocus(bool accept) => Report(accept ? "accepts focus" : "refuses focus");
 
         public void Show() => Report("shown");
+
+        /// <summary>Gives the window a border: the border makes its frame view, and the window system is told.</summary>
+        public bool EnableBorder(DefaultBorder border)
+        {
+            var frame = new View();
+            border.CreateBorderView(frame);
+            border.OnCreated(frame);
+            Report($"border enabled, {border.BorderLineThickness} px line, {border.ResizePolicy.ToString().ToLowerInvariant()} resize");
+            return true;
+        }
 
         public void Add(View view) => views.Add(view);
 
