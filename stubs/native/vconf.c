@@ -84,6 +84,16 @@ int vconf_notify_key_changed(const char *key, vconf_callback_fn callback, void *
 	return 0;
 }
 
+/* A boolean is stored as 1 or 0; a key that is not there is an error (-1), and the value is left as it is. */
+int vconf_get_bool(const char *key, int *value)
+{
+	keynode_t *node = key ? key_find(key) : NULL;
+	if (!node)
+		return -1;
+	*value = atoi(node->value) != 0;
+	return 0;
+}
+
 /* A value the app sets is printed. */
 int vconf_set_bool(const char *key, int value)
 {

@@ -41,6 +41,11 @@ public class Transcript
     public static Transcript Run(string part, string program, string script, params string[] launch) =>
         Launch(part, program, script, launch, false, null);
 
+    /// <summary>Runs a settings gadget under SettingsHost, opened at a menu path, with the stand-in data files named
+    /// by <paramref name="data"/> replaced.</summary>
+    public static Transcript RunGadget(string part, string gadget, string open, string script, Dictionary<string, string> data = null) =>
+        Launch("stubs/SettingCore/SettingsHost", "SettingsHost", script, [Path.Combine(Output(part), gadget + ".dll"), "--open", open], false, data);
+
     /// <summary>Runs the program on a session bus of its own, with a bus monitor beside it, and with the stand-in data
     /// files named by <paramref name="data"/> replaced.</summary>
     public static Transcript RunOnBus(string part, string program, string script, Dictionary<string, string> data, params string[] launch) =>
@@ -48,7 +53,7 @@ public class Transcript
 
     static Transcript Launch(string part, string program, string script, string[] launch, bool onBus, Dictionary<string, string> data)
     {
-        string output = Path.Combine(Root, part, "bin", Configuration, "net10.0");
+        string output = Output(part);
         string monitor = Path.GetTempFileName();
         var info = new ProcessStartInfo(onBus ? "dbus-run-session" : "dotnet")
         {
@@ -105,6 +110,8 @@ public class Transcript
         }
         return messages;
     }
+
+    static string Output(string part) => Path.Combine(Root, part, "bin", Configuration, "net10.0");
 
     static string Root
     {

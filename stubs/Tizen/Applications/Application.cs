@@ -1,6 +1,7 @@
 // Stand-in for the platform's application framework (Tizen.Applications): the application base classes whose
 // lifecycle the host loop (Host/Host.cs) drives.
 using System;
+using System.Threading.Tasks;
 using Tizen.Stubs;
 
 namespace Tizen.Applications
@@ -31,6 +32,14 @@ namespace Tizen.Applications
     /// <summary>The lifecycle the platform drives: create, app controls, resume, terminate.</summary>
     public abstract class CoreApplication : Application
     {
+        /// <summary>Runs the work on the main loop, and completes with its result.</summary>
+        public static Task<T> Post<T>(Func<T> work)
+        {
+            var done = new TaskCompletionSource<T>();
+            MainLoop.Instance.Post(() => done.SetResult(work()));
+            return done.Task;
+        }
+
         public virtual void Run(string[] args) => Host.Run(this, args);
 
         protected virtual void OnCreate() { }

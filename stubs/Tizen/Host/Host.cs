@@ -23,6 +23,9 @@ namespace Tizen.Stubs
             ["window"] = ParseWindow,
         };
 
+        /// <summary>Adds a command of a host program, such as SettingsHost's `back`.</summary>
+        internal static void AddCommand(string word, Func<string[], Action> parse) => services[word] = parse;
+
         /// <summary>Prints a call that leaves the app for the platform, as "[service] what".</summary>
         internal static void Report(string service, string what) => Console.WriteLine($"[{service}] {what}");
 

@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 
 namespace Tizen.Stubs
 {
@@ -12,7 +13,7 @@ namespace Tizen.Stubs
             ? folder
             : Path.Combine(AppContext.BaseDirectory, "stub-data");
 
-        internal static T Load<T>(string file) =>
-            JsonSerializer.Deserialize<T>(File.ReadAllText(Path.Combine(Folder, file)), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+        internal static T Load<T>(string file) => JsonSerializer.Deserialize<T>(File.ReadAllText(Path.Combine(Folder, file)),
+            new JsonSerializerOptions { PropertyNameCaseInsensitive = true, Converters = { new JsonStringEnumConverter() } });
     }
 }

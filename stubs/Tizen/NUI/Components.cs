@@ -107,6 +107,63 @@ namespace Tizen.NUI.Components
     {
     }
 
+    public class RadioButton : SelectButton
+    {
+    }
+
+    /// <summary>Radio buttons of which one at most is selected: selecting one clears the others.</summary>
+    public class RadioButtonGroup
+    {
+        readonly List<RadioButton> buttons = new();
+
+        public void Add(RadioButton button)
+        {
+            buttons.Add(button);
+            button.SelectedChanged += (_, e) =>
+            {
+                if (e.IsSelected)
+                    buttons.Where(other => other != button).ToList().ForEach(other => other.IsSelected = false);
+            };
+        }
+    }
+
+    public class SliderValueChangedEventArgs : EventArgs
+    {
+        internal SliderValueChangedEventArgs(float value) => CurrentValue = value;
+
+        public float CurrentValue { get; }
+    }
+
+    /// <summary>A value between a minimum and a maximum; the host loop's `slide` moves it as a drag would, which
+    /// raises ValueChanged. A value set in code raises nothing.</summary>
+    public class Slider : View, IScreenSlider
+    {
+        float? slideTarget;
+
+        public float MinValue { get; set; }
+        public float MaxValue { get; set; }
+        public float CurrentValue { get; set; }
+
+        public event EventHandler<SliderValueChangedEventArgs> ValueChanged;
+
+        internal override string State => $"[value {Host.Number(CurrentValue)}]" + (IsEnabled ? "" : " [disabled]");
+
+        float? IScreenSlider.SlideTarget
+        {
+            set => slideTarget = value;
+        }
+
+        internal override bool Touch(TouchKind kind)
+        {
+            if (kind == TouchKind.Motion && slideTarget is float target && IsEnabled)
+            {
+                CurrentValue = Math.Clamp(target, MinValue, MaxValue);
+                ValueChanged?.Invoke(this, new SliderValueChangedEventArgs(CurrentValue));
+            }
+            return base.Touch(kind) || IsEnabled;
+        }
+    }
+
     public class Switch : SelectButton
     {
     }

@@ -1,5 +1,6 @@
 // Stand-in for the value types of the platform's older UI toolkit (Tizen.NUI): colours, sizes, alignments and the
 // layouts that views take. There is no layout engine: a layout keeps its settings.
+using System;
 using System.Collections.Generic;
 
 namespace Tizen.NUI
@@ -20,6 +21,13 @@ namespace Tizen.NUI
         public float G { get; }
         public float B { get; }
         public float A { get; }
+
+        /// <summary>A colour written "#RRGGBB".</summary>
+        public Color(string hex) : this(Channel(hex, 1), Channel(hex, 3), Channel(hex, 5), 1)
+        {
+        }
+
+        static float Channel(string hex, int at) => int.Parse(hex.AsSpan(at, 2), System.Globalization.NumberStyles.HexNumber) / 255f;
 
         public static Color Transparent => new(0, 0, 0, 0);
         public static Color White => new(1, 1, 1, 1);
@@ -137,9 +145,20 @@ namespace Tizen.NUI
 
     public enum VisualTransformPolicyType { Absolute, Relative }
 
+    /// <summary>Scaled pixels to pixels; the display here is at scale 1.</summary>
+    public static class GraphicsTypeExtensions
+    {
+        public static float SpToPx(this int sp) => sp;
+
+        public static Extents SpToPx(this Extents sp) => sp;
+    }
+
     /// <summary>The theme's style of each kind of view, by the view type's full name.</summary>
     public static class ThemeManager
     {
+        /// <summary>The device's theme: the light one.</summary>
+        public static string PlatformThemeId => "org.tizen.default-light-theme";
+
         public static BaseComponents.ViewStyle GetStyle(string styleName) => styleName == typeof(Components.AppBar).FullName
             ? new Components.AppBarStyle { BackButton = new Components.ButtonStyle { IconUrl = Components.AppBarStyle.BackIcon } }
             : null;

@@ -1,0 +1,51 @@
+// Stand-in for the platform's Settings app: it loads the gadget assemblies named on its command line, registers the
+// menus of each one's SettingMenuProvider, opens the gadget of the menu path given with --open (or the first menu
+// with a gadget), and runs the host loop, where `back` closes the top page. Other arguments are launch options.
+using System;
+using System.Linq;
+using System.Runtime.Loader;
+using SettingCore;
+using Tizen.NUI;
+using Tizen.Stubs;
+
+namespace SettingsHost
+{
+    class Program : NUIApplication
+    {
+        readonly string[] gadgets;
+        readonly string first;
+
+        Program(string[] gadgets, string first)
+        {
+            this.gadgets = gadgets;
+            this.first = first;
+        }
+
+        protected override void OnCreate()
+        {
+            base.OnCreate();
+            foreach (var path in gadgets)
+            {
+                var assembly = AssemblyLoadContext.Default.LoadFromAssemblyPath(System.IO.Path.GetFullPath(path));
+                foreach (var type in assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(SettingMenuProvider)) && !t.IsAbstract))
+                    Navigation.Register((SettingMenuProvider)Activator.CreateInstance(type));
+            }
+            Host.AddCommand("back", words => words.Length == 0 ? Navigation.Back : throw new FormatException("usage: back"));
+            Navigation.Open(first ?? Navigation.Menus.First(m => m.GadgetType != null).Path);
+        }
+
+        protected override void OnTerminate()
+        {
+            Navigation.CloseAll();
+            base.OnTerminate();
+        }
+
+        static void Main(string[] args)
+        {
+            int open = Array.IndexOf(args, "--open");
+            string first = open >= 0 && open + 1 < args.Length ? args[open + 1] : null;
+            var rest = args.Where((_, i) => open < 0 || i != open && i != open + 1).ToArray();
+            new Program(rest.Where(a => a.EndsWith(".dll")).ToArray(), first).Run(rest.Where(a => !a.EndsWith(".dll")).ToArray());
+        }
+    }
+}
