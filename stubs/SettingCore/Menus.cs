@@ -62,5 +62,7 @@ namespace SettingCore
         const string Tag = "SettingCore";
 
         public static void Verbose(string message) => Tizen.Log.Debug(Tag, message);
+
+        public static void Error(string message) => Tizen.Log.Error(Tag, message);
     }
 }

@@ -11,12 +11,26 @@ namespace SettingCore.Views
     public abstract class ListItem : View
     {
         readonly string caption;
+        readonly TextLabel second = new();
 
         protected ListItem(string primaryText, string secondaryText)
         {
             caption = primaryText;
-            if (!string.IsNullOrEmpty(secondaryText))
-                Add(new TextLabel { Text = secondaryText });
+            SecondaryText = secondaryText;
+        }
+
+        /// <summary>The second line; none shows while it is empty.</summary>
+        public string SecondaryText
+        {
+            get => second.Text;
+            set
+            {
+                second.Text = value;
+                if (string.IsNullOrEmpty(value))
+                    Remove(second);
+                else if (second.Parent != this)
+                    Add(second);
+            }
         }
 
         internal override string Caption => caption;
@@ -62,10 +76,18 @@ namespace SettingCore.Views
         }
     }
 
+    /// <summary>A row with a radio button; a tap on the row selects it.</summary>
     public class RadioButtonListItem : ListItem
     {
         public RadioButtonListItem(string text) : base(text, null) => Add(RadioButton);
 
         public RadioButton RadioButton { get; } = new();
+
+        internal override bool Click()
+        {
+            if (IsEnabled && RadioButton.IsEnabled)
+                RadioButton.IsSelected = true;
+            return true;
+        }
     }
 }

@@ -26,6 +26,12 @@ namespace SettingsHost
             base.OnCreate();
             foreach (var path in gadgets)
             {
+                // A gadget's own assemblies lie beside it.
+                string folder = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(path));
+                AssemblyLoadContext.Default.Resolving += (context, name) =>
+                    System.IO.File.Exists(System.IO.Path.Combine(folder, name.Name + ".dll"))
+                        ? context.LoadFromAssemblyPath(System.IO.Path.Combine(folder, name.Name + ".dll"))
+                        : null;
                 var assembly = AssemblyLoadContext.Default.LoadFromAssemblyPath(System.IO.Path.GetFullPath(path));
                 foreach (var type in assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(SettingMenuProvider)) && !t.IsAbstract))
                     Navigation.Register((SettingMenuProvider)Activator.CreateInstance(type));

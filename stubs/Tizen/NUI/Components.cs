@@ -107,8 +107,10 @@ namespace Tizen.NUI.Components
     {
     }
 
+    /// <summary>A click selects it; only another button of its group clears it.</summary>
     public class RadioButton : SelectButton
     {
+        internal override void OnClick() => IsSelected = true;
     }
 
     /// <summary>Radio buttons of which one at most is selected: selecting one clears the others.</summary>
