@@ -3,7 +3,6 @@ using Tizen.Network.WiFi;
 using Tizen.NUI;
 using System.ComponentModel;
 using WiFiState = SettingWiFi.WiFiUtils.WiFiState;
-using ResourceManager = SettingWiFi.ResourceManagers.ResourceManager;
 
 namespace SettingWiFi
 {

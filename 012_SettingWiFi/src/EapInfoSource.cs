@@ -24,9 +24,9 @@ namespace SettingWiFi
         {
             Logger.Debug("ShowEapInfo");
 
-            Add(new EapInfoText(ResourceManager.TextResourceManager.GetString("IDS_ST_BUTTON_EAP_METHOD"), mEapItem.Eapmethod));
-            Add(new EapInfoText(ResourceManager.TextResourceManager.GetString("IDS_ST_BUTTON_PHASE_AUTHENTICATION"), mEapItem.Phaseauthentication));
-            Add(new EapInfoText(ResourceManager.TextResourceManager.GetString("IDS_ST_BUTTON_USER_CERTIFICATE"), mEapItem.Usercertificate));
+            Add(new EapInfoText(ResourceManager.TextResourceManager.GetString("IDS_ST_BUTTON_EAP_METHOD"), mEapItem.Eapmethod, null));
+            Add(new EapInfoText(ResourceManager.TextResourceManager.GetString("IDS_ST_BUTTON_PHASE_AUTHENTICATION"), mEapItem.Phaseauthentication, null));
+            Add(new EapInfoText(ResourceManager.TextResourceManager.GetString("IDS_ST_BUTTON_USER_CERTIFICATE"), mEapItem.Usercertificate, null));
         }
     }
 

@@ -36,6 +36,7 @@ namespace SettingWiFi
         public override Color ProvideIconColor() => new Color(ThemeManager.PlatformThemeId ==
             "org.tizen.default-light-theme" ? "#FF6200" : "#FF8A00");
         public override string ProvideTitle() => NUIGadgetResourceManager.GetString("IDS_WIFI_BODY_WI_FI");
+        internal string GetString(string id) => NUIGadgetResourceManager.GetString(id);
 
         /// <summary>
         /// Read on every access, so colors and icons follow the platform theme in effect when each
@@ -51,6 +52,8 @@ namespace SettingWiFi
             // Sets the resource root first; CreateLoadingIcon and GetInfoButton later build file
             // paths from TextResources.Resources.GetPath().
             TextResources.Resources.SetPath(GetResourcePath(""));
+            // The strings below and the rows of the first scan are read through it.
+            ResourceManager.TextResourceManager = this;
             mWifi = new WiFi();
             mApSource = new APSource();
             var wifiState = GetWifiState();
@@ -106,16 +109,24 @@ namespace SettingWiFi
         {
             mMenus = new List<MoreMenuItem>();
             var wifiState = GetWifiState();
+            // Made in either state, since UpdateMoreMenuItems inserts them when Wi-Fi is turned on.
+            mHiddenMenuItem = new MoreMenuItem
+            {
+                Text = ResourceManager.TextResourceManager.NUIGadgetResourceManager.GetString("IDS_WIFI_BUTTON_FIND_HIDDEN_NETWORK"),
+                Action = () =>
+                {
+                    OnHiddenNetworkClicked();
+                }
+            };
+            mWifiDirectMenuItem = new MoreMenuItem
+            {
+                Text = ResourceManager.TextResourceManager.NUIGadgetResourceManager.GetString("IDS_WIFI_BODY_WI_FI_DIRECT_ABB"),
+                Action = () =>
+                {
+                }
+            };
             if (wifiState.HasValue && wifiState.Value)
             {
-                mHiddenMenuItem = new MoreMenuItem
-                {
-                    Text = ResourceManager.TextResourceManager.NUIGadgetResourceManager.GetString("IDS_WIFI_BUTTON_FIND_HIDDEN_NETWORK"),
-                    Action = () =>
-                    {
-                        OnHiddenNetworkClicked();
-                    }
-                };
                 mMenus.Add(mHiddenMenuItem);
 
                 mMenus.Add(new MoreMenuItem
@@ -127,13 +138,6 @@ namespace SettingWiFi
                     }
                 });
 
-                mWifiDirectMenuItem = new MoreMenuItem
-                {
-                    Text = ResourceManager.TextResourceManager.NUIGadgetResourceManager.GetString("IDS_WIFI_BODY_WI_FI_DIRECT_ABB"),
-                    Action = () =>
-                    {
-                    }
-                };
                 mMenus.Add(mWifiDirectMenuItem);
             } else
             {

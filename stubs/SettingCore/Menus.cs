@@ -1,7 +1,9 @@
 // Stand-in for the Settings app's library (SettingCore): the menus a gadget assembly provides, the gadget pages
 // the Settings app shows, and its logger.
 using System;
+using System.Collections.Generic;
 using Tizen.NUI;
+using Tizen.NUI.BaseComponents;
 
 namespace SettingCore
 {
@@ -40,6 +42,18 @@ namespace SettingCore
 
         public virtual string ProvideTitle() => null;
 
+        /// <summary>The items of the app bar's more menu, read each time the menu opens; null for no menu.</summary>
+        public virtual IEnumerable<MoreMenuItem> ProvideMoreMenu() => null;
+
+        /// <summary>The views the app bar shows after the title, such as buttons.</summary>
+        public virtual IEnumerable<View> ProvideMoreActions() => null;
+
+        /// <summary>Called when the user changes the order or the visibility of the menus; the menus stay as the gadgets
+        /// give them here, so it is never called.</summary>
+        protected virtual void OnCustomizationUpdate(IEnumerable<MenuCustomizationItem> items)
+        {
+        }
+
         public bool IsLightTheme => ThemeManager.PlatformThemeId == "org.tizen.default-light-theme";
 
         /// <summary>A file in the gadget's res/ folder.</summary>
@@ -57,11 +71,27 @@ namespace SettingCore
         public virtual string ProvideIconPath() => null;
     }
 
+    /// <summary>An item of the app bar's more menu: its text, and what a tap on it does.</summary>
+    public class MoreMenuItem
+    {
+        public string Text { get; set; }
+        public Action Action { get; set; }
+    }
+
+    /// <summary>A menu as the user ordered or hid it.</summary>
+    public class MenuCustomizationItem
+    {
+    }
+
     public static class Logger
     {
         const string Tag = "SettingCore";
 
         public static void Verbose(string message) => Tizen.Log.Debug(Tag, message);
+
+        public static void Debug(string message = "") => Tizen.Log.Debug(Tag, message);
+
+        public static void Info(string message) => Tizen.Log.Info(Tag, message);
 
         public static void Error(string message) => Tizen.Log.Error(Tag, message);
     }

@@ -1,7 +1,8 @@
-// Stand-in for the list rows of the Settings app's library (SettingCore.Views): a row with a switch (a tap on the
-// row turns it), a row of text that clicks, and a row with a radio button.
+// Stand-in for the views of the Settings app's library (SettingCore.Views): a row with a switch (a tap on the row
+// turns it), a row of text that clicks, a row with a radio button, the back button, and the shown dialog.
 using System;
 using System.Collections.Generic;
+using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI.Components;
 
@@ -89,5 +90,47 @@ namespace SettingCore.Views
                 RadioButton.IsSelected = true;
             return true;
         }
+    }
+}
+
+namespace SettingCore.Views
+{
+    /// <summary>An app bar's back button; what it does is the page's to say.</summary>
+    public class BackButton : Button
+    {
+        public BackButton() : base(new ButtonStyle { IconUrl = AppBarStyle.BackIcon })
+        {
+        }
+    }
+
+    /// <summary>A view of the Settings app's own look, told when it is selected.</summary>
+    public class BaseComponent : View
+    {
+        public virtual void OnChangeSelected(bool selected)
+        {
+        }
+    }
+
+    /// <summary>A colour for each state of a view.</summary>
+    public class ThemeColor
+    {
+        public ThemeColor(Color normal, Color selected, Color pressed, Color disabled)
+        {
+            Normal = normal;
+            Selected = selected;
+            Pressed = pressed;
+            Disabled = disabled;
+        }
+
+        public Color Normal { get; }
+        public Color Selected { get; }
+        public Color Pressed { get; }
+        public Color Disabled { get; }
+    }
+
+    public static class RoundedDialogPage
+    {
+        /// <summary>Shows the dialog over the pages; popping the navigator closes it.</summary>
+        public static void ShowDialog(DialogPage page) => NUIApplication.GetDefaultWindow().GetDefaultNavigator().Push(page);
     }
 }

@@ -113,7 +113,7 @@ public class Transcript
 
     static string Output(string part) => Path.Combine(Root, part, "bin", Configuration, "net10.0");
 
-    static string Root
+    internal static string Root
     {
         get
         {

@@ -21,6 +21,7 @@ namespace Tizen.Stubs
             ["audio"] = AudioManager.ParseCommand,
             ["vconf"] = ParseVconf,
             ["window"] = ParseWindow,
+            ["wifi"] = Network.WiFi.WiFiManager.ParseCommand,
         };
 
         /// <summary>Adds a command of a host program, such as SettingsHost's `back`.</summary>
@@ -93,7 +94,10 @@ namespace Tizen.Stubs
                     string name = Arg(1);
                     return () => Screen.Key(name);
                 case "tap":
+                    // Each later name is looked for inside the view the one before it names.
                     var tapped = Target();
+                    foreach (var inner in words.Skip(2))
+                        tapped.View = Screen.FindIn(tapped.View, inner) ?? throw new FormatException($"no shown view in '{words[1]}' is named '{inner}'");
                     return () => Screen.Tap(tapped.Window, tapped.View);
                 case "drag":
                     var dragged = Target();

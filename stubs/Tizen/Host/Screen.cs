@@ -131,13 +131,18 @@ namespace Tizen.Stubs
             {
                 if (window.Title == target)
                     return (window, null);
-                var found = window.ScreenChildren.SelectMany(Descendants)
-                    .FirstOrDefault(v => v.Caption == target || v.GetType().Name == target);
+                var found = window.ScreenChildren.SelectMany(Descendants).FirstOrDefault(v => Names(v, target));
                 if (found != null)
                     return (window, found);
             }
             return null;
         }
+
+        /// <summary>The first shown view inside <paramref name="view"/> that the target names.</summary>
+        internal static IScreenView FindIn(IScreenView view, string target) =>
+            view?.ScreenChildren.SelectMany(Descendants).FirstOrDefault(v => Names(v, target));
+
+        static bool Names(IScreenView view, string target) => view.Caption == target || view.GetType().Name == target;
 
         static IEnumerable<IScreenView> Descendants(IScreenView view) => view.ScreenChildren.SelectMany(Descendants).Prepend(view);
 

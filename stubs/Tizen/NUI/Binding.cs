@@ -137,6 +137,16 @@ namespace Tizen.NUI.Binding
         public static void SetBinding(this BindableObject target, BindableProperty property, string path) => target.AddBinding(property, path);
     }
 
+    /// <summary>Makes the view of a list's item.</summary>
+    public class DataTemplate
+    {
+        readonly Func<object> loadTemplate;
+
+        public DataTemplate(Func<object> loadTemplate) => this.loadTemplate = loadTemplate;
+
+        public object CreateContent() => loadTemplate();
+    }
+
     public class Command : ICommand
     {
         readonly Action execute;

@@ -1,8 +1,11 @@
-// Stand-in for the controls of the platform's older UI toolkit (Tizen.NUI.Components): buttons that click (a check
-// box turns its selection first), dialogs, pages and the navigator that shows its top page.
+// Stand-in for the controls of the platform's older UI toolkit (Tizen.NUI.Components): buttons that click (a
+// selectable one, such as a check box, turns its selection first), dialogs, pages, the navigator that shows its top
+// page, and lists made from a source of items.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Windows.Input;
 using Tizen.NUI.BaseComponents;
@@ -22,6 +25,8 @@ namespace Tizen.NUI.Components
     {
         public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(Button));
 
+        bool selected;
+
         /// <summary>The button's icon, one of its own parts, drawn as the button.</summary>
         public ImageView Icon { get; } = new();
 
@@ -30,9 +35,39 @@ namespace Tizen.NUI.Components
             Add(Icon);
         }
 
-        public Button(ButtonStyle style) : this() => IconURL = style.IconUrl;
+        public Button(ButtonStyle style) : this()
+        {
+            IconURL = style.IconUrl;
+            ApplyStyle(style);
+        }
 
         public virtual string Text { get; set; }
+        public Color TextColor { get; set; }
+        public Color BorderlineColor { get; set; }
+
+        /// <summary>A selectable button turns its selection on each click.</summary>
+        public bool IsSelectable { get; set; }
+
+        public bool IsSelected
+        {
+            get => selected;
+            set
+            {
+                if (selected == value)
+                    return;
+                selected = value;
+                SelectedChanged?.Invoke(this, new SelectedChangedEventArgs(value));
+            }
+        }
+
+        public event EventHandler<SelectedChangedEventArgs> SelectedChanged;
+
+        /// <summary>Takes what a style says of the button's behaviour; its look is not drawn here.</summary>
+        public void ApplyStyle(ViewStyle style)
+        {
+            if (style is ButtonStyle { IsSelectable: bool selectable })
+                IsSelectable = selectable;
+        }
 
         public HorizontalAlignment ItemHorizontalAlignment { get; set; }
 
@@ -51,6 +86,7 @@ namespace Tizen.NUI.Components
         public event EventHandler<ClickedEventArgs> Clicked;
 
         internal override string Caption => Text ?? Icon.Caption;
+        internal override string State => IsSelectable ? (IsSelected ? "[on]" : "[off]") + (IsEnabled ? "" : " [disabled]") : base.State;
         internal override IEnumerable<View> Shown => Enumerable.Empty<View>();
 
         /// <summary>An enabled button consumes its touches.</summary>
@@ -69,6 +105,8 @@ namespace Tizen.NUI.Components
 
         internal virtual void OnClick()
         {
+            if (IsSelectable)
+                IsSelected = !IsSelected;
         }
     }
 
@@ -82,34 +120,20 @@ namespace Tizen.NUI.Components
     /// <summary>A button that is selected or not; a click turns its selection, which raises SelectedChanged.</summary>
     public class SelectButton : Button
     {
-        bool selected;
-
-        public bool IsSelected
-        {
-            get => selected;
-            set
-            {
-                if (selected == value)
-                    return;
-                selected = value;
-                SelectedChanged?.Invoke(this, new SelectedChangedEventArgs(value));
-            }
-        }
-
-        public event EventHandler<SelectedChangedEventArgs> SelectedChanged;
-
-        internal override string State => (IsSelected ? "[on]" : "[off]") + (IsEnabled ? "" : " [disabled]");
-
-        internal override void OnClick() => IsSelected = !IsSelected;
+        public SelectButton() => IsSelectable = true;
     }
 
     public class CheckBox : SelectButton
     {
+        public HorizontalAlignment TextAlignment { get; set; }
     }
 
     /// <summary>A click selects it; only another button of its group clears it.</summary>
     public class RadioButton : SelectButton
     {
+        /// <summary>A copy of the button's style, to change and apply.</summary>
+        public ButtonStyle Style => new() { IsSelectable = true, Icon = new ImageViewStyle() };
+
         internal override void OnClick() => IsSelected = true;
     }
 
@@ -174,6 +198,9 @@ namespace Tizen.NUI.Components
     {
         /// <summary>The icon a button made with this style shows.</summary>
         internal string IconUrl { get; init; }
+
+        public bool? IsSelectable { get; set; }
+        public ImageViewStyle Icon { get; set; }
 
         public Selector<Color> BackgroundColor { get; set; }
         public TextLabelStyle Text { get; set; }
@@ -298,12 +325,26 @@ namespace Tizen.NUI.Components
         public bool HideScrollbar { get; set; }
     }
 
-    /// <summary>A list row: its text, and an extra view at its end (a switch, say). A click on it has the row as sender.</summary>
-    public class DefaultLinearItem : Button
+    /// <summary>An item of a list: a button that holds views of its own, which show.</summary>
+    public class RecyclerViewItem : Button
     {
-        View extra;
+        internal override IEnumerable<View> Shown => Children.Where(child => child != base.Icon);
+    }
+
+    /// <summary>A list row: its icon, its text with its second line below when there is one, and an extra view at its end
+    /// (a switch, say). A click on it has the row as sender.</summary>
+    public class DefaultLinearItem : RecyclerViewItem
+    {
+        View icon, extra;
+
+        public DefaultLinearItem()
+        {
+            Add(Label);
+            Add(SubLabel);
+        }
 
         public TextLabel Label { get; } = new();
+        public TextLabel SubLabel { get; } = new();
 
         public override string Text
         {
@@ -311,8 +352,17 @@ namespace Tizen.NUI.Components
             set => Label.Text = value;
         }
 
-        public string SubText { get; set; }
-        public bool IsSelectable { get; set; }
+        public string SubText
+        {
+            get => SubLabel.Text;
+            set => SubLabel.Text = value;
+        }
+
+        public new View Icon
+        {
+            get => icon;
+            set => Replace(ref icon, value, Children.Count);
+        }
 
         public View Extra
         {
@@ -320,7 +370,186 @@ namespace Tizen.NUI.Components
             set => Replace(ref extra, value, Children.Count);
         }
 
-        internal override IEnumerable<View> Shown => extra == null ? Enumerable.Empty<View>() : new[] { extra };
+        internal override IEnumerable<View> Shown => new[] { icon, string.IsNullOrEmpty(SubText) ? null : SubLabel, extra }.Where(view => view != null);
+    }
+
+    /// <summary>A list's title row, such as a group's header: its text and an icon.</summary>
+    public class DefaultTitleItem : RecyclerViewItem
+    {
+        View icon;
+
+        public DefaultTitleItem() => Add(Label);
+
+        public TextLabel Label { get; } = new();
+
+        public new View Icon
+        {
+            get => icon;
+            set => Replace(ref icon, value, Children.Count);
+        }
+
+        internal override string Caption => Label.Text;
+        internal override IEnumerable<View> Shown => icon == null ? Enumerable.Empty<View>() : new[] { icon };
+    }
+
+    public enum ItemSelectionMode { None, Single }
+
+    public class SelectionChangedEventArgs : EventArgs
+    {
+        internal SelectionChangedEventArgs(IEnumerable<object> previous, IEnumerable<object> current)
+        {
+            PreviousSelection = previous;
+            CurrentSelection = current;
+        }
+
+        public IEnumerable<object> PreviousSelection { get; }
+        public IEnumerable<object> CurrentSelection { get; }
+    }
+
+    /// <summary>How a list places its items; every list here is a column.</summary>
+    public class ItemsLayouter
+    {
+    }
+
+    public class LinearLayouter : ItemsLayouter
+    {
+    }
+
+    /// <summary>A list of the items of its source, each a view made by the item template with the item as its binding
+    /// context; a grouped source lists each group's items under a header made for the group. The list is made again,
+    /// on the main loop, whenever the source or a group changes. Selecting an item (a selectable one, by a click) selects it alone.</summary>
+    public class CollectionView : ScrollableBase
+    {
+        readonly List<INotifyCollectionChanged> watched = new();
+        IEnumerable source;
+        DataTemplate itemTemplate, groupHeaderTemplate;
+        bool grouped, rebuilding;
+        object selected;
+
+        public IEnumerable ItemsSource
+        {
+            get => source;
+            set
+            {
+                source = value;
+                Rebuild();
+            }
+        }
+
+        public DataTemplate ItemTemplate
+        {
+            get => itemTemplate;
+            set
+            {
+                itemTemplate = value;
+                Rebuild();
+            }
+        }
+
+        public DataTemplate GroupHeaderTemplate
+        {
+            get => groupHeaderTemplate;
+            set
+            {
+                groupHeaderTemplate = value;
+                Rebuild();
+            }
+        }
+
+        public bool IsGrouped
+        {
+            get => grouped;
+            set
+            {
+                grouped = value;
+                Rebuild();
+            }
+        }
+
+        public ItemsLayouter ItemsLayouter { get; set; }
+        public ItemSelectionMode SelectionMode { get; set; }
+
+        public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
+
+        /// <summary>Makes the items again after the work under way, as the layout that makes them would.</summary>
+        void Rebuild()
+        {
+            if (rebuilding)
+                return;
+            rebuilding = true;
+            MainLoop.Instance.Post(() =>
+            {
+                rebuilding = false;
+                Build();
+            });
+        }
+
+        void Build()
+        {
+            foreach (var collection in watched)
+                collection.CollectionChanged -= OnCollectionChanged;
+            watched.Clear();
+            RemoveAllChildren();
+            Watch(source);
+            if (source == null || itemTemplate == null)
+                return;
+            foreach (var entry in source)
+            {
+                if (!grouped)
+                {
+                    AddItem(itemTemplate, entry);
+                    continue;
+                }
+                Watch(entry);
+                if (groupHeaderTemplate != null)
+                    Add(Make(groupHeaderTemplate, entry));
+                foreach (var item in (IEnumerable)entry)
+                    AddItem(itemTemplate, item);
+            }
+        }
+
+        void Watch(object collection)
+        {
+            if (collection is INotifyCollectionChanged changing)
+            {
+                changing.CollectionChanged += OnCollectionChanged;
+                watched.Add(changing);
+            }
+        }
+
+        void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => Rebuild();
+
+        static View Make(DataTemplate template, object item)
+        {
+            var view = (View)template.CreateContent();
+            view.BindingContext = item;
+            return view;
+        }
+
+        void AddItem(DataTemplate template, object item)
+        {
+            var view = Make(template, item);
+            Add(view);
+            if (view is not Button button)
+                return;
+            button.IsSelected = Equals(item, selected);
+            button.SelectedChanged += (_, e) =>
+            {
+                if (!e.IsSelected || SelectionMode == ItemSelectionMode.None || Equals(item, selected))
+                    return;
+                var previous = selected;
+                selected = item;
+                foreach (var other in Children.OfType<Button>().Where(other => other != button))
+                    other.IsSelected = false;
+                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(
+                    previous == null ? Array.Empty<object>() : new[] { previous }, new[] { item }));
+            };
+        }
+    }
+
+    public static class NUIWindowExtentions
+    {
+        public static Navigator GetDefaultNavigator(this Window window) => window.GetDefaultNavigator();
     }
 
     public class ValueChangedEventArgs : EventArgs

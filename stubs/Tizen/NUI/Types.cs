@@ -27,24 +27,33 @@ namespace Tizen.NUI
         {
         }
 
+        public Color(Color other) : this(other.R, other.G, other.B, other.A)
+        {
+        }
+
         static float Channel(string hex, int at) => int.Parse(hex.AsSpan(at, 2), System.Globalization.NumberStyles.HexNumber) / 255f;
 
         public static Color Transparent => new(0, 0, 0, 0);
         public static Color White => new(1, 1, 1, 1);
         public static Color Black => new(0, 0, 0, 1);
         public static Color Blue => new(0, 0, 1, 1);
+        public static Color Grey => new(0.5f, 0.5f, 0.5f, 1);
+        public static Color Silver => new(0.75f, 0.75f, 0.75f, 1);
+        public static Color LightGrey => new(0.83f, 0.83f, 0.83f, 1);
     }
 
     public readonly struct Size
     {
-        public Size(float width, float height)
+        public Size(float width, float height, float depth = 0)
         {
             Width = width;
             Height = height;
+            Depth = depth;
         }
 
         public float Width { get; }
         public float Height { get; }
+        public float Depth { get; }
     }
 
     public readonly struct Size2D
@@ -106,12 +115,20 @@ namespace Tizen.NUI
         public ushort Bottom { get; }
     }
 
-    /// <summary>A value for each state of a control.</summary>
+    /// <summary>A value for each state of a control; one value stands for every state.</summary>
     public class Selector<T>
     {
         public T Normal { get; set; }
+        public T Selected { get; set; }
+        public T Focused { get; set; }
         public T Pressed { get; set; }
         public T Disabled { get; set; }
+        public T DisabledSelected { get; set; }
+
+        public static implicit operator Selector<T>(T all) => new()
+        {
+            Normal = all, Selected = all, Focused = all, Pressed = all, Disabled = all, DisabledSelected = all,
+        };
     }
 
     /// <summary>A point as fractions of a view's size, for anchors.</summary>
@@ -150,12 +167,27 @@ namespace Tizen.NUI
     {
         public static float SpToPx(this int sp) => sp;
 
+        public static float SpToPx(this float sp) => sp;
+
+        public static Size SpToPx(this Size sp) => sp;
+
+        public static Size2D SpToPx(this Size2D sp) => sp;
+
         public static Extents SpToPx(this Extents sp) => sp;
     }
 
-    /// <summary>The theme's style of each kind of view, by the view type's full name.</summary>
+    public class ThemeChangedEventArgs : EventArgs
+    {
+        ThemeChangedEventArgs()
+        {
+        }
+    }
+
+    /// <summary>The theme's style of each kind of view, by the view type's full name. The theme never changes here.</summary>
     public static class ThemeManager
     {
+        public static event EventHandler<ThemeChangedEventArgs> ThemeChanged;
+
         /// <summary>The device's theme: the light one.</summary>
         public static string PlatformThemeId => "org.tizen.default-light-theme";
 
@@ -196,6 +228,42 @@ namespace Tizen.NUI
         public const int Mode = 0;
     }
 
+    public enum HiddenInputModeType { HideNone, HideAll, HideCount, ShowCount, ShowLastCharacter }
+
+    /// <summary>The keyboard a text field asks for, as the settings map it gives the field.</summary>
+    public class InputMethod
+    {
+        public enum PanelLayoutType { Normal, IP, Password }
+
+        public PanelLayoutType PanelLayout { get; set; }
+
+        public PropertyMap OutputMap
+        {
+            get
+            {
+                var map = new PropertyMap();
+                map.Add(0, new PropertyValue((int)PanelLayout));
+                return map;
+            }
+        }
+    }
+
+    public enum FittingModeType { ShrinkToFit }
+
+    /// <summary>How an image is drawn; nothing is drawn here, so its map is empty.</summary>
+    public class ImageVisual
+    {
+        public Color MixColor { get; set; }
+        public string URL { get; set; }
+        public FittingModeType FittingMode { get; set; }
+        public PropertyMap OutputVisualMap => new();
+    }
+
+    /// <summary>A class of animations; the parts only import its static members, which they do not use.</summary>
+    public class Animation
+    {
+    }
+
     public enum LineWrapMode { Word, Character, Mixed }
 
     public enum HorizontalAlignment { Begin, Center, End }
@@ -225,6 +293,16 @@ namespace Tizen.NUI
         public Size2D CellPadding { get; set; }
     }
 
+    public class GridLayout : LayoutItem
+    {
+        public enum Orientation { Horizontal, Vertical }
+
+        public Orientation GridOrientation { get; set; }
+        public int Columns { get; set; }
+        public int Rows { get; set; }
+        public float ColumnSpacing { get; set; }
+    }
+
     public class FlexLayout : LayoutItem
     {
         public enum FlexDirection { Column, Row }
@@ -233,6 +311,18 @@ namespace Tizen.NUI
 
         public FlexDirection Direction { get; set; }
         public FlexJustification Justification { get; set; }
+    }
+}
+
+namespace Tizen.NUI.Text
+{
+    /// <summary>How a text field hides what is typed in it.</summary>
+    public class HiddenInput
+    {
+        public HiddenInputModeType Mode { get; set; }
+        public char SubstituteCharacter { get; set; }
+        public int SubstituteCount { get; set; }
+        public int ShowLastCharacterDuration { get; set; }
     }
 }
 

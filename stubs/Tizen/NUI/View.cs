@@ -4,7 +4,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Tizen.NUI.Binding;
+using Tizen.NUI.Text;
 using Tizen.Stubs;
 
 namespace Tizen.NUI.BaseComponents
@@ -13,7 +15,20 @@ namespace Tizen.NUI.BaseComponents
     {
         readonly List<View> children = new();
 
+        /// <summary>A view that is fully transparent does not show.</summary>
+        public static readonly BindableProperty OpacityProperty = BindableProperty.Create(nameof(Opacity), typeof(float), typeof(View), 1f);
+
+        public float Opacity
+        {
+            get => (float)GetValue(OpacityProperty);
+            set => SetValue(OpacityProperty, value);
+        }
+
+        public string Name { get; set; }
         public Size Size { get; set; }
+        public Size2D Size2D { get; set; }
+        public Color BorderlineColor { get; set; }
+        public float BorderlineWidth { get; set; }
         public float PositionY { get; set; }
         public Color BackgroundColor { get; set; }
         public Vector4 CornerRadius { get; set; }
@@ -35,6 +50,9 @@ namespace Tizen.NUI.BaseComponents
         public Extents Padding { get; set; }
         public ControlState PropagatableControlStates { get; set; }
 
+        /// <summary>Raised after a layout; there is no layout engine here, so never.</summary>
+        public event EventHandler Relayout;
+
         /// <summary>A handler that returns true consumes the touch; otherwise it goes on to the parent.</summary>
         public event EventHandlerWithReturnType<object, TouchEventArgs, bool> TouchEvent;
 
@@ -52,6 +70,12 @@ namespace Tizen.NUI.BaseComponents
         {
             if (children.Remove(child))
                 child.Parent = null;
+        }
+
+        public void RemoveAllChildren(bool dispose = false)
+        {
+            foreach (var child in children.ToList())
+                Remove(child);
         }
 
         /// <summary>Puts a part of this view in place of the earlier one, at the given place among its children.</summary>
@@ -80,14 +104,14 @@ namespace Tizen.NUI.BaseComponents
 
         internal override IEnumerable<BindableObject> ContextChildren => children;
 
-        internal IReadOnlyList<View> Children => children;
+        public IReadOnlyList<View> Children => children;
         internal virtual IEnumerable<View> Shown => children;
         internal virtual string Caption => null;
         internal virtual string State => IsEnabled ? null : "[disabled]";
         internal virtual bool Click() => false;
 
         IScreenView IScreenView.ScreenParent => Parent;
-        IEnumerable<IScreenView> IScreenView.ScreenChildren => Shown;
+        IEnumerable<IScreenView> IScreenView.ScreenChildren => Shown.Where(view => view.Opacity > 0);
         string IScreenView.Caption => Caption;
         string IScreenView.State => State;
         bool IScreenView.Click() => Click();
@@ -108,6 +132,12 @@ namespace Tizen.NUI.BaseComponents
 
     public class TextLabel : View
     {
+        public TextLabel()
+        {
+        }
+
+        public TextLabel(string text) => Text = text;
+
         public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(TextLabel), "");
 
         public string Text
@@ -143,13 +173,21 @@ namespace Tizen.NUI.BaseComponents
             }
         }
 
+        HiddenInput hiddenInput;
+
         public string PlaceholderText { get; set; }
         public int MaxLength { get; set; } = int.MaxValue;
         public PropertyMap HiddenInputSettings { get; set; }
+        public PropertyMap InputMethodSettings { get; set; }
 
         public event EventHandler<TextChangedEventArgs> TextChanged;
 
-        bool Hidden => HiddenInputSettings?.Values.GetValueOrDefault(HiddenInputProperty.Mode)?.Value == 1;
+        public void SetHiddenInput(HiddenInput hiddenInput) => this.hiddenInput = hiddenInput;
+
+        public HiddenInput GetHiddenInput() => hiddenInput;
+
+        bool Hidden => HiddenInputSettings?.Values.GetValueOrDefault(HiddenInputProperty.Mode)?.Value == 1 ||
+            hiddenInput != null && hiddenInput.Mode != HiddenInputModeType.HideNone;
 
         internal override string Caption => text.Length == 0 ? PlaceholderText : Hidden ? new string('*', text.Length) : text;
 
@@ -167,6 +205,17 @@ namespace Tizen.NUI.BaseComponents
     {
         public static readonly BindableProperty ResourceUrlProperty = BindableProperty.Create(nameof(ResourceUrl), typeof(string), typeof(ImageView));
 
+        public ImageView()
+        {
+        }
+
+        public ImageView(string url) => ResourceUrl = url;
+
+        public ImageView(ImageViewStyle style) => ResourceUrl = style.ResourceUrl?.Normal;
+
+        /// <summary>The image as a visual's map; nothing is drawn here.</summary>
+        public PropertyMap Image { get; set; }
+
         public string ResourceUrl
         {
             get => (string)GetValue(ResourceUrlProperty);
@@ -179,6 +228,40 @@ namespace Tizen.NUI.BaseComponents
     /// <summary>The look of a kind of view, as the theme gives it.</summary>
     public class ViewStyle
     {
+        public Selector<float?> Opacity { get; set; }
+    }
+
+    public class ImageViewStyle : ViewStyle
+    {
+        public Selector<Color> Color { get; set; }
+        public Selector<string> BackgroundImage { get; set; }
+        public Selector<string> ResourceUrl { get; set; }
+    }
+
+    /// <summary>An animation from a file, such as a spinner; it shows as its file, [playing] once played.</summary>
+    public class LottieAnimationView : ImageView
+    {
+        bool playing;
+
+        public LottieAnimationView(float scale = 1, bool shown = true)
+        {
+        }
+
+        public string URL
+        {
+            get => ResourceUrl;
+            set => ResourceUrl = value;
+        }
+
+        public int LoopCount { get; set; }
+
+        public void SetMinMaxFrame(int minFrame, int maxFrame)
+        {
+        }
+
+        public void Play() => playing = true;
+
+        internal override string State => playing ? "[playing]" : null;
     }
 
     public class ControlState
