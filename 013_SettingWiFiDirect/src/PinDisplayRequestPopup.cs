@@ -18,10 +18,10 @@ internal class PinDisplayRequestPopup : DialogPage
     private Button mAllowButton;
     private Button mCancelButton;
     /// <summary>
-    /// Kept up to date on every tick so Allow can pass on how many seconds are still left. It stays
-    /// at 0 until the first tick.
+    /// Kept up to date on every tick so Allow can pass on how many seconds are still left. It is
+    /// the whole time until the first tick.
     /// </summary>
-    private int mLeftDuration;
+    private int mLeftDuration = MaxDuration;
     private Peer mConnectingPeer = null;
 
     public PinDisplayRequestPopup(Peer connectingPeer)
@@ -118,8 +118,6 @@ internal class PinDisplayRequestPopup : DialogPage
 
         RemovePopup();
 
-        // If Allow is pressed before any tick, mLeftDuration is still 0. The PIN popup then starts
-        // already full and closes on its first tick.
         var wifiDirectPinDisplayPopup = new PinDisplayPopup(mConnectingPeer, mLeftDuration);
         wifiDirectPinDisplayPopup.ShowPopup();
     }

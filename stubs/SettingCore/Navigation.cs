@@ -30,9 +30,10 @@ namespace SettingCore
             var gadget = (MenuGadget)Activator.CreateInstance(type);
             var back = new Button(new ButtonStyle { IconUrl = AppBarStyle.BackIcon });
             back.Clicked += (_, _) => Back();
-            var page = new ContentPage { AppBar = new AppBar { Title = gadget.ProvideTitle(), NavigationContent = back } };
+            var page = new ContentPage { AppBar = new AppBar { NavigationContent = back } };
             open.Push((path, gadget, page));
             page.Content = gadget.Create();
+            page.AppBar.Title = gadget.ProvideTitle();
             foreach (var action in gadget.ProvideMoreActions() ?? Enumerable.Empty<View>())
                 page.AppBar.Add(action);
             if (gadget.ProvideMoreMenu() is { } menu)

@@ -46,6 +46,11 @@ public class Transcript
     public static Transcript RunGadget(string part, string gadget, string open, string script, Dictionary<string, string> data = null) =>
         Launch("stubs/SettingCore/SettingsHost", "SettingsHost", script, [Path.Combine(Output(part), gadget + ".dll"), "--open", open], false, data);
 
+    /// <summary>Runs several settings gadgets, each given by its part and assembly name, under SettingsHost.</summary>
+    public static Transcript RunGadgets(string open, string script, params (string Part, string Gadget)[] gadgets) =>
+        Launch("stubs/SettingCore/SettingsHost", "SettingsHost", script,
+            [.. gadgets.Select(g => Path.Combine(Output(g.Part), g.Gadget + ".dll")), "--open", open], false, null);
+
     /// <summary>Runs the program on a session bus of its own, with a bus monitor beside it, and with the stand-in data
     /// files named by <paramref name="data"/> replaced.</summary>
     public static Transcript RunOnBus(string part, string program, string script, Dictionary<string, string> data, params string[] launch) =>

@@ -1,6 +1,7 @@
 // Stand-in for the platform's Settings app: it loads the gadget assemblies named on its command line, registers the
 // menus of each one's SettingMenuProvider, opens the gadget of the menu path given with --open (or the first menu
-// with a gadget), and runs the host loop, where `back` closes the top page. Other arguments are launch options.
+// with a gadget), and runs the host loop, where `open` opens the gadget of another menu path, as a tap on its menu
+// would, and `back` closes the top page. Other arguments are launch options.
 using System;
 using System.Linq;
 using System.Runtime.Loader;
@@ -37,6 +38,7 @@ namespace SettingsHost
                     Navigation.Register((SettingMenuProvider)Activator.CreateInstance(type));
             }
             Host.AddCommand("back", words => words.Length == 0 ? Navigation.Back : throw new FormatException("usage: back"));
+            Host.AddCommand("open", words => words.Length == 1 ? () => Navigation.Open(words[0]) : throw new FormatException("usage: open MENU.PATH"));
             Navigation.Open(first ?? Navigation.Menus.First(m => m.GadgetType != null).Path);
         }
 

@@ -22,6 +22,7 @@ namespace Tizen.Stubs
             ["vconf"] = ParseVconf,
             ["window"] = ParseWindow,
             ["wifi"] = Network.WiFi.WiFiManager.ParseCommand,
+            ["wifidirect"] = Network.WiFiDirect.WiFiDirectManager.ParseCommand,
         };
 
         /// <summary>Adds a command of a host program, such as SettingsHost's `back`.</summary>

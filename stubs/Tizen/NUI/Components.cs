@@ -190,6 +190,26 @@ namespace Tizen.NUI.Components
         }
     }
 
+    /// <summary>A bar that fills from its minimum to its maximum; its value stays between the two.</summary>
+    public class Progress : View
+    {
+        float current;
+
+        public float MinValue { get; set; }
+        public float MaxValue { get; set; }
+
+        public float CurrentValue
+        {
+            get => current;
+            set => current = Math.Clamp(value, MinValue, MaxValue);
+        }
+
+        public Color TrackColor { get; set; }
+        public Color ProgressColor { get; set; }
+
+        internal override string State => $"[value {Host.Number(CurrentValue)}]";
+    }
+
     public class Switch : SelectButton
     {
     }

@@ -152,6 +152,7 @@ namespace Tizen.NUI.BaseComponents
         public VerticalAlignment VerticalAlignment { get; set; }
         public float PixelSize { get; set; }
         public float PointSize { get; set; }
+        public float LineSpacing { get; set; }
         public Color TextColor { get; set; }
 
         internal override string Caption => Text;
