@@ -33,12 +33,17 @@ namespace SettingWiFi
         internal AddNetwork(WiFi wifi)
         {
             mWifi = wifi;
-            // The defaults are: security none, IP settings "DHCP", proxy none. ConnectToAP
-            // compares security against the literal "None", but the default here is the localized
-            // IDS_ST_BODY_NONE string.
-            mNetworkItem = new AddNetworkItem(ResourceManager.TextResourceManager.NUIGadgetResourceManager.GetString("IDS_ST_BODY_NONE"),
-                "DHCP", 
-                ResourceManager.TextResourceManager.NUIGadgetResourceManager.GetString("IDS_ST_BODY_NONE"));
+            // The defaults are: security none, IP settings "DHCP", proxy none, as the literal option
+            // texts that ConnectToAP and the input pages compare against.
+            mNetworkItem = new AddNetworkItem("None", "DHCP", "None");
+        }
+
+        /// <summary>
+        /// Fills in the network name before CreateComponents, as Find hidden network does.
+        /// </summary>
+        internal void SetNetworkName(string name)
+        {
+            mNetworkItem.NetworkName = name;
         }
 
         internal void CreateComponents(APSource apSource)

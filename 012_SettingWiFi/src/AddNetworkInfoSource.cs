@@ -24,9 +24,9 @@ namespace SettingWiFi
                 mNetworkItem.NetworkName, null));
             this.Add(new AddNetworkInfoText(ResourceManager.TextResourceManager.NUIGadgetResourceManager.GetString("IDS_ST_BUTTON_SECURITY_ABB"),
                 mNetworkItem.SecurityType, null));
-            // The password row appears unless the security type equals the localized "None"
-            // string, and it always shows a fixed mask rather than the stored password.
-            if (mNetworkItem.SecurityType != ResourceManager.TextResourceManager.NUIGadgetResourceManager.GetString("IDS_ST_BODY_NONE"))
+            // The password row appears unless the security type is the option "None", and it
+            // always shows a fixed mask rather than the stored password.
+            if (mNetworkItem.SecurityType != "None")
             {
                 this.Add(new AddNetworkInfoText(ResourceManager.TextResourceManager.NUIGadgetResourceManager.GetString("IDS_WIFI_HEADER_PASSWORD"), "*****", null));
             }

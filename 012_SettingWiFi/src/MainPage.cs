@@ -123,6 +123,7 @@ namespace SettingWiFi
                 Text = ResourceManager.TextResourceManager.NUIGadgetResourceManager.GetString("IDS_WIFI_BODY_WI_FI_DIRECT_ABB"),
                 Action = () =>
                 {
+                    NUIApplication.GetDefaultWindow().GetDefaultNavigator().Push(CreateWiFiDirectPage());
                 }
             };
             if (wifiState.HasValue && wifiState.Value)
@@ -273,8 +274,12 @@ namespace SettingWiFi
 
             mWifi.WiFiStateChangedEventArgs += OnWiFiStateChanged;
 
+            mAddNetwork = new Button { Text = ResourceManager.TextResourceManager.NUIGadgetResourceManager.GetString("IDS_ST_BODY_ADD_NETWORK") };
+            mAddNetwork.Clicked += OnAddNetworkClicked;
+
             view.Add(header);
             view.Add(mScanList);
+            view.Add(mAddNetwork);
 
             return view;
         }
@@ -553,6 +558,8 @@ namespace SettingWiFi
             {
                 mMenus.Insert(0, mHiddenMenuItem);
                 mMenus.Insert(2, mWifiDirectMenuItem);
+                // The Advanced item of a menu built with Wi-Fi off has no action of its own.
+                mMenus[1].Action = OnAdvancedPageClicked;
             }
             else
             {

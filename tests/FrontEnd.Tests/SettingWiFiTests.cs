@@ -128,6 +128,91 @@ public class SettingWiFiJobs
         Assert.Contains(Row("Home", "03", "Secured (WPS available )"), run[7]);
     }
 
+
+    [Fact]
+    public void AddNetworkTakesTheNameSecurityPasswordAndStaticAddressesThenJoinsTheNetwork()
+    {
+        var run = Run("wait 1000; tap \"Add network\"; tap \"Network name\"; type TextField Attic; tap OK; tap Security; " +
+            "tap RadioButton#4; tap OK; tap Password; type TextField attic-key; tap OK; tap \"Show advanced options\"; " +
+            "tap \"IP settings\"; tap RadioButton#1; type 0.0.0.0 192.168.5.9; type 0.0.0.0#1 192.168.5.1; type 0 24; " +
+            "type 0.0.0.0#1 1.1.1.1; tap Done; tap OK; tap Connect; wait 1000");
+        Assert.Contains("AddNetwork\n      AppBar \"Add network\"", run[2]);
+        Assert.Contains("AlertDialog \"Network name\"\n        RecyclerViewItem\n          TextField \"Enter network name\"", run[3]);
+        Assert.Contains("DefaultLinearItem \"Network name\"\n              TextLabel \"Attic\"\n", run[5]);
+        Assert.Contains("DefaultLinearItem \"Security\"\n              TextLabel \"WPA2 PSK\"\n" +
+            "            DefaultLinearItem \"Password\"\n              TextLabel \"*****\"\n", run[8]);
+        Assert.Contains("TextField \"*********\"", run[10]);
+        Assert.Contains("CheckBox \"Show advanced options\" [on]\n          CollectionView\n            DefaultLinearItem \"IP settings\"\n" +
+            "              TextLabel \"DHCP\"\n            DefaultLinearItem \"Proxy\"\n              TextLabel \"None\"\n", run[12]);
+        Assert.Contains("IPSettingsInfoPage\n      AlertDialog \"IP settings\"\n        View\n          TextLabel \"Static\"\n" +
+            "          TextLabel \"IP address\"\n          TextField \"0.0.0.0\"\n", run[14]);
+        Assert.Contains("DefaultLinearItem \"IP settings\"\n              TextLabel \"Static\"", run[20]);
+        Assert.Contains("[wifi] scan for Attic\n", run[21]);
+        Assert.DoesNotContain("AddNetwork", run[21]);
+        Assert.Contains("[wifi] connect Attic\n[wifi] connected to Attic\n[wifi] update Attic: static, ip 192.168.5.9, subnet mask , " +
+            "gateway 192.168.5.1, prefix length 24, dns 1.1.1.1 , proxy \n", run[22]);
+        Assert.Contains("DefaultLinearItem \"Attic\"\n            ImageView \"wifi-ap_icon_00.png\"\n            TextLabel \"Connected\"", run[22]);
+    }
+
+    [Fact]
+    public void FindHiddenNetworkJoinsTheNetworkOfTheNameTyped()
+    {
+        var run = Run("wait 1000; tap more.png; tap \"Find hidden network\"; type TextField Attic; tap OK; tap Security; " +
+            "tap RadioButton#4; tap OK; tap Password; type TextField attic-key; tap OK; tap Connect; wait 1000");
+        Assert.Contains("HiddenConnectPage\n      AlertDialog \"Find hidden network\"\n        TextField \"Enter network name\"\n" +
+            "        View\n          Button \"Cancel\"\n          Button \"OK\"\n", run[3]);
+        Assert.Contains("AppBar \"Add network\"", run[5]);
+        Assert.Contains("DefaultLinearItem \"Network name\"\n              TextLabel \"Attic\"\n", run[5]);
+        Assert.Contains("[wifi] scan for Attic\n", run[12]);
+        Assert.Contains("[wifi] connected to Attic\n[wifi] update Attic: dynamic", run[13]);
+        Assert.Contains("DefaultLinearItem \"Attic\"\n            ImageView \"wifi-ap_icon_00.png\"\n            TextLabel \"Connected\"", run[13]);
+    }
+
+    [Fact]
+    public void AdvancedOpensItsPageOnceWiFiIsTurnedOn()
+    {
+        var run = Run("tap Switch; tap more.png; tap Advanced", new()
+        {
+            ["wifi.json"] = File.ReadAllText(Path.Combine(Transcript.Root, "stubs/data/wifi.json")).Replace("\"active\": true", "\"active\": false"),
+        });
+        Assert.Contains("AdvancedPage\n      AppBar \"Advanced\"\n        Button \"back.png\"\n      View\n        DefaultLinearItem \"Sort by\"\n", run[3]);
+    }
+
+    [Fact]
+    public void AnEapNetworkOpensItsPageWhoseConnectNeedsEightCharacters()
+    {
+        var run = Run("wait 1000; tap Office; tap \"EAP method\"; tap RadioButton#3; tap OK; tap \"Phase 2 authentication\"; " +
+            "tap RadioButton#2; tap OK; tap \"User certificate\"; tap RadioButton#4; tap OK; type TextField alice; " +
+            "type TextField#2 secret7; type TextField#2 secret78; tap eye_icon.png; tap cross_icon.png");
+        Assert.Contains("EapPage\n      AppBar \"Office\"\n", run[2]);
+        Assert.Contains("CollectionView\n            DefaultLinearItem \"EAP method\"\n              TextLabel \"PEAP\"\n" +
+            "            DefaultLinearItem \"Phase 2 authentication\"\n              TextLabel \"None\"\n" +
+            "            DefaultLinearItem \"User certificate\"\n              TextLabel \"None\"\n", run[2]);
+        Assert.Contains("Button \"Ok\" [disabled]", run[2]);
+        Assert.Contains("EapInfoInputPage\n      AlertDialog \"EAP method\"\n        View\n          View\n            TextLabel \"PEAP\"\n" +
+            "            RadioButton [on]\n", run[3]);
+        Assert.Contains("DefaultLinearItem \"EAP method\"\n              TextLabel \"TTLS\"\n" +
+            "            DefaultLinearItem \"Phase 2 authentication\"\n              TextLabel \"MSCHAPV2\"\n" +
+            "            DefaultLinearItem \"User certificate\"\n              TextLabel \"WL3-server\"\n", run[11]);
+        Assert.Contains("TextField \"alice\"", run[12]);
+        Assert.Contains("TextField \"*******\"", run[13]);
+        Assert.Contains("Button \"Ok\" [disabled]", run[13]);
+        Assert.Contains("Button \"Ok\"\n", run[14]);
+        Assert.Contains("TextField \"secret78\"\n              Button \"cross_icon.png\"\n              Button \"eye_icon.png\" [on]\n", run[15]);
+        Assert.Contains("TextField \"Password\"", run[16]);
+        Assert.Contains("Button \"Ok\" [disabled]", run[16]);
+    }
+
+    [Fact]
+    public void WiFiDirectOpensTheWiFiDirectSettings()
+    {
+        var run = Transcript.RunGadgets("WiFi", "tap more.png; tap \"Wi-Fi Direct\"; tap back.png",
+            ("012_SettingWiFi", "SettingWiFi"), ("013_SettingWiFiDirect", "SettingWiFiDirect"));
+        Assert.Contains("[wifi-direct] activated\n[wifi-direct] discovery started\n", run[2]);
+        Assert.Contains("WiFiDirectPage\n      AppBar \"Wi-Fi Direct\"\n        Button \"back.png\"\n        Button \"Stop\"\n" +
+            "      View\n        TextLabel \"Your device My tablet is currently visible to nearby devices.\"\n", run[2]);
+        Assert.Contains("AppBar \"Wi-Fi\"", run[3]);
+    }
 }
 
 /// <summary>012_SettingWiFi: the rules the list and the info page rest on.</summary>
@@ -189,5 +274,40 @@ public class SettingWiFiRules
             "            TextLabel \"Proxy port\"\n            TextField \"8000\"\n", run[2]);
         Assert.Contains("[wifi] update Home: static, ip 10.1.1.9, subnet mask , gateway , prefix length 0, dns  , proxy old.lan:8000\n", run[4]);
         Assert.Contains("proxy new.lan:3128\n", run[8]);
+    }
+
+    [Fact]
+    public void ThePasswordRowShowsForEverySecurityButNone()
+    {
+        var run = SettingWiFiJobs.Run("tap \"Add network\"; tap Security; tap RadioButton#2; tap OK; tap Security; tap RadioButton#1; tap OK");
+        Assert.Contains("TextLabel \"None\"\n          CheckBox", run[1]);
+        Assert.Contains("DefaultLinearItem \"Security\"\n              TextLabel \"WEP\"\n            DefaultLinearItem \"Password\"", run[4]);
+        Assert.Contains("DefaultLinearItem \"Security\"\n              TextLabel \"None\"\n          CheckBox", run[7]);
+    }
+
+    [Fact]
+    public void EachChoiceDialogOpensOnTheValueStored()
+    {
+        var run = SettingWiFiJobs.Run("tap \"Add network\"; tap Security; tap RadioButton#3; tap OK; tap Security; tap OK; " +
+            "tap \"Show advanced options\"; tap \"IP settings\"; tap OK; tap Proxy; tap RadioButton#2; tap OK; tap Proxy");
+        string Selected(string printed) => string.Join(" ", printed.Split('\n').Where(line => line.Contains("RadioButton"))
+            .Select(line => line.EndsWith("[on]") ? "on" : "off"));
+        Assert.Equal("on off off off", Selected(run[2]));
+        Assert.Equal("off off on off", Selected(run[5]));
+        Assert.Equal("off on", Selected(run[8]));
+        Assert.Equal("on off", Selected(run[10]));
+        Assert.Equal("off on", Selected(run[13]));
+    }
+
+    [Fact]
+    public void TheEapDialogsOpenOnTheirDefaultsAndOnTheValueChosen()
+    {
+        var run = SettingWiFiJobs.Run("wait 1000; tap Office; tap \"Phase 2 authentication\"; tap OK; tap \"User certificate\"; tap OK; " +
+            "tap \"EAP method\"; tap RadioButton#5; tap OK; tap \"EAP method\"");
+        Assert.Contains("TextLabel \"None\"\n            RadioButton [on]\n          View\n            TextLabel \"MSCHAPV2\"", run[3]);
+        Assert.Contains("TextLabel \"None\"\n            RadioButton [on]\n          View\n            TextLabel \"Wifiserver\"", run[5]);
+        Assert.Contains("TextLabel \"PEAP\"\n            RadioButton [on]", run[7]);
+        Assert.Contains("TextLabel \"PEAP\"\n            RadioButton [off]", run[10]);
+        Assert.Contains("TextLabel \"AKA\"\n            RadioButton [on]", run[10]);
     }
 }

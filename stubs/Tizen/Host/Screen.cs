@@ -131,7 +131,7 @@ namespace Tizen.Stubs
             {
                 if (window.Title == target)
                     return (window, null);
-                var found = window.ScreenChildren.SelectMany(Descendants).FirstOrDefault(v => Names(v, target));
+                var found = Named(window.ScreenChildren.SelectMany(Descendants), target);
                 if (found != null)
                     return (window, found);
             }
@@ -140,7 +140,19 @@ namespace Tizen.Stubs
 
         /// <summary>The first shown view inside <paramref name="view"/> that the target names.</summary>
         internal static IScreenView FindIn(IScreenView view, string target) =>
-            view?.ScreenChildren.SelectMany(Descendants).FirstOrDefault(v => Names(v, target));
+            view == null ? null : Named(view.ScreenChildren.SelectMany(Descendants), target);
+
+        /// <summary>The first of the views that the target names, or, for "NAME#N" when no view is named so, the Nth
+        /// that NAME names.</summary>
+        static IScreenView Named(IEnumerable<IScreenView> views, string target)
+        {
+            var shown = views.ToList();
+            var found = shown.FirstOrDefault(v => Names(v, target));
+            int hash = target.LastIndexOf('#');
+            if (found == null && hash > 0 && int.TryParse(target[(hash + 1)..], out int n) && n > 0)
+                found = shown.Where(v => Names(v, target[..hash])).Skip(n - 1).FirstOrDefault();
+            return found;
+        }
 
         static bool Names(IScreenView view, string target) => view.Caption == target || view.GetType().Name == target;
 

@@ -39,7 +39,7 @@ namespace Tizen.Network.WiFi
         /// <summary>Turning the radio off drops the connection.</summary>
         public static Task DeactivateAsync() => Turn(false);
 
-        /// <summary>Finds the access points in range that announce their name.</summary>
+        /// <summary>Finds the access points in range that announce their name, and the hidden ones remembered.</summary>
         public static Task ScanAsync()
         {
             Host.Report("wifi", "scan");
@@ -53,7 +53,7 @@ namespace Tizen.Network.WiFi
             return Later(1000, () => specific = inRange.Where(ap => ap.Saved.Essid == essid).ToList());
         }
 
-        public static IEnumerable<WiFiAP> GetFoundAPs() => inRange.Where(ap => !ap.Saved.Hidden).ToList();
+        public static IEnumerable<WiFiAP> GetFoundAPs() => inRange.Where(ap => !ap.Saved.Hidden || ap.Saved.Saved).ToList();
 
         public static IEnumerable<WiFiAP> GetFoundSpecificAPs() => specific;
 
