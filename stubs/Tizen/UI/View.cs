@@ -157,6 +157,10 @@ namespace Tizen.UI
         internal virtual void OnChildAdded(View child)
         {
         }
+
+        internal virtual void OnChildRemoved(View child)
+        {
+        }
     }
 
     /// <summary>A window's layer of top-level views; a view without a size of its own takes the window's.</summary>
@@ -192,15 +196,19 @@ namespace Tizen.UI.Internal
 
         protected override void RemoveItem(int index)
         {
-            this[index].Parent = null;
+            var item = this[index];
+            item.Parent = null;
             base.RemoveItem(index);
+            owner.OnChildRemoved(item);
         }
 
         protected override void ClearItems()
         {
-            foreach (var item in this)
+            var items = this.ToList();
+            foreach (var item in items)
                 item.Parent = null;
             base.ClearItems();
+            items.ForEach(owner.OnChildRemoved);
         }
     }
 }

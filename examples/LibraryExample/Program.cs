@@ -1,0 +1,70 @@
+// Shows what the libraries 006_ISEDefaultNUI, 007_TizenUIComponentsMaterial and 010_SettingAutofill offer, one
+// line a result.
+using System;
+using System.Globalization;
+using ISEDefaultNUI;
+using ISEDefaultNUI.Resource;
+using SettingAutofill;
+using Tizen.UI.Components.Material;
+using AppBar = Tizen.UI.Components.Foundation.AppBar;
+
+static class Program
+{
+    static void Main()
+    {
+        Console.WriteLine("006 keyboard settings: " + Resources.IDS_IME_BODY_KEYBOARD_SETTINGS);
+        Console.WriteLine("006 languages: " + string.Format(Resources.IDS_IME_TPOP_UP_TO_PD_LANGUAGES_SUPPORTED_ABB.Replace("%d", "{0}"), 4));
+        Resources.Culture = CultureInfo.GetCultureInfo("de-DE");
+        Console.WriteLine($"006 {Resources.Culture} (no table of its own): " + Resources.IDS_IME_BUTTON_SEARCH_M_KEYBOARD);
+        Console.WriteLine("006 window request: show " + new VisibleChangedEventArgs(true).Visible + ", show " + new VisibleChangedEventArgs(false).Visible);
+        var position = new WindowAttribute.Position(0, 1520, 0, 640);
+        var colour = new WindowAttribute.BackgroundColor(32, 32, 32, 255);
+        Console.WriteLine($"006 window: at {position.X},{position.Y} (rotated {position.rotationX},{position.rotationY}), " +
+            $"colour {colour.Red},{colour.Green},{colour.Blue},{colour.Alpha}, {WindowAttribute.DisplayMode.Landscape}, {WindowAttribute.WindowType.Popup}");
+
+        var button = new ExampleActionButton("/usr/share/icons/material/add.png");
+        Console.WriteLine($"007 action button: {button.IconResourceUrl}, default look {new ActionButton().Variables == IconButtonVariables.ActionButton}");
+        var appBar = new AppBar { ContentColor = Tizen.UI.Color.FromHex("#FF6200") };
+        appBar.Add(button);
+        var tint = button.IconMultipliedColor.Value;
+        Console.WriteLine($"007 icon colour: {tint.R * 255:0},{tint.G * 255:0},{tint.B * 255:0}");
+        appBar.Remove(button);
+
+        using (var autofill = new AutofillManager())
+        {
+            autofill.ConnectionStatusChanged += (s, e) => Console.WriteLine($"010 connection: {e.Status} ({e.Result})");
+            autofill.Initialize();
+            Console.WriteLine("010 services: " + string.Join(", ", autofill.GetAutofillServices()));
+            Console.WriteLine("010 active: " + autofill.GetAutofillService());
+            autofill.SetAutofillService("org.tizen.autofill-service-notes");
+            Console.WriteLine("010 active: " + autofill.GetAutofillService());
+            try
+            {
+                autofill.SetAutofillService("org.example.not-installed");
+            }
+            catch (ArgumentException e)
+            {
+                Console.WriteLine("010 not installed: " + e.GetType().Name);
+            }
+        }
+        Console.WriteLine("010 disposed");
+    }
+
+    /// <summary>Prints what the app bar tells it.</summary>
+    class ExampleActionButton : ActionButton
+    {
+        public ExampleActionButton(string iconResourceUrl) : base(iconResourceUrl)
+        {
+        }
+
+        public override void OnAttached(AppBar appBar)
+        {
+            Console.WriteLine("007 attached to the app bar");
+        }
+
+        public override void OnDetached(AppBar appBar)
+        {
+            Console.WriteLine("007 detached from the app bar");
+        }
+    }
+}

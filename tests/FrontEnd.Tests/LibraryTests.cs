@@ -1,0 +1,72 @@
+extern alias Autofill;
+
+using Autofill::SettingAutofill;
+using static Autofill::Interop.AutofillManagerCSharp;
+
+namespace FrontEnd.Tests;
+
+/// <summary>The libraries 006, 007 and 010 as examples/LibraryExample uses them; the autofill services start from
+/// stubs/data/autofill.tsv (keys active, notes installed).</summary>
+public class LibraryJobs
+{
+    static readonly Lazy<string> printed = new(() => Transcript.Run("examples/LibraryExample", "LibraryExample", "").All);
+
+    [Fact]
+    public void TheKeyboardStringsComeFromTheTableAndItsTypesCarryTheWindowRequests()
+    {
+        Assert.Contains("006 keyboard settings: Keyboard settings\n006 languages: Up to 4 languages supported.\n", printed.Value);
+        Assert.Contains("006 de-DE (no table of its own): Search\n", printed.Value);
+        Assert.Contains("006 window request: show True, show False\n", printed.Value);
+        Assert.Contains("006 window: at 0,1520 (rotated 0,640), colour 32,32,32,255, Landscape, Popup\n", printed.Value);
+    }
+
+    [Fact]
+    public void AnActionButtonShowsItsIconAndFollowsTheAppBar()
+    {
+        Assert.Contains("007 action button: /usr/share/icons/material/add.png, default look True\n007 attached to the app bar\n" +
+            "007 icon colour: 255,98,0\n007 detached from the app bar\n", printed.Value);
+    }
+
+    [Fact]
+    public void TheAutofillClientConnectsListsReadsAndSetsTheServiceThenReleasesItsHandle()
+    {
+        Assert.Contains("010 connection: Connected (None)\n010 services: org.tizen.autofill-service-keys, org.tizen.autofill-service-notes\n" +
+            "010 active: org.tizen.autofill-service-keys\n[autofill] service set to org.tizen.autofill-service-notes\n" +
+            "010 active: org.tizen.autofill-service-notes\n010 not installed: ArgumentException\n[autofill] manager destroyed\n010 disposed\n",
+            printed.Value);
+    }
+}
+
+/// <summary>010_SettingAutofill: the rules its calls rest on.</summary>
+public class AutofillRules
+{
+    [Fact]
+    public void EachErrorCodeBecomesItsException()
+    {
+        Assert.IsType<ArgumentException>(AutofillManagerError.CreateException(AutofillManagerErrorCode.InvalidParameter));
+        Assert.IsType<UnauthorizedAccessException>(AutofillManagerError.CreateException(AutofillManagerErrorCode.PermissionDenied));
+        Assert.IsType<NotSupportedException>(AutofillManagerError.CreateException(AutofillManagerErrorCode.NotSupported));
+        Assert.IsType<OutOfMemoryException>(AutofillManagerError.CreateException(AutofillManagerErrorCode.OutOfMemory));
+        Assert.IsType<InvalidOperationException>(AutofillManagerError.CreateException(AutofillManagerErrorCode.OperationFailed));
+        Assert.Contains("-5", AutofillManagerError.CreateException((AutofillManagerErrorCode)(-5)).Message);
+    }
+
+    [Fact]
+    public void DisposeReleasesTheSharedHandleOnceAndInitializeReplacesIt()
+    {
+        var first = new AutofillManager();
+        first.Initialize();
+        var handle = AutofillManager._AMHandle;
+        first.Initialize();
+        Assert.True(handle.IsClosed);
+        handle = AutofillManager._AMHandle;
+        var other = new AutofillManager();
+        other.Dispose();
+        Assert.True(handle.IsClosed);
+        Assert.Null(AutofillManager._AMHandle);
+        Assert.False(AutofillManager._isInitialized);
+        other.Dispose();
+        first.Dispose();
+        Assert.ThrowsAny<ArgumentException>(() => first.GetAutofillService());
+    }
+}
