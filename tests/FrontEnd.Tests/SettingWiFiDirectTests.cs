@@ -14,10 +14,6 @@ public class SettingWiFiDirectJobs
             ["wifi-direct.json"] = File.ReadAllText(Path.Combine(Transcript.Root, "stubs/data/wifi-direct.json")).Replace("Pbc", wpsType),
         });
 
-    /// <summary>The names of the list's rows, in order.</summary>
-    internal static string Rows(string printed) => string.Join(" ", printed.Split('\n')
-        .Where(line => line.StartsWith("          DefaultLinearItem")).Select(line => line.Split('"')[1]));
-
     static string Row(string name, string state) =>
         $"DefaultLinearItem \"{name}\"\n            ImageView \"wifi_direct_peer{(state == "Connected" ? "_connected" : "")}.png\"\n            TextLabel \"{state}\"\n";
 
@@ -31,7 +27,7 @@ public class SettingWiFiDirectJobs
         Assert.Contains("TextLabel \"Your device My tablet is currently visible to nearby devices.\"\n        CollectionView\n" +
             "          DefaultTitleItem \"Available devices\"\n            LottieAnimationView \"loadingAnimation.json\" [playing]\n" +
             "          " + Row("TV", "Available"), start);
-        Assert.Equal("TV Printer Laptop", Rows(start));
+        Assert.Equal("TV Printer Laptop", SettingWiFiJobs.Rows(start));
     }
 
     [Fact]
@@ -58,9 +54,9 @@ public class SettingWiFiDirectJobs
     {
         var run = Run("wifidirect found Phone 8a:5c:00:00:00:09 -50; wifidirect found Phone 8a:5c:00:00:00:09 -50; " +
             "wifidirect found Watch 8a:5c:00:00:00:0a -55");
-        Assert.Equal("TV Phone Printer Laptop", Rows(run[1]));
-        Assert.Equal("TV Phone Printer Laptop", Rows(run[2]));
-        Assert.Equal("TV Phone Printer Watch Laptop", Rows(run[3]));
+        Assert.Equal("TV Phone Printer Laptop", SettingWiFiJobs.Rows(run[1]));
+        Assert.Equal("TV Phone Printer Laptop", SettingWiFiJobs.Rows(run[2]));
+        Assert.Equal("TV Phone Printer Watch Laptop", SettingWiFiJobs.Rows(run[3]));
     }
 
     [Fact]
@@ -71,9 +67,9 @@ public class SettingWiFiDirectJobs
         Assert.Contains(Row("Laptop", "Connecting..."), run[1]);
         Assert.Contains("[wifi-direct] connected to Laptop\n", run[2]);
         Assert.Contains("DefaultTitleItem \"Available devices\"\n          " + Row("Laptop", "Connected"), run[2]);
-        Assert.Equal("Laptop TV Printer", Rows(run[2]));
+        Assert.Equal("Laptop TV Printer", SettingWiFiJobs.Rows(run[2]));
         Assert.Contains("[wifi-direct] disconnect Laptop\n[wifi-direct] discovery started\n", run[3]);
-        Assert.Equal("TV Printer Laptop", Rows(run[3]));
+        Assert.Equal("TV Printer Laptop", SettingWiFiJobs.Rows(run[3]));
     }
 
     [Fact]
@@ -101,7 +97,7 @@ public class SettingWiFiDirectJobs
         Assert.Contains("Progress [value 5]", run[4]);
         Assert.Contains("[wifi-direct] connected to TV\n", run[5]);
         Assert.DoesNotContain("PinDisplayPopup", run[6]);
-        Assert.Equal("TV Printer Laptop", Rows(run[6]));
+        Assert.Equal("TV Printer Laptop", SettingWiFiJobs.Rows(run[6]));
     }
 
     [Fact]

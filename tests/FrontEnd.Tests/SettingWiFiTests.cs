@@ -12,6 +12,10 @@ public class SettingWiFiJobs
     internal static string Row(string essid, string icon, string state) =>
         $"DefaultLinearItem \"{essid}\"\n            ImageView \"wifi-ap_icon_{icon}.png\"\n            TextLabel \"{state}\"\n";
 
+    /// <summary>The names of the list's rows, in order.</summary>
+    internal static string Rows(string printed) => string.Join(" ", printed.Split('\n')
+        .Where(line => line.StartsWith("          DefaultLinearItem")).Select(line => line.Split('"')[1]));
+
     internal static string Menu(params string[] items) =>
         "Button \"more.png\"\n          View\n" + string.Concat(items.Select(item => $"            Button \"{item}\"\n"));
 
@@ -246,11 +250,9 @@ public class SettingWiFiRules
     {
         var run = SettingWiFiJobs.Run("wait 1000; tap more.png; tap Advanced; tap \"Sort by\"; tap Alphabetical; tap back.png; tap back.png; " +
             "tap more.png; tap Advanced; tap \"Sort by\"; tap \"Signal strength\"; tap back.png; tap back.png");
-        string Order(string printed) => string.Join(" ", printed.Split('\n').Where(line => line.StartsWith("          DefaultLinearItem"))
-            .Select(line => line.Split('"')[1]));
-        Assert.Equal("Home Cafe Office Lab", Order(run[1]));
-        Assert.Equal("Cafe Home Lab Office", Order(run[7]));
-        Assert.Equal("Home Office Cafe Lab", Order(run[13]));
+        Assert.Equal("Home Cafe Office Lab", SettingWiFiJobs.Rows(run[1]));
+        Assert.Equal("Cafe Home Lab Office", SettingWiFiJobs.Rows(run[7]));
+        Assert.Equal("Home Office Cafe Lab", SettingWiFiJobs.Rows(run[13]));
     }
 
     [Fact]
