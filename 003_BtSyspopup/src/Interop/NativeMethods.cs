@@ -150,10 +150,8 @@ namespace BtSyspopup.Interop
                 
             // Flags 0 and timeout -1 use the proxy's defaults; with no callback the call is
             // fire-and-forget and any reply or error is dropped.
+            // The call takes the new variant's floating reference, so it is not unreffed here.
             g_dbus_proxy_call(proxy, methodName, paramsVariant, 0, -1, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
-            // Unreffing after the call relies on g_dbus_proxy_call taking its own reference to the
-            // parameters.
-            g_variant_unref(paramsVariant);
         }
         
         /// <summary>
@@ -168,7 +166,6 @@ namespace BtSyspopup.Interop
                 return;
                 
             g_dbus_proxy_call(proxy, methodName, paramsVariant, 0, -1, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
-            g_variant_unref(paramsVariant);
         }
         
         // Additional D-Bus APIs for response handling
@@ -211,13 +208,9 @@ namespace BtSyspopup.Interop
                     return;
                     
                 // A null destination broadcasts the signal to every listener on the given path and
-                // interface.
+                // interface. The emit takes the variant's floating reference, so it is not unreffed.
                 bool result = g_dbus_connection_emit_signal(connection, null, objectPath, 
                     interfaceName, signalName, parameters, out IntPtr error);
-                
-                // Unref happens before the error check so the variant is released on both success
-                // and failure.
-                g_variant_unref(parameters);
                 
                 // The GError is freed only when one was set; a false result with no error is not
                 // logged.
@@ -254,9 +247,6 @@ namespace BtSyspopup.Interop
                 // Broadcast with no destination, like GDBusEmitSignalInt.
                 bool result = g_dbus_connection_emit_signal(connection, null, objectPath,
                     interfaceName, signalName, parameters, out IntPtr error);
-                
-                // Released unconditionally once the emit call returns.
-                g_variant_unref(parameters);
                 
                 // Only a failure that also set a GError is logged and that error freed.
                 if (!result && error != IntPtr.Zero)
