@@ -200,6 +200,8 @@ internal class BtSyspopupM
             Log.Err($"bt_deinitialize failed: {ret}");
         if (_gdbusConn != IntPtr.Zero)
         {
+            // A reply sent just before the popup ends is still queued; it goes out before the process does.
+            g_dbus_connection_flush_sync(_gdbusConn, IntPtr.Zero, out _);
             g_object_unref(_gdbusConn);
             _gdbusConn = IntPtr.Zero;
         }

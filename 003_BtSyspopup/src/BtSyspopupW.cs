@@ -161,6 +161,8 @@ internal class BtSyspopupW
         // The connection is released here, and Cleanup then releases the agent proxy.
         if (_gdbusConn != nint.Zero)
         {
+            // A reply sent just before the popup ends is still queued; it goes out before the process does.
+            NativeMethods.g_dbus_connection_flush_sync(_gdbusConn, nint.Zero, out _);
             NativeMethods.g_object_unref(_gdbusConn);
             _gdbusConn = nint.Zero;
         }

@@ -98,6 +98,9 @@ namespace BtSyspopup.Interop
         // GLib/GObject for memory management
         [DllImport("libgobject-2.0.so.0")]
         internal static extern void g_object_unref(IntPtr obj);
+
+        [DllImport("libgio-2.0.so.0")]
+        internal static extern bool g_dbus_connection_flush_sync(IntPtr connection, IntPtr cancellable, out IntPtr error);
         
         [DllImport("libglib-2.0.so.0")]
         internal static extern void g_error_free(IntPtr error);
