@@ -69,9 +69,11 @@ public class Transcript
         };
         if (onBus)
         {
-            // The monitor is up (it has printed its first line) before the program starts.
-            string shell = "dbus-monitor --session > \"$1\" 2>/dev/null & m=$!; until [ -s \"$1\" ]; do sleep 0.05; done; " +
-                "shift; dotnet \"$@\"; s=$?; sleep 0.3; kill $m; exit $s";
+            // The monitor is up (it has printed its first line) before the program starts. Once the program has ended,
+            // a marker signal is sent on the bus: when the monitor has logged it, it has logged all the program sent.
+            string shell = "f=$1; shift; dbus-monitor --session > \"$f\" 2>/dev/null & m=$!; until [ -s \"$f\" ]; do sleep 0.05; done; " +
+                $"dotnet \"$@\"; s=$?; dbus-send --session --type=signal / {Marker}.Done; i=0; " +
+                $"until grep -q 'interface={Marker};' \"$f\" || [ $i -ge 100 ]; do sleep 0.05; i=$((i+1)); done; kill $m; exit $s";
             foreach (var arg in new[] { "--", "sh", "-c", shell, "sh", monitor })
                 info.ArgumentList.Add(arg);
         }
@@ -100,14 +102,17 @@ public class Transcript
         return new Transcript(printed, error.Result, bus);
     }
 
-    /// <summary>The calls and signals in a dbus-monitor log, leaving out the bus's own.</summary>
+    /// <summary>The interface of the signal that marks the end of a program's bus traffic.</summary>
+    const string Marker = "org.frontend.Tests";
+
+    /// <summary>The calls and signals in a dbus-monitor log, leaving out the bus's own and the marker.</summary>
     static List<string> BusMessages(string log)
     {
         var messages = new List<string>();
         foreach (Match message in Regex.Matches(log,
             @"^(method call|signal) .*?(?:destination=(\S+) )?serial=\d+ path=([^;]+); interface=([^;]+); member=(\S+)\n((?:   .*\n)*)", RegexOptions.Multiline))
         {
-            if (message.Groups[4].Value == "org.freedesktop.DBus")
+            if (message.Groups[4].Value is "org.freedesktop.DBus" or Marker)
                 continue;
             var args = Regex.Matches(message.Groups[6].Value, @"^   \S+ (.*)$", RegexOptions.Multiline).Select(a => a.Groups[1].Value);
             string kind = message.Groups[1].Value == "signal" ? "signal" : "call " + message.Groups[2].Value;
