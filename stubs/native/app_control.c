@@ -1,6 +1,8 @@
 /* Stand-in for the platform's app-control library (libcapi-appfw-app-control.so.0, also named
  * libcapi-appfw-application.so.0): a request's operation, application, URI, MIME type, extras and the application
- * that sent it, kept in memory. Launch requests, default applications and replies are printed. */
+ * that sent it, kept in memory. Launch requests, default applications and replies are printed; a launch request
+ * that names an application not installed in stub-data/apps.json, or names none and that no installed application
+ * takes, is refused as the launcher refuses it. */
 #include "app_control.h"
 
 static void set(char **field, const char *value)
@@ -134,6 +136,8 @@ int app_control_send_launch_request(app_control *handle, void *reply_callback, v
 	char fields[4000];
 	if (!handle)
 		return -22;
+	if (!stub_app_found(handle->app_id, handle))
+		return APP_CONTROL_ERROR_APP_NOT_FOUND;
 	describe(handle, fields, sizeof fields);
 	stub_report("launch", "%s %s", handle->app_id ? handle->app_id : "(any application)", fields);
 	return 0;

@@ -1,28 +1,14 @@
 /* Stand-in for the platform's application utility library (libaul.so.0): forwarding a launch request to another
  * application, sending a result back to the caller, and lowering the app group. Each call is printed; a forward
  * reaches only an application installed in stub-data/apps.json. */
-#include "bundle.h"
-
-/* Whether stub-data/apps.json names the application (by its quoted id). */
-static int installed(const char *app_id)
-{
-	FILE *data = stub_data_open("apps.json");
-	char line[4096], quoted[1024];
-	int found = 0;
-	snprintf(quoted, sizeof quoted, "\"%s\"", app_id);
-	while (data && !found && fgets(line, sizeof line, data))
-		found = strstr(line, quoted) != NULL;
-	if (data)
-		fclose(data);
-	return found;
-}
+#include "app_control.h"
 
 int aul_forward_app(const char *app_id, bundle *b)
 {
 	char items[3000];
 	if (!app_id || !b)
 		return -22;
-	if (!installed(app_id))
+	if (!stub_app_found(app_id, NULL))
 		return -1;
 	bundle_describe(b, items, sizeof items);
 	stub_report("aul", "forward to %s:%s", app_id, items);

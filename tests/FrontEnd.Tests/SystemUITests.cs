@@ -1,3 +1,4 @@
+using System.Text.Json.Nodes;
 using AppSelectorGadget.Models;
 using AppSelectorGadget.Services;
 using AppSelectorGadget.ViewModels;
@@ -105,12 +106,14 @@ public class AppSelectorJobs
     public void AlwaysSetsTheDefaultThenLaunchesAndJustOnceForwardsTheRequest()
     {
         var run = Run($"{SystemUIJobs.Selector} --mime image/png; wait 500; tap Gallery; tap Always; wait 100; " +
-            $"{SystemUIJobs.Selector} --mime image/png; wait 500; tap Gallery; tap \"Just Once\"; wait 100");
+            $"{SystemUIJobs.Selector} --uri /media/a.png --mime image/png; wait 500; tap Gallery; tap \"Just Once\"; wait 100");
         Assert.Contains($"[launch] default org.tizen.gallery for operation={SystemUIJobs.View} mime=image/png\n" +
-            "[aul] forward to org.tizen.gallery: __AUL_ORG_APPID__=org.tizen.app-selector __K_RUA_STAT_CALLER__=app-selector __K_RUA_STAT_TAG__=org.tizen.gallery\n", run[4]);
+            $"[aul] forward to org.tizen.gallery: __AUL_ORG_APPID__=org.tizen.app-selector __APP_SVC_OP_TYPE__={SystemUIJobs.View} " +
+            "__APP_SVC_MIME_TYPE__=image/png __K_RUA_STAT_CALLER__=app-selector __K_RUA_STAT_TAG__=org.tizen.gallery\n", run[4]);
         Assert.Contains("Gadget Window: destroyed", run[4] + run[5]);
         Assert.DoesNotContain("[launch] default", run[9]);
-        Assert.Contains("[aul] forward to org.tizen.gallery:", run[9]);
+        Assert.Contains($"[aul] forward to org.tizen.gallery: __AUL_ORG_APPID__=org.tizen.app-selector __APP_SVC_OP_TYPE__={SystemUIJobs.View} " +
+            "__APP_SVC_URI__=/media/a.png __APP_SVC_MIME_TYPE__=image/png ", run[9]);
         Assert.DoesNotContain("[aul] result", run.All);
     }
 
@@ -120,7 +123,8 @@ public class AppSelectorJobs
         foreach (var cancel in new[] { "key XF86Back", "window other-app" })
         {
             var run = Run($"{SystemUIJobs.Selector} --mime image/png; wait 500; {cancel}");
-            Assert.Contains("[aul] result -2 sent: __AUL_ORG_APPID__=org.tizen.app-selector __AUL_SEND_RESULT__=1\n", run[3]);
+            Assert.Contains($"[aul] result -2 sent: __AUL_ORG_APPID__=org.tizen.app-selector __APP_SVC_OP_TYPE__={SystemUIJobs.View} " +
+                "__APP_SVC_MIME_TYPE__=image/png __AUL_SEND_RESULT__=1\n", run[3]);
             Assert.Contains("Gadget Window: destroyed", run[3]);
         }
     }
@@ -164,19 +168,32 @@ public class AppSelectorRules
     }
 
     [Fact]
-    public void ALaunchThatFallsBackToALaunchRequestIsNotReportedAsCancelled()
+    public void ALaunchThatIsRefusedLeavesTheChooserOpenForAnotherApp()
     {
         var run = SystemUIJobs.Run($"{SystemUIJobs.Selector} --mime image/png --extra-list {AppSelectorViewModel.AppListKey}=org.example.notes; " +
-            "wait 500; tap org.example.notes; wait 100");
-        Assert.Contains("[launch] org.example.notes operation=", run[3]);
-        Assert.DoesNotContain("[aul]", run.All);
+            "wait 500; tap org.example.notes; wait 100; tap Gallery");
+        Assert.DoesNotContain("[launch]", run[3] + run[4]);
+        Assert.DoesNotContain("Gadget Window: destroyed", run[3] + run[4]);
+        Assert.Contains("SendLaunchRequest failed for org.example.notes", run.Log);
+        Assert.Contains("[aul] forward to org.tizen.gallery:", run[5]);
+        Assert.DoesNotContain("[aul] result", run.All);
     }
-
 }
 
-/// <summary>015_SystemUI: where a drag leaves the bar.</summary>
+/// <summary>015_SystemUI: where a drag leaves the bar, and a Home launch that is refused.</summary>
 public class SystemUIRules
 {
+    [Fact]
+    public void HomeWithTheHomeScreenNotInstalledLogsTheErrorAndLaunchesNothing()
+    {
+        var apps = JsonNode.Parse(File.ReadAllText(Path.Combine(Transcript.Root, "stubs", "data", "apps.json")));
+        var packages = apps["packages"].AsArray();
+        packages.Remove(packages.Single(package => (string)package["id"] == "org.tizen.homescreen"));
+        var run = Transcript.RunWith(new() { ["apps.json"] = apps.ToJsonString() }, "015_SystemUI", "SystemUI", "tap home.png");
+        Assert.DoesNotContain("[launch]", run[1]);
+        Assert.Contains("E/SystemUI: Home Error : ", run.Log);
+    }
+
     [Fact]
     public void ADragLandsTheBarInTheThirdWhereItsCentreEnds()
     {

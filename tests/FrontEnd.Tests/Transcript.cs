@@ -41,6 +41,10 @@ public class Transcript
     public static Transcript Run(string part, string program, string script, params string[] launch) =>
         Launch(part, program, script, launch, false, null);
 
+    /// <summary>Runs the program with the stand-in data files named by <paramref name="data"/> replaced.</summary>
+    public static Transcript RunWith(Dictionary<string, string> data, string part, string program, string script, params string[] launch) =>
+        Launch(part, program, script, launch, false, data);
+
     /// <summary>Runs a settings gadget under SettingsHost, opened at a menu path, with the stand-in data files named
     /// by <paramref name="data"/> replaced.</summary>
     public static Transcript RunGadget(string part, string gadget, string open, string script, Dictionary<string, string> data = null) =>

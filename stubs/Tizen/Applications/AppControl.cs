@@ -1,11 +1,12 @@
 // Stand-in for the platform's app controls (Tizen.Applications), over the native app-control stand-in
-// (libcapi-appfw-app-control.so.0): the request an app receives, the launch requests it sends and the default
-// application it sets (printed there; the launcher's answer is not stood in for), and the applications that can take
-// a request (from stubs/data/apps.json).
+// (libcapi-appfw-app-control.so.0): the request an app receives, the launch requests it sends (printed there, or
+// refused when no installed application takes them) and the default application it sets, and the applications that
+// can take a request (from stubs/data/apps.json).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
+using Tizen.Applications.Exceptions;
 
 namespace Tizen.Applications
 {
@@ -27,11 +28,15 @@ namespace Tizen.Applications
         public SafeAppControlHandle SafeAppControlHandle => handle ??= ToNative();
         SafeAppControlHandle handle;
 
-        /// <summary>Sends the request to the platform's launcher.</summary>
+        /// <summary>The launcher's answer to a request that no installed application takes.</summary>
+        const int ErrorAppNotFound = -0x01100000 | 0x21;
+
+        /// <summary>Sends the request to the platform's launcher; a request that no installed application takes throws.</summary>
         public static void SendLaunchRequest(AppControl launchRequest)
         {
             using var native = launchRequest.ToNative();
-            Native.app_control_send_launch_request(native, IntPtr.Zero, IntPtr.Zero);
+            if (Native.app_control_send_launch_request(native, IntPtr.Zero, IntPtr.Zero) == ErrorAppNotFound)
+                throw new AppNotFoundException("No application takes the request");
         }
 
         /// <summary>The installed applications with a filter that takes the request.</summary>
@@ -53,13 +58,18 @@ namespace Tizen.Applications
                 (filter.Mime == control.Mime || filter.Mime.EndsWith("/*") && control.Mime.StartsWith(filter.Mime[..^1]))) &&
             (filter.Uri == null || control.Uri != null && control.Uri.StartsWith(filter.Uri + ":"));
 
-        /// <summary>The request as the platform's launcher keeps it: its extras, and the application it was sent to
-        /// under __AUL_ORG_APPID__.</summary>
+        /// <summary>The request as the platform's launcher keeps it: the application it was sent to under
+        /// __AUL_ORG_APPID__, its operation, URI and MIME type under __APP_SVC_OP_TYPE__, __APP_SVC_URI__ and
+        /// __APP_SVC_MIME_TYPE__, and its extras.</summary>
         public Bundle ExportAsBundle()
         {
             var bundle = new Bundle();
-            if (ApplicationId != null)
-                bundle.AddItem("__AUL_ORG_APPID__", ApplicationId);
+            foreach (var (key, value) in new[] { ("__AUL_ORG_APPID__", ApplicationId), ("__APP_SVC_OP_TYPE__", Operation),
+                ("__APP_SVC_URI__", Uri), ("__APP_SVC_MIME_TYPE__", Mime) })
+            {
+                if (value != null)
+                    bundle.AddItem(key, value);
+            }
             foreach (var (key, value) in ExtraData.Items)
             {
                 if (value is string text)
