@@ -28,7 +28,7 @@ static inline int stub_filter_takes(char filter[3][1024], const app_control *req
  * an installed application has the id APP_ID, or, with no id, whether one of its filters takes REQUEST. */
 static inline int stub_app_found(const char *app_id, const app_control *request)
 {
-	FILE *data = stub_data_open("apps.json");
+	FILE *data = stub_data_open("apps.json", "r");
 	char in[16][32] = { "" }, key[32] = "", text[1024], filter[3][1024];
 	const char *fields[] = { "operation", "mime", "uri" };
 	int depth = 0, found = 0, c;

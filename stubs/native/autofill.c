@@ -19,7 +19,7 @@ static int service_count, loaded;
 
 static void load(void)
 {
-	FILE *data = stub_data_open("autofill.tsv");
+	FILE *data = stub_data_open("autofill.tsv", "r");
 	char line[1024];
 	loaded = 1;
 	while (data && fgets(line, sizeof line, data)) {

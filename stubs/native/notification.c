@@ -1,6 +1,8 @@
 /* Stand-in for the platform's notification library (libnotification.so.0): a notification keeps what it is given;
- * posting prints it and keeps it for this run, so that a delete and the detail list answer from what was posted.
- * Status messages are printed. */
+ * posting prints it and keeps its type and title in the device state (notifications.tsv in the stub data folder,
+ * one "type<TAB>title" line a notification, read when first needed and written on each post and delete), so that a
+ * delete and the detail list answer from what is posted, in this run or an earlier one. Status messages are
+ * printed. */
 #include "app_control.h"
 
 typedef struct notification {
@@ -15,6 +17,7 @@ typedef struct notification_list {
 } notification_list;
 
 static notification *posted;
+static int loaded;
 
 static void set(char **field, const char *value)
 {
@@ -119,6 +122,33 @@ int notification_set_launch_option(notification *noti, int option_type, app_cont
 	return 0;
 }
 
+/* Reads the posted notifications from the device state, once, in the order they are kept (newest first). */
+static void load(void)
+{
+	FILE *data = loaded ? NULL : stub_data_open("notifications.tsv", "r");
+	char line[4096];
+	notification **last = &posted;
+	loaded = 1;
+	while (data && fgets(line, sizeof line, data)) {
+		line[strcspn(line, "\r\n")] = '\0';
+		char *title = strchr(line, '\t');
+		*last = notification_create(atoi(line));
+		set(&(*last)->texts[0], title ? title + 1 : NULL);
+		last = &(*last)->next;
+	}
+	if (data)
+		fclose(data);
+}
+
+static void save(void)
+{
+	FILE *data = stub_data_open("notifications.tsv", "w");
+	for (notification *noti = posted; data && noti; noti = noti->next)
+		fprintf(data, "%d\t%s\n", noti->type, noti->texts[0] ? noti->texts[0] : "");
+	if (data)
+		fclose(data);
+}
+
 int notification_post(notification *noti)
 {
 	if (!noti)
@@ -135,15 +165,19 @@ int notification_post(notification *noti)
 		snprintf(line + length, sizeof line - length, " image %s display 0x%02x launch %s", noti->image ? noti->image : "(none)",
 			noti->display, noti->launch ? noti->launch : "(none)");
 	stub_report("notification", "%s", line);
+	load();
 	notification *copy = notification_create(noti->type);
+	set(&copy->texts[0], noti->texts[0]);
 	copy->next = posted;
 	posted = copy;
+	save();
 	return 0;
 }
 
 int notification_delete_all(int type)
 {
 	int count = 0;
+	load();
 	for (notification **noti = &posted; *noti;) {
 		if ((*noti)->type == type) {
 			notification *gone = *noti;
@@ -154,14 +188,16 @@ int notification_delete_all(int type)
 			noti = &(*noti)->next;
 		}
 	}
+	save();
 	stub_report("notification", "deleted all of type %d (%d)", type, count);
 	return 0;
 }
 
-/* The notifications posted in this run, of one type or of any (-1); an empty answer is a NULL list. */
+/* The notifications posted, of one type or of any (-1); an empty answer is a NULL list. */
 int notification_get_detail_list(const char *app_id, int group_id, int priv_id, int type, notification_list **list)
 {
 	*list = NULL;
+	load();
 	for (notification *noti = posted; noti; noti = noti->next) {
 		if (type != -1 && noti->type != type)
 			continue;

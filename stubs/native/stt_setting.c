@@ -18,7 +18,7 @@ static void *engine_user_data, *config_user_data;
  * "setting<TAB>engine|language|auto-language|silence<TAB>value" lines. */
 static void load(void)
 {
-	FILE *data = stub_data_open("stt.tsv");
+	FILE *data = stub_data_open("stt.tsv", "r");
 	char line[1024];
 	loaded = 1;
 	while (data && fgets(line, sizeof line, data)) {

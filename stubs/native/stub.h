@@ -27,8 +27,9 @@ static inline void stub_report(const char *service, const char *format, ...)
 		return;
 }
 
-/* Opens a data file of the stand-in: from TIZEN_STUB_DATA, else from stub-data/ beside this library. */
-static inline FILE *stub_data_open(const char *file)
+/* Opens a data file of the stand-in, to read ("r") or to write anew ("w"): in TIZEN_STUB_DATA, else in stub-data/
+ * beside this library. */
+static inline FILE *stub_data_open(const char *file, const char *mode)
 {
 	char path[4096];
 	const char *folder = getenv("TIZEN_STUB_DATA");
@@ -42,13 +43,13 @@ static inline FILE *stub_data_open(const char *file)
 		int length = slash ? (int)(slash - info.dli_fname) : 1;
 		snprintf(path, sizeof path, "%.*s/stub-data/%s", length, slash ? info.dli_fname : ".", file);
 	}
-	return fopen(path, "r");
+	return fopen(path, mode);
 }
 
 /* Looks up a key in a data file of "key<TAB>value" lines; returns a copy of the value, or NULL. */
 static inline char *stub_data_lookup(const char *file, const char *key)
 {
-	FILE *data = stub_data_open(file);
+	FILE *data = stub_data_open(file, "r");
 	char line[4096];
 	char *found = NULL;
 	size_t key_length = strlen(key);

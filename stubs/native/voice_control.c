@@ -20,7 +20,7 @@ static void *enabled_user_data, *engine_user_data;
  * "wake-up" settings as "setting<TAB>key<TAB>value" lines. */
 static void load(void)
 {
-	FILE *data = stub_data_open("voice-control.tsv");
+	FILE *data = stub_data_open("voice-control.tsv", "r");
 	char line[1024];
 	loaded = 1;
 	while (data && fgets(line, sizeof line, data)) {

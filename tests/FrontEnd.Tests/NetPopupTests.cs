@@ -102,6 +102,26 @@ public class NetPopupJobs
         Assert.Contains("[notification] deleted all of type 0 (0)\n", Popup("", "del_ip_conflict_noti").Start);
     }
 
+    /// <summary>A request of a popup type on the device state in a folder that runs share.</summary>
+    static Transcript PopupIn(string folder, string type) =>
+        Transcript.RunIn(folder, "008_NetPopup", "NetPopup", "", "--caller", "org.tizen.wifi", "--extra", "_SYSPOPUP_TYPE_=" + type);
+
+    [Fact]
+    public void AFoundNetworksNotificationStaysPostedUntilALaterRunDeletesIt()
+    {
+        string folder = Transcript.DataFolder("008_NetPopup");
+        Assert.Contains("[notification] posted type 1 ", PopupIn(folder, "add_found_ap_noti").Start);
+        Assert.Contains("[notification] deleted all of type 1 (1)\n", PopupIn(folder, "del_found_ap_noti").Start);
+    }
+
+    [Fact]
+    public void ASecondFoundNetworksRequestPostsNothingWhileOneIsPosted()
+    {
+        string folder = Transcript.DataFolder("008_NetPopup");
+        PopupIn(folder, "add_found_ap_noti");
+        Assert.DoesNotContain("[notification]", PopupIn(folder, "add_found_ap_noti").All);
+    }
+
     [Fact]
     public void TheTetheringDialogRepliesWhetherToTurnTetheringOff()
     {

@@ -189,7 +189,8 @@ public class SystemUIRules
         var apps = JsonNode.Parse(File.ReadAllText(Path.Combine(Transcript.Root, "stubs", "data", "apps.json")));
         var packages = apps["packages"].AsArray();
         packages.Remove(packages.Single(package => (string)package["id"] == "org.tizen.homescreen"));
-        var run = Transcript.RunWith(new() { ["apps.json"] = apps.ToJsonString() }, "015_SystemUI", "SystemUI", "tap home.png");
+        var run = Transcript.RunIn(Transcript.DataFolder("015_SystemUI", new() { ["apps.json"] = apps.ToJsonString() }),
+            "015_SystemUI", "SystemUI", "tap home.png");
         Assert.DoesNotContain("[launch]", run[1]);
         Assert.Contains("E/SystemUI: Home Error : ", run.Log);
     }

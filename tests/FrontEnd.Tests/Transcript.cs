@@ -39,28 +39,47 @@ public class Transcript
     public List<string> Bus { get; }
 
     public static Transcript Run(string part, string program, string script, params string[] launch) =>
-        Launch(part, program, script, launch, false, null);
+        Launch(part, program, script, launch, false, DataFolder(part));
 
-    /// <summary>Runs the program with the stand-in data files named by <paramref name="data"/> replaced.</summary>
-    public static Transcript RunWith(Dictionary<string, string> data, string part, string program, string script, params string[] launch) =>
-        Launch(part, program, script, launch, false, data);
+    /// <summary>Runs the program on the device state in <paramref name="folder"/> (see DataFolder), which runs may
+    /// share: what one changes, the next finds.</summary>
+    public static Transcript RunIn(string folder, string part, string program, string script, params string[] launch) =>
+        Launch(part, program, script, launch, false, folder);
 
     /// <summary>Runs a settings gadget under SettingsHost, opened at a menu path, with the stand-in data files named
     /// by <paramref name="data"/> replaced.</summary>
     public static Transcript RunGadget(string part, string gadget, string open, string script, Dictionary<string, string> data = null) =>
-        Launch("stubs/SettingCore/SettingsHost", "SettingsHost", script, [Path.Combine(Output(part), gadget + ".dll"), "--open", open], false, data);
+        Launch(Host, "SettingsHost", script, [Path.Combine(Output(part), gadget + ".dll"), "--open", open], false, DataFolder(Host, data));
 
     /// <summary>Runs several settings gadgets, each given by its part and assembly name, under SettingsHost.</summary>
     public static Transcript RunGadgets(string open, string script, params (string Part, string Gadget)[] gadgets) =>
-        Launch("stubs/SettingCore/SettingsHost", "SettingsHost", script,
-            [.. gadgets.Select(g => Path.Combine(Output(g.Part), g.Gadget + ".dll")), "--open", open], false, null);
+        Launch(Host, "SettingsHost", script,
+            [.. gadgets.Select(g => Path.Combine(Output(g.Part), g.Gadget + ".dll")), "--open", open], false, DataFolder(Host));
 
     /// <summary>Runs the program on a session bus of its own, with a bus monitor beside it, and with the stand-in data
     /// files named by <paramref name="data"/> replaced.</summary>
     public static Transcript RunOnBus(string part, string program, string script, Dictionary<string, string> data, params string[] launch) =>
-        Launch(part, program, script, launch, true, data);
+        Launch(part, program, script, launch, true, DataFolder(part, data));
 
-    static Transcript Launch(string part, string program, string script, string[] launch, bool onBus, Dictionary<string, string> data)
+    const string Host = "stubs/SettingCore/SettingsHost";
+
+    /// <summary>A new copy of the device state beside the part's program (its stub-data/), with the files named by
+    /// <paramref name="data"/> replaced: each run starts from its own, unless runs are given one to share.</summary>
+    public static string DataFolder(string part, Dictionary<string, string> data = null)
+    {
+        string source = Path.Combine(Output(part), "stub-data"), folder = Directory.CreateTempSubdirectory("stub-data").FullName;
+        foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(folder, Path.GetRelativePath(source, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy)!);
+            File.Copy(file, copy);
+        }
+        foreach (var (file, content) in data ?? new())
+            File.WriteAllText(Path.Combine(folder, file), content);
+        return folder;
+    }
+
+    static Transcript Launch(string part, string program, string script, string[] launch, bool onBus, string folder)
     {
         string output = Output(part);
         string monitor = Path.GetTempFileName();
@@ -84,15 +103,7 @@ public class Transcript
         info.ArgumentList.Add(Path.Combine(output, program + ".dll"));
         foreach (var arg in launch)
             info.ArgumentList.Add(arg);
-        if (data != null)
-        {
-            string folder = Directory.CreateTempSubdirectory("stub-data").FullName;
-            foreach (var file in Directory.GetFiles(Path.Combine(output, "stub-data")))
-                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
-            foreach (var (file, content) in data)
-                File.WriteAllText(Path.Combine(folder, file), content);
-            info.Environment["TIZEN_STUB_DATA"] = folder;
-        }
+        info.Environment["TIZEN_STUB_DATA"] = folder;
         using var process = Process.Start(info)!;
         var error = process.StandardError.ReadToEndAsync();
         process.StandardInput.Write(script.Replace("; ", "\n") + "\n");
