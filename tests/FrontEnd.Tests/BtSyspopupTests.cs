@@ -36,6 +36,14 @@ public class BtSyspopupJobs
     }
 
     [Fact]
+    public void ThePinPopupLaysItsContentSideBySideInLandscapeAndStacksItInPortrait()
+    {
+        var run = Event("window rotate 90; window rotate 0", "pin-request", Pairing);
+        Assert.Contains("AlertDialog \"IDS_BT_HEADER_BLUETOOTH_PAIRING_REQUEST\"\n    View [horizontal]\n      TextLabel", run[1]);
+        Assert.DoesNotContain("[horizontal]", run.Start + run[2]);
+    }
+
+    [Fact]
     public void APasskeyConfirmationRepliesOrCancelsASecondAfterARequestWithoutThePasskey()
     {
         var confirm = Event("tap IDS_ST_BUTTON_CONFIRM", "passkey-confirm-request", [.. Pairing, "passkey=123456"]);

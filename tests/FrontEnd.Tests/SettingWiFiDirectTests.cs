@@ -60,6 +60,13 @@ public class SettingWiFiDirectJobs
     }
 
     [Fact]
+    public void ADeviceReportedTwiceIsListedOnceWithItsNewSignalWhenDiscoveryStops()
+    {
+        var run = Run("wifidirect found Phone 8a:5c:00:00:00:09 -50; wifidirect found Phone 8a:5c:00:00:00:09 -60; tap Stop");
+        Assert.Equal("TV Printer Phone Laptop", SettingWiFiJobs.Rows(run[3]));
+    }
+
+    [Fact]
     public void TappingADeviceConnectsToItAndTappingItConnectedDisconnects()
     {
         var run = Run("tap Laptop; wifidirect connected; tap Laptop");

@@ -29,9 +29,9 @@ public class SettingWiFiJobs
         Assert.Contains("SwitchListItem \"Wi-Fi\"\n          Switch [on]", run.Start);
         Assert.Contains("DefaultTitleItem \"Available networks\"\n            LottieAnimationView \"loadingAnimation.json\" [playing]\n", run.Start);
         Assert.Contains("DefaultTitleItem \"Available networks\"\n          " +
-            Row("Home", "03", "Connected") + "            View\n              ImageView \"wifi-ap_lock_icon.png\"\n" +
+            Row("Home", "03", "Connected") + "            View [horizontal]\n              ImageView \"wifi-ap_lock_icon.png\"\n" +
             "              Button \"wifi_icon_info.svg\"\n          " + Row("Cafe", "01", "Open") +
-            "            View\n              ImageView\n              Button \"wifi_icon_info.svg\"\n          " +
+            "            View [horizontal]\n              ImageView\n              Button \"wifi_icon_info.svg\"\n          " +
             Row("Office", "02", "Secured (EAP )"), run[1]);
         Assert.DoesNotContain("LottieAnimationView", run[1]);
         Assert.DoesNotContain("Attic", run[1]);
@@ -173,6 +173,14 @@ public class SettingWiFiJobs
     }
 
     [Fact]
+    public void AddNetworkWithSecurityNoneCannotJoinAnEapNetwork()
+    {
+        var run = Run("wait 1000; tap \"Add network\"; tap \"Network name\"; type TextField Office; tap OK; tap Connect; wait 1000");
+        Assert.Contains("[wifi] connect Office\n[wifi] Office: wrong passphrase\n", run[7]);
+        Assert.DoesNotContain("connected to Office", run.All);
+    }
+
+    [Fact]
     public void AdvancedOpensItsPageOnceWiFiIsTurnedOn()
     {
         var run = Run("tap Switch; tap more.png; tap Advanced", new()
@@ -237,7 +245,7 @@ public class SettingWiFiRules
             AccessPoint("Open4", "Level4", "None"), AccessPoint("Wep3", "Level3", "Wep"),
             AccessPoint("Wps2", "Level2", "WpaPsk", ", \"wps\": true"), AccessPoint("Eap1", "Level1", "Eap", ", \"wps\": true"),
             AccessPoint("Psk0", "Level0", "Wpa2Psk")));
-        string Lock(bool locked) => "            View\n              ImageView" + (locked ? " \"wifi-ap_lock_icon.png\"" : "") + "\n";
+        string Lock(bool locked) => "            View [horizontal]\n              ImageView" + (locked ? " \"wifi-ap_lock_icon.png\"" : "") + "\n";
         Assert.Contains(SettingWiFiJobs.Row("Open4", "03", "Open") + Lock(false), run[1]);
         Assert.Contains(SettingWiFiJobs.Row("Wep3", "02", "Secured") + Lock(true), run[1]);
         Assert.Contains(SettingWiFiJobs.Row("Wps2", "01", "Secured (WPS available )") + Lock(true), run[1]);

@@ -38,9 +38,22 @@ namespace SettingsHost
                     Navigation.Register((SettingMenuProvider)Activator.CreateInstance(type));
             }
             Host.AddCommand("back", words => words.Length == 0 ? Navigation.Back : throw new FormatException("usage: back"));
-            Host.AddCommand("open", words => words.Length == 1 ? () => Navigation.Open(words[0]) : throw new FormatException("usage: open MENU.PATH"));
-            Navigation.Open(first ?? Navigation.Menus.First(m => m.GadgetType != null).Path);
+            Host.AddCommand("open", words => words.Length == 1 ? Opening(words[0]) : throw new FormatException("usage: open MENU.PATH"));
+            try
+            {
+                Opening(first ?? Navigation.Menus.First(m => m.GadgetType != null).Path)();
+            }
+            catch (FormatException e)
+            {
+                Console.Error.WriteLine("host: " + e.Message);
+                Environment.Exit(1);
+            }
         }
+
+        /// <summary>Opening the gadget of a menu path; a path that no loaded gadget has is an input mistake.</summary>
+        static Action Opening(string path) => Navigation.Menus.Any(m => m.Path == path && m.GadgetType != null)
+            ? () => Navigation.Open(path)
+            : throw new FormatException($"no loaded gadget opens at menu path {path}");
 
         protected override void OnTerminate()
         {

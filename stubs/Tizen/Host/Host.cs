@@ -136,10 +136,14 @@ namespace Tizen.Stubs
         [DllImport("libvconf.so.0")]
         static extern int stub_vconf_change(string key, string value);
 
-        /// <summary>"window other-app": another application comes to the front and takes the focus.</summary>
-        static Action ParseWindow(string[] words) => words is ["other-app"]
-            ? Screen.OtherApplicationInFront
-            : throw new FormatException("usage: window other-app");
+        /// <summary>"window other-app": another application comes to the front and takes the focus; "window rotate
+        /// ANGLE": the device turns, and the focused window with it, to 0, 90, 180 or 270 degrees.</summary>
+        static Action ParseWindow(string[] words) => words switch
+        {
+            ["other-app"] => Screen.OtherApplicationInFront,
+            ["rotate", var angle] when int.TryParse(angle, out int degrees) && degrees is 0 or 90 or 180 or 270 => () => Screen.Rotate(degrees),
+            _ => throw new FormatException("usage: window other-app | window rotate 0|90|180|270"),
+        };
 
         /// <summary>The launch options of DESIGN.md, as the app control they describe.</summary>
         internal static ReceivedAppControl ParseLaunch(string[] args)

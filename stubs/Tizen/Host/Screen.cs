@@ -55,6 +55,11 @@ namespace Tizen.Stubs
         void Key(string name, bool down);
         void Touch(TouchKind kind, float x, float y);
         void Focus(bool hasFocus);
+
+        /// <summary>The window turns to that angle, in degrees.</summary>
+        void Rotate(int degrees)
+        {
+        }
     }
 
     internal static class Screen
@@ -121,7 +126,13 @@ namespace Tizen.Stubs
             SendKey(name, false);
         }
 
-        internal static void SendKey(string name, bool down) => (ShownTopFirst.FirstOrDefault() ?? stack.LastOrDefault())?.Key(name, down);
+        internal static void SendKey(string name, bool down) => Focused?.Key(name, down);
+
+        /// <summary>The device turns: the focused window turns with it.</summary>
+        internal static void Rotate(int degrees) => Focused?.Rotate(degrees);
+
+        /// <summary>The window that keys and turns reach: the top shown one, else the top one.</summary>
+        static IScreenWindow Focused => ShownTopFirst.FirstOrDefault() ?? stack.LastOrDefault();
 
         /// <summary>The first shown view that the target names by its caption or its type; a window's title names
         /// the window itself, where a touch reaches no view (View is then null).</summary>

@@ -2,6 +2,7 @@
 // layouts that views take. There is no layout engine: a layout keeps its settings.
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 
 namespace Tizen.NUI
 {
@@ -183,13 +184,16 @@ namespace Tizen.NUI
         }
     }
 
-    /// <summary>The theme's style of each kind of view, by the view type's full name. The theme never changes here.</summary>
+    /// <summary>The theme's style of each kind of view, by the view type's full name. ThemeChanged is never raised here.</summary>
     public static class ThemeManager
     {
         public static event EventHandler<ThemeChangedEventArgs> ThemeChanged;
 
-        /// <summary>The device's theme: the light one.</summary>
-        public static string PlatformThemeId => "org.tizen.default-light-theme";
+        /// <summary>The device's theme: the settings key db/setting/theme (stub-data/vconf.tsv), else the light one.</summary>
+        public static string PlatformThemeId => vconf_get_str("db/setting/theme") ?? "org.tizen.default-light-theme";
+
+        [DllImport("libvconf.so.0")]
+        static extern string vconf_get_str(string key);
 
         public static BaseComponents.ViewStyle GetStyle(string styleName) => styleName == typeof(Components.AppBar).FullName
             ? new Components.AppBarStyle { BackButton = new Components.ButtonStyle { IconUrl = Components.AppBarStyle.BackIcon } }

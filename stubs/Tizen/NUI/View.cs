@@ -113,7 +113,9 @@ namespace Tizen.NUI.BaseComponents
         IScreenView IScreenView.ScreenParent => Parent;
         IEnumerable<IScreenView> IScreenView.ScreenChildren => Shown.Where(view => view.Opacity > 0);
         string IScreenView.Caption => Caption;
-        string IScreenView.State => State;
+        /// <summary>A horizontal linear layout is printed as [horizontal], before the view's own state.</summary>
+        string IScreenView.State => Layout is LinearLayout { LinearOrientation: LinearLayout.Orientation.Horizontal }
+            ? ("[horizontal] " + State).TrimEnd() : State;
         bool IScreenView.Click() => Click();
 
         (float X, float Y) IScreenView.Centre => (0, 0);

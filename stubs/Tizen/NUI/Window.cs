@@ -77,7 +77,7 @@ namespace Tizen.NUI
 
         public event EventHandler<KeyEventArgs> KeyEvent;
 
-        /// <summary>Raised by the display when the device turns; it does not turn here.</summary>
+        /// <summary>Raised by the display when the device turns (the host command "window rotate ANGLE").</summary>
         public event EventHandler<WindowOrientationChangedEventArgs> OrientationChanged;
 
         /// <summary>The program's own window.</summary>
@@ -155,6 +155,9 @@ namespace Tizen.NUI
         void IScreenWindow.Focus(bool hasFocus)
         {
         }
+
+        void IScreenWindow.Rotate(int degrees) =>
+            OrientationChanged?.Invoke(this, new WindowOrientationChangedEventArgs((WindowOrientation)degrees));
 
         public class KeyEventArgs : EventArgs
         {

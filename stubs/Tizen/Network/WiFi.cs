@@ -1,6 +1,6 @@
 // Stand-in for the platform's Wi-Fi service as its managed API (Tizen.Network.WiFi) sees it: the radio's state and
 // the access points in range start from stubs/data/wifi.json. Activation, scans (a second of the loop's clock),
-// connecting (checking the passphrase), forgetting and a committed configuration are printed as "[wifi] ...", and
+// connecting (checking the passphrase; an EAP network is refused), forgetting and a committed configuration are printed as "[wifi] ...", and
 // each connection state an access point takes is announced through ConnectionStateChanged on the main loop. The host
 // command "wifi ESSID STATE" is a change the service reports on its own, such as a network dropping.
 using System;
@@ -166,7 +166,8 @@ namespace Tizen.Network.WiFi
             SecurityInformation = new WiFiSecurity(Saved, value => passphrase = value);
         }
 
-        /// <summary>Connects with the passphrase given, or the one remembered; a wrong one fails.</summary>
+        /// <summary>Connects with the passphrase given, or the one remembered; a secured network fails without its
+        /// passphrase, and an EAP one always (the service holds no credentials for it).</summary>
         public Task ConnectAsync()
         {
             Host.Report("wifi", $"connect {Saved.Essid}");
@@ -174,7 +175,7 @@ namespace Tizen.Network.WiFi
             {
                 WiFiManager.Change(this, WiFiConnectionState.Association);
                 string key = passphrase ?? (Saved.Saved ? Saved.Passphrase : null);
-                if (Saved.Security != WiFiSecurityType.None && key != Saved.Passphrase)
+                if (Saved.Security != WiFiSecurityType.None && (Saved.Security == WiFiSecurityType.Eap || key == null || key != Saved.Passphrase))
                 {
                     WiFiManager.Change(this, WiFiConnectionState.Disconnected);
                     Host.Report("wifi", $"{Saved.Essid}: wrong passphrase");

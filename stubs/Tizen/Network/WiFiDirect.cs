@@ -154,8 +154,12 @@ namespace Tizen.Network.WiFiDirect
                 case ["found", var name, var mac, var rssi] when int.TryParse(rssi, out int level):
                     return () =>
                     {
-                        var peer = new WiFiDirectPeer { Name = name, MacAddress = mac, Rssi = level };
-                        data.Peers.Add(peer);
+                        // One device a MAC address: a device known already is reported anew.
+                        var peer = data.Peers.FirstOrDefault(p => p.MacAddress == mac);
+                        if (peer == null)
+                            data.Peers.Add(peer = new WiFiDirectPeer { MacAddress = mac });
+                        peer.Name = name;
+                        peer.Rssi = level;
                         if (State == WiFiDirectState.Discovering)
                             Find(peer);
                     };
@@ -205,7 +209,8 @@ namespace Tizen.Network.WiFiDirect
 
         static void Find(WiFiDirectPeer peer)
         {
-            found.Add(peer);
+            if (!found.Contains(peer))
+                found.Add(peer);
             Post(() => PeerFound?.Invoke(null, new PeerFoundEventArgs(peer)));
         }
 
@@ -243,11 +248,13 @@ namespace Tizen.Network.WiFiDirect
     /// <summary>A device nearby.</summary>
     public class WiFiDirectPeer
     {
-        public string Name { get; init; }
+        [JsonInclude]
+        public string Name { get; internal set; }
         public string MacAddress { get; init; }
 
         /// <summary>The signal strength in dBm: the higher, the stronger.</summary>
-        public int Rssi { get; init; }
+        [JsonInclude]
+        public int Rssi { get; internal set; }
 
         /// <summary>The PIN this device shows for its connections.</summary>
         [JsonInclude]
