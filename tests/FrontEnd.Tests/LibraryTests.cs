@@ -1,7 +1,6 @@
 extern alias Autofill;
 
 using Autofill::SettingAutofill;
-using static Autofill::Interop.AutofillManagerCSharp;
 
 namespace FrontEnd.Tests;
 

@@ -78,13 +78,21 @@ public class SettingAccessibilityJobs
     }
 
     [Fact]
-    public void BackClosesASubPageAndClosingTalkBackFinalisesTheSettings()
+    public void BackClosesASubPageThenTheTalkBackPageAndTheHost()
     {
         var run = Run("tap \"Status bar information\"; back; back; key A");
         Assert.Contains("[settings] closed TalkBack.StatusBar\n", run[2]);
         Assert.Contains("SwitchListItem \"Screen reader (TTS)\"", run[2]);
-        Assert.Contains("[tts-setting] finalized\n[settings] closed TalkBack\n", run[3]);
+        Assert.Contains("[settings] closed TalkBack\n", run[3]);
         Assert.Equal(3, run.Commands);
+    }
+
+    [Fact]
+    public void TheTalkBackPageStartsTheTtsSettingsWhenItOpensAndEndsThemWhenItCloses()
+    {
+        var run = Run("back");
+        Assert.Contains("[tts-setting] initialized\n[settings] opened TalkBack:", run.Start);
+        Assert.Contains("[tts-setting] finalized\n[settings] closed TalkBack\n", run[1]);
     }
 }
 

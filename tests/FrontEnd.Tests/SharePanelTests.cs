@@ -26,6 +26,13 @@ public class SharePanelJobs
     }
 
     [Fact]
+    public void APathListOfOneFileIsSharedAsOneFileByItsUri()
+    {
+        var run = Run("tap ug-bluetooth-efl.png", "--extra-list", $"{PathKey}=/media/a.jpg");
+        Assert.Contains("[launch] ug-bluetooth-efl operation=http://tizen.org/appcontrol/operation/share uri=/media/a.jpg\n", run[1]);
+    }
+
+    [Fact]
     public void TappingTheTargetSharesSeveralFilesByPathList()
     {
         var run = Run("tap ug-bluetooth-efl.png", "--extra-list", $"{PathKey}=/media/a.jpg,/media/b.jpg");

@@ -25,6 +25,12 @@ public class VolumeAppJobs
     }
 
     [Fact]
+    public void EndingTheAppUngrabsBothVolumeKeys()
+    {
+        Assert.Equal([WindowCall + "key 200 ungrabbed", WindowCall + "key 201 ungrabbed"], Run("quit")[1].Split('\n', StringSplitOptions.RemoveEmptyEntries));
+    }
+
+    [Fact]
     public void OnlyALaterAppControlShowsTheOverlayAndRestartsTheHideTimer()
     {
         var run = Run("appcontrol; wait 1000; appcontrol; wait 1500; wait 600");

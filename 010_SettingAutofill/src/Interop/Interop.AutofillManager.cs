@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using SettingAutofill;
 
 internal static partial class Interop
 {
@@ -7,23 +8,6 @@ internal static partial class Interop
     {
         internal const string LogTag = "AutofillManager";
         private const string Library = "libcapi-ui-autofill-manager.so.0";
-
-        internal enum AutofillManagerErrorCode
-        {
-            None = 0,
-            OutOfMemory = -12,
-            PermissionDenied = -13,
-            InvalidParameter = -22,
-            NotSupported = -1073741822,
-            OperationFailed = -0x02A00001,
-        }
-
-        internal enum ConnectionStatus
-        {
-            Connected = 0,
-            Disconnected = 1,
-            Rejected = 2,
-        }
 
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         internal delegate void ConnectionStatusChangedCallback(IntPtr amHandle, AutofillManagerErrorCode result, ConnectionStatus status, IntPtr userData);
