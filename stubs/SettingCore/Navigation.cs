@@ -23,10 +23,12 @@ namespace SettingCore
 
         internal static void Register(SettingMenuProvider provider) => menus.AddRange(provider.Provide());
 
+        /// <summary>The gadget that opens at a menu path, or null when no loaded gadget has the path.</summary>
+        internal static Type GadgetAt(string path) => menus.FirstOrDefault(m => m.Path == path && m.GadgetType != null)?.GadgetType;
+
         internal static void Open(string path)
         {
-            var type = menus.FirstOrDefault(m => m.Path == path)?.GadgetType
-                ?? throw new ArgumentException($"no gadget opens at menu path {path}", nameof(path));
+            var type = GadgetAt(path) ?? throw new ArgumentException($"no gadget opens at menu path {path}", nameof(path));
             var gadget = (MenuGadget)Activator.CreateInstance(type);
             var back = new Button(new ButtonStyle { IconUrl = AppBarStyle.BackIcon });
             back.Clicked += (_, _) => Back();

@@ -51,7 +51,7 @@ namespace SettingsHost
         }
 
         /// <summary>Opening the gadget of a menu path; a path that no loaded gadget has is an input mistake.</summary>
-        static Action Opening(string path) => Navigation.Menus.Any(m => m.Path == path && m.GadgetType != null)
+        static Action Opening(string path) => Navigation.GadgetAt(path) != null
             ? () => Navigation.Open(path)
             : throw new FormatException($"no loaded gadget opens at menu path {path}");
 

@@ -1,8 +1,9 @@
 // Stand-in for the platform's Wi-Fi service as its managed API (Tizen.Network.WiFi) sees it: the radio's state and
 // the access points in range start from stubs/data/wifi.json. Activation, scans (a second of the loop's clock),
-// connecting (checking the passphrase; an EAP network is refused), forgetting and a committed configuration are printed as "[wifi] ...", and
-// each connection state an access point takes is announced through ConnectionStateChanged on the main loop. The host
-// command "wifi ESSID STATE" is a change the service reports on its own, such as a network dropping.
+// connecting (checking the passphrase; an EAP network is refused), forgetting and a committed configuration are
+// printed as "[wifi] ...", and each connection state an access point takes is announced through
+// ConnectionStateChanged on the main loop. The host command "wifi ESSID STATE" is a change the service reports on its
+// own, such as a network dropping.
 using System;
 using System.Collections.Generic;
 using System.Linq;
