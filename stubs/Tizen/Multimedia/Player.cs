@@ -1,5 +1,5 @@
 // Stand-in for the platform's media player (Tizen.Multimedia): nothing is heard here, so starting a player prints
-// what it plays and under which sound policy.
+// what it plays and under which sound policy, and the sound, having no length, has played to its end on the main loop.
 using System;
 using System.Threading.Tasks;
 using Tizen.Stubs;
@@ -34,7 +34,7 @@ namespace Tizen.Multimedia
         AudioStreamPolicy policy;
         MediaSource source;
 
-        /// <summary>Raised when the sound has played to its end; a sound does not play here.</summary>
+        /// <summary>Raised on the main loop when the sound has played to its end: once, after Start.</summary>
         public event EventHandler<EventArgs> PlaybackCompleted;
 
         public void ApplyAudioStreamPolicy(AudioStreamPolicy policy) => this.policy = policy;
@@ -43,8 +43,15 @@ namespace Tizen.Multimedia
 
         public Task PrepareAsync() => source != null ? Task.CompletedTask : throw new InvalidOperationException("no source is set");
 
-        public void Start() =>
+        public void Start()
+        {
             Host.Report("player", $"playing {source.Describe()} as {policy?.StreamType.ToString().ToLowerInvariant() ?? "media"}");
+            MainLoop.Instance.Post(() =>
+            {
+                Host.Report("player", $"played {source.Describe()}");
+                PlaybackCompleted?.Invoke(this, EventArgs.Empty);
+            });
+        }
 
         public void Unprepare()
         {
