@@ -193,8 +193,8 @@ internal class BtSyspopupM
     public void Terminate()
     {
         Log.Info("Terminate()");
-        // Bluetooth is torn down before the bus connection is released. Cleanup then frees the
-        // agent proxy.
+        // Bluetooth is torn down before the bus connection and the obex proxy are released. Cleanup
+        // then frees the agent proxy.
         int ret = bt_deinitialize();
         if (ret != 0)
             Log.Err($"bt_deinitialize failed: {ret}");
@@ -204,6 +204,11 @@ internal class BtSyspopupM
             g_dbus_connection_flush_sync(_gdbusConn, IntPtr.Zero, out _);
             g_object_unref(_gdbusConn);
             _gdbusConn = IntPtr.Zero;
+        }
+        if (_obexProxy != IntPtr.Zero)
+        {
+            g_object_unref(_obexProxy);
+            _obexProxy = IntPtr.Zero;
         }
         Cleanup();
     }
@@ -830,9 +835,9 @@ internal class BtSyspopupM
                 return;
             }
 
-            // This path does not clamp the value, unlike AdapterStateChangedCb. int.Parse throws
-            // on non-numeric text.
-            int timeout = _visibilityTimeout != null ? int.Parse(_visibilityTimeout) : 120;
+            // Clamped to 1..600 seconds, as AdapterStateChangedCb and the popup's text do.
+            // int.Parse throws on non-numeric text.
+            int timeout = _visibilityTimeout != null ? Math.Clamp(int.Parse(_visibilityTimeout), 1, 600) : 120;
             bt_adapter_set_visibility(1, timeout);
         }
 
@@ -1321,6 +1326,7 @@ internal class BtSyspopupM
             // to haptic feedback.
             IntPtr ptr = vconf_get_str("db/setting/sound/noti/msg_ringtone_path");
             string ringtonePath = ptr != IntPtr.Zero ? Marshal.PtrToStringAnsi(ptr) : null;
+            free(ptr);
 
             if (!string.IsNullOrEmpty(ringtonePath))
             {
@@ -1350,13 +1356,14 @@ internal class BtSyspopupM
 
     /// <summary>
     /// This is async void, so every exception must be caught inside; anything thrown here cannot
-    /// reach the caller. The player is disposed only when playback completes.
+    /// reach the caller. The player is disposed when playback completes, or when it cannot start.
     /// </summary>
     private async void PlayNotificationSound(string filePath)
     {
+        Tizen.Multimedia.Player player = null;
         try
         {
-            var player = new Tizen.Multimedia.Player();
+            player = new Tizen.Multimedia.Player();
             player.ApplyAudioStreamPolicy(new Tizen.Multimedia.AudioStreamPolicy(Tizen.Multimedia.AudioStreamType.Notification));
             player.SetSource(new Tizen.Multimedia.MediaUriSource(filePath));
             player.PlaybackCompleted += (s, e) => {
@@ -1377,6 +1384,7 @@ internal class BtSyspopupM
             // If playback setup fails, the alert falls back to haptic feedback, and any failure in
             // that is ignored.
             Log.Err("PlayNotificationSound exception: " + ex.Message);
+            player?.Dispose();
             // Fallback to feedback haptic
             try
             {

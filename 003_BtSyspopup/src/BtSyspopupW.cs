@@ -158,13 +158,19 @@ internal class BtSyspopupW
         Log.Info("Terminate()");
         var ret = NativeMethods.bt_deinitialize();
         if (ret != 0) Log.Err($"bt_deinitialize failed: {ret}");
-        // The connection is released here, and Cleanup then releases the agent proxy.
+        // The connection and the obex proxy are released here, and Cleanup then releases the agent
+        // proxy.
         if (_gdbusConn != nint.Zero)
         {
             // A reply sent just before the popup ends is still queued; it goes out before the process does.
             NativeMethods.g_dbus_connection_flush_sync(_gdbusConn, nint.Zero, out _);
             NativeMethods.g_object_unref(_gdbusConn);
             _gdbusConn = nint.Zero;
+        }
+        if (_obexProxy != nint.Zero)
+        {
+            NativeMethods.g_object_unref(_obexProxy);
+            _obexProxy = nint.Zero;
         }
         Cleanup();
     }
@@ -209,8 +215,8 @@ internal class BtSyspopupW
                 return;
             }
 
-            // LaunchHandler returns nonzero only for an unrecognised event type. In that case any
-            // pending agent request is cancelled and the app exits.
+            // LaunchHandler returns nonzero for an unrecognised event type or a handler that could not
+            // reach its agent. In that case any pending agent request is cancelled and the app exits.
             var result = LaunchHandler(bundle);
             if (result != 0)
                 RemoveAllEvent();
@@ -332,6 +338,8 @@ internal class BtSyspopupW
                 ret = HandlePasskeyConfirmRequest(bundle);
                 break;
             case BtPopupEventType.PasskeyAutoAccepted:
+                // The dialog has no buttons, so it closes as a toast does.
+                ret = BtToastNotificationTimeout;
                 HandlePasskeyAutoAccepted(bundle);
                 break;
             case BtPopupEventType.PasskeyRequest:
@@ -358,7 +366,7 @@ internal class BtSyspopupW
                 HandleSystemResetRequest(bundle);
                 break;
             case BtPopupEventType.EnableRequest:
-                HandleEnableRequest();
+                ret = HandleEnableRequest();
                 break;
             case BtPopupEventType.VisibilityRequest:
                 HandleVisibilityRequest();
@@ -367,6 +375,10 @@ internal class BtSyspopupW
                 Log.Err($"Unknown event_type: 0x{(int)_eventType:X}");
                 return -1;
         }
+
+        // A negative value means the handler could not reach the agent, so no timer is started.
+        if (ret < 0)
+            return -1;
 
         // ret * 1000 turns seconds into milliseconds. For example, 3 gives a 3000 ms toast timer.
         if (_eventType != BtPopupEventType.FileReceived && ret != 0)
@@ -407,7 +419,7 @@ internal class BtSyspopupW
         if (_agentProxy == nint.Zero) return -1;
         if (deviceName != null && passkey != null)
         {
-            var msg = string.Format(StrConfirmPasskeyIsPsToPairWithPs, passkey, deviceName);
+            var msg = string.Format(StrConfirmPasskeyIsPsToPairWithPs, deviceName, passkey);
             DrawTextPopup(msg, PasskeyConfirmCb);
         }
         else
@@ -490,32 +502,35 @@ internal class BtSyspopupW
         }
     }
 
-    private void HandleEnableRequest()
+    private int HandleEnableRequest()
     {
         Log.Info("Enable request popup");
         var ret = NativeMethods.bt_initialize();
         if (ret != 0)
         {
             Log.Err($"bt_initialize failed: {ret}");
-            return;
+            return 0;
         }
         ret = NativeMethods.bt_adapter_get_state(out var state);
         if (ret != 0)
         {
             Log.Err($"bt_adapter_get_state failed: {ret}");
-            return;
+            return 0;
         }
-        // State 1 is treated as enabled here, so only a toast is shown and no dialog.
+        // State 1 is treated as enabled here, so only a toast is shown and no dialog; it ends the
+        // app after the toast's time.
         if (state == 1)
         {
             Log.Info("Already enabled!");
             DrawToastPopup("Bluetooth is already enabled");
+            return BtToastNotificationTimeout;
         }
         else
         {
             var msg = "Requesting permission to turn on Bluetooth. Do you want to do this?";
             DrawTextPopup(msg, VisibilityConfirmCb);
         }
+        return 0;
     }
 
     private void HandleVisibilityRequest()
@@ -759,6 +774,7 @@ internal class BtSyspopupW
                 // 2 matches BtAgentAcceptType.Cancel.
                 NativeMethods.GDBusProxyCallUs(_agentProxy, "ReplyPinCode", 2 /* CANCEL */, "");
                 break;
+            case BtPopupEventType.PasskeyDisplayRequest:
             case BtPopupEventType.KeyboardPasskeyRequest:
                 NativeMethods.bt_device_cancel_bonding();
                 break;

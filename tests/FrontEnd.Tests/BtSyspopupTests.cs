@@ -158,9 +158,10 @@ public class BtSyspopupWearableJobs
         var run = Event("tap WDS_ST_BUTTON_OK_ABB", "passkey-confirm-request", [.. BtSyspopupJobs.Pairing, "passkey=123456"]);
         Assert.Contains("[feedback] pattern 0 played", run.Start);
         Assert.Equal([BtSyspopupJobs.Signal + "Response(1)", BtSyspopupJobs.Agent + "ReplyConfirmation(0)"], run.Bus);
-        var auto = Event("quit", "passkey-auto-accepted", [.. BtSyspopupJobs.Pairing, "passkey=123456"]);
+        var auto = Event("wait 3100; key A", "passkey-auto-accepted", [.. BtSyspopupJobs.Pairing, "passkey=123456"]);
         Assert.Contains("TextLabel \"WDS_STU_BODY_GEAR_WILL_CONNECT_WITH_PS", auto.Start);
         Assert.Equal([BtSyspopupJobs.Signal + "Response(1)", BtSyspopupJobs.Agent + "ReplyConfirmation(0)"], auto.Bus);
+        Assert.Equal(1, auto.Commands);
     }
 
     [Fact]
@@ -203,6 +204,18 @@ public class BtSyspopupWearableJobs
         Assert.Equal(1, enable.Commands);
         var visible = Event("tap WDS_ST_BUTTON_OK_ABB", null, "--operation " + BtSyspopupJobs.Visibility, "timeout=60");
         Assert.Contains("[bluetooth] adapter enabled\n[bluetooth] visibility mode 1 for 60 s\n", visible[1]);
+        var on = BtSyspopupJobs.Run("wait 3100; key A", new(BtSyspopupJobs.Wearable) { ["bluetooth.tsv"] = "adapter-state\t1\n" },
+            null, "--operation http://tizen.org/appcontrol/operation/setting/bt_enable");
+        Assert.Contains("[notification] status \"Bluetooth is already enabled\"", on.Start);
+        Assert.Equal(1, on.Commands);
+    }
+
+    [Fact]
+    public void ARequestWithoutItsAgentIsCancelledAtOnce()
+    {
+        var run = Event("key A", "pin-request", "device-name=Headset");
+        Assert.DoesNotContain("AlertDialog", run.Start);
+        Assert.Equal(0, run.Commands);
     }
 }
 

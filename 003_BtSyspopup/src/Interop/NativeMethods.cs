@@ -62,6 +62,10 @@ namespace BtSyspopup.Interop
         // Vconf API
         [DllImport("libvconf.so.0", CharSet = CharSet.Ansi)]
         internal static extern IntPtr vconf_get_str(string key);
+
+        // The string vconf_get_str returns is the caller's to free.
+        [DllImport("libc.so.6")]
+        internal static extern void free(IntPtr ptr);
         
         [DllImport("libvconf.so.0", CharSet = CharSet.Ansi)]
         internal static extern int vconf_get_bool(string key, out int value);
