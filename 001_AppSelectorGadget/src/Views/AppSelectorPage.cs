@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using Tizen.UI;
 using Tizen.UI.Internal;
@@ -19,6 +21,8 @@ namespace AppSelectorGadget.Views
         private Button? _alwaysButton;
         private Button? _justOnceButton;
         private TextView? _titleLabel;
+        // The handlers each item view put on its app, taken off when the row is rebuilt.
+        private readonly List<(AppInfo App, PropertyChangedEventHandler Handler)> _itemHandlers = new();
 
         public AppSelectorPage()
         {
@@ -32,10 +36,7 @@ namespace AppSelectorGadget.Views
             _viewModel.PropertyChanged += OnViewModelPropertyChanged;
             // This handler is bound to the collection present at construction; a replaced Apps
             // collection gets its own handler in OnViewModelPropertyChanged.
-            _viewModel.Apps.CollectionChanged += (sender, e) =>
-            {
-                UpdateApps();
-            };
+            _viewModel.Apps.CollectionChanged += OnAppsCollectionChanged;
             
         }
 
@@ -157,8 +158,8 @@ namespace AppSelectorGadget.Views
         {
             Tizen.Log.Info("AppSelector", "PropertyChanged: " + e.PropertyName);
             
-            // Every Apps change adds another handler and none is removed, so a collection assigned
-            // more than once calls UpdateApps once per registration.
+            // The handler is taken off before it is added, so a collection assigned more than once
+            // still calls UpdateApps once per change.
             if (e.PropertyName == nameof(AppSelectorViewModel.Apps))
             {
                 // ✅ Apps 속성이 변경될 때마다 CollectionChanged 이벤트 핸들러를 다시 등록
@@ -166,11 +167,8 @@ namespace AppSelectorGadget.Views
                 
                 if (_viewModel?.Apps != null)
                 {
-                    _viewModel.Apps.CollectionChanged += (s, args) =>
-                    {
-                        Tizen.Log.Info("AppSelector", "CollectionChanged event fired");
-                        UpdateApps();
-                    };
+                    _viewModel.Apps.CollectionChanged -= OnAppsCollectionChanged;
+                    _viewModel.Apps.CollectionChanged += OnAppsCollectionChanged;
                 }
                 
                 UpdateApps();
@@ -196,6 +194,12 @@ namespace AppSelectorGadget.Views
             }
         }
 
+        private void OnAppsCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
+        {
+            Tizen.Log.Info("AppSelector", "CollectionChanged event fired");
+            UpdateApps();
+        }
+
         private void UpdateUI()
         {
             UpdateApps();
@@ -211,6 +215,7 @@ namespace AppSelectorGadget.Views
             if (_viewModel?.Apps == null || _viewModel.Apps.Count == 0)
             {
                 Tizen.Log.Warn("AppSelector", "Apps is null or empty, clearing app list");
+                RemoveItemHandlers();
                 _appListContainer?.Children.Clear();
                 return;
             }
@@ -225,6 +230,7 @@ namespace AppSelectorGadget.Views
             Tizen.Log.Info("AppSelector", $"Creating app list: ItemsPerRow={_viewModel.LayoutConfig.ItemsPerRow}, PanelWidth={_viewModel.LayoutConfig.PanelWidth}");
             // The row is rebuilt from scratch each time, which is why each item reads its
             // selection state when it is created.
+            RemoveItemHandlers();
             _appListContainer?.Children.Clear();
 
             foreach (var app in _viewModel.Apps)
@@ -316,7 +322,7 @@ namespace AppSelectorGadget.Views
             (itemView as ViewGroup)?.Add(nameLabel);
 
             // 이벤트 핸들러 등록 추가
-            app.PropertyChanged += (sender, e) =>
+            PropertyChangedEventHandler onAppChanged = (sender, e) =>
             {
                 if (e.PropertyName == nameof(AppInfo.IsSelected))
                 {
@@ -327,10 +333,18 @@ namespace AppSelectorGadget.Views
                     nameLabel.TextColor = app.IsSelected ? (new Color(0.35f, 0.25f, 0.75f, 1.0f)) : (new Color(0.3f, 0.3f, 0.3f, 1.0f));
                 }
             };
+            app.PropertyChanged += onAppChanged;
+            _itemHandlers.Add((app, onAppChanged));
 
             // 클릭 이벤트 - 선택/해제 토글
             itemView.TouchEvent += (sender, e) =>
             {
+                // Down and motion also arrive here; one tap selects once, when it is released.
+                if (e.Touch[0].State != TouchState.Up)
+                {
+                    return;
+                }
+
                 Tizen.Log.Info("AppSelector", "App item clicked: " + app.Name);
                 
                 // 이전에 선택된 앱 해제
@@ -348,6 +362,15 @@ namespace AppSelectorGadget.Views
             };
 
             return itemView;
+        }
+
+        private void RemoveItemHandlers()
+        {
+            foreach (var (app, handler) in _itemHandlers)
+            {
+                app.PropertyChanged -= handler;
+            }
+            _itemHandlers.Clear();
         }
 
         private void UpdateButtons()
@@ -380,20 +403,17 @@ namespace AppSelectorGadget.Views
 
         protected override void Dispose(bool disposing)
         {
-            // The view-model handler is detached and the base dispose is called only on the
-            // finalizer path; on an explicit dispose both are skipped.
+            // The view-model handler is detached on an explicit dispose, and the base is disposed
+            // on both paths.
             if (disposing)
             {
                 // Dispose 코드에서 PropertyChanged 이벤트 참조 제거
-            }
-            else
-            {
                 if (_viewModel != null)
                 {
                     _viewModel.PropertyChanged -= OnViewModelPropertyChanged;
                 }
-                base.Dispose(disposing);
             }
+            base.Dispose(disposing);
         }
     }
 }
