@@ -122,5 +122,11 @@ public class AskuserPopupRules
         Assert.Contains("[privacy] popup 4 answered: http://tizen.org/privacy/userhistory=ALLOW_FOREVER http://tizen.org/privacy/microphone=DENY_ONCE", run.Start);
         Assert.DoesNotContain("AlertDialog", run.Start);
         Assert.Equal(0, run.Commands);
+        var waiting = Transcript.Run("002_AskuserPopup", "AskuserPopup",
+            "appcontrol " + string.Join(" ", AskuserPopupJobs.Request("org.tizen.askuser-tester", 6, "http://tizen.org/privacy/userhistory")) + "; tap Allow; key A",
+            AskuserPopupJobs.Request("org.tizen.gallery", 5, Camera));
+        Assert.Contains("[privacy] popup 6 answered: http://tizen.org/privacy/userhistory=ALLOW_FOREVER", waiting[2]);
+        Assert.DoesNotContain("AlertDialog", waiting[2]);
+        Assert.Equal(2, waiting.Commands);
     }
 }

@@ -184,17 +184,14 @@ namespace AskuserPopup
 			// after this call.
 			SetPredefinedAnswers(req);
 
-			// At most one finished request is removed per call, and the new head is shown as it
-			// is, because SetPredefinedAnswers ran only for the earlier head.
+			// A finished request is answered and removed, and the new head goes through the same
+			// steps, its predefined answers and completion check included.
 			if (req.GetCurrentIdx() >= req.TotalCount())
 			{
 				req.SendResponse();
 				reqs.RemoveFirst();
-				req = reqs.First();
-				if(req == null){
-					Exit();
-					return;
-				}
+				DisplayUserConsentPopup();
+				return;
 			}
 
 			// Shown 1-based, so the first of three privacies reads "1 / 3".
