@@ -76,8 +76,8 @@ namespace NetPopup
 
         // App Control Results
         public const int AppControlResultSucceeded = 0;
-        public const int AppControlResultCanceled = 1;
-        public const int AppControlResultFailed = 2;
+        public const int AppControlResultCanceled = -2;
+        public const int AppControlResultFailed = -1;
 
         // VPN Errors
         public const int VpnsvcErrorNone = 0;
@@ -95,9 +95,9 @@ namespace NetPopup
         
         public const int NotificationImageTypeIcon = 0;
         
-        public const int NotificationLyNotiEventSingle = 0;
-        public const int NotificationLyNotiEventMultiple = 1;
-        public const int NotificationLyOngoingEvent = 3;
+        public const int NotificationLyNotiEventSingle = 1;
+        public const int NotificationLyNotiEventMultiple = 2;
+        public const int NotificationLyOngoingEvent = 4;
         
         /// <summary>
         /// Display targets are bit flags and may be combined with OR, for example 1 | 2 | 8 = 11
@@ -107,13 +107,13 @@ namespace NetPopup
         public const int NotificationDisplayAppTicker = 2;
         public const int NotificationDisplayAppIndicator = 8;
         
-        public const int NotificationLaunchOptionAppControl = 0;
+        public const int NotificationLaunchOptionAppControl = 1;
         
-        public const int NotificationVariableTypeNone = 0;
+        public const int NotificationVariableTypeNone = -1;
         /// <summary>
         /// Type tag for the single string argument in the seven-argument notification_set_text
         /// overload.
         /// </summary>
-        public const int NotificationVariableTypeString = 4;
+        public const int NotificationVariableTypeString = 2;
     }
 }

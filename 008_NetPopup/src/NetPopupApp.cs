@@ -410,13 +410,13 @@ namespace NetPopup
                 int rv = Interop.NativeMethods.app_control_create(out reply);
                 if (rv != 0) { Log.Error($"Failed to create reply: {rv}"); return; }
 
-                // The VPN reply result code is 0 when the operation succeeded, 1 when the user
-                // cancelled, and 2 for any other error. The full error code is still described in
+                // The VPN reply result code is 0 when the operation succeeded, -2 when the user
+                // cancelled, and -1 for any other error. The full error code is still described in
                 // the text extra.
                 int vpnRes;
                 if (result == 0) vpnRes = 0; // OK
-                else if (result == -34209808) vpnRes = 1; // CANCEL
-                else vpnRes = 2; // Invalid
+                else if (result == -34209808) vpnRes = -2; // CANCEL
+                else vpnRes = -1; // Failed
 
                 string vpnMsg = GetVpnErrorMessage(result);
                 rv = Interop.NativeMethods.app_control_add_extra_data(reply, "http://tizen.org/appcontrol/data/text", vpnMsg);
@@ -655,9 +655,8 @@ namespace NetPopup
                 noti = Interop.NativeMethods.notification_create(type);
                 if (noti == IntPtr.Zero) { Log.Error("Failed to create notification"); return; }
 
-                // DateTime ticks are 100 ns units from year 1, not Unix seconds, and nint
-                // truncation applies on 32-bit builds. The value is passed as is.
-                Interop.NativeMethods.notification_set_time(noti, (nint)DateTime.Now.Ticks);
+                // The time is in Unix seconds.
+                Interop.NativeMethods.notification_set_time(noti, (nint)DateTimeOffset.Now.ToUnixTimeSeconds());
 
                 string iconPath = "/usr/share/icons/stc_noti_datausage.png";
                 int setErr = Interop.NativeMethods.notification_set_image(noti, 0 /* BASE_IMAGE */, iconPath);
@@ -670,13 +669,13 @@ namespace NetPopup
                 if (setErr != 0) Log.Error($"Failed to set text domain: {setErr}");
                 
                 setErr = Interop.NativeMethods.notification_set_text(noti, 0 /* TITLE */, titleText, titleKey,
-                    0 /* NOTIFICATION_VARIABLE_TYPE_NONE */, IntPtr.Zero);
+                    -1 /* NOTIFICATION_VARIABLE_TYPE_NONE */, IntPtr.Zero);
                 if (setErr != 0) Log.Error($"Failed to set title: {setErr}");
 
                 if (contentText != null)
                 {
                     setErr = Interop.NativeMethods.notification_set_text(noti, 1 /* CONTENT */, contentText,
-                        contentKey ?? "", 0, IntPtr.Zero);
+                        contentKey ?? "", -1, IntPtr.Zero);
                     if (setErr != 0) Log.Error($"Failed to set content: {setErr}");
                 }
 
@@ -699,8 +698,8 @@ namespace NetPopup
                         setErr = Interop.NativeMethods.app_control_add_extra_data(launchOption, "caller", "notification");
                         if (setErr != 0) Log.Error($"Failed to add caller data: {setErr}");
                         
-                        // Type: NOTIFICATION_LAUNCH_OPTION_CONVINIENCE_CONTROL = 0
-                        setErr = Interop.NativeMethods.notification_set_launch_option(noti, 0, launchOption);
+                        // Type: NOTIFICATION_LAUNCH_OPTION_APP_CONTROL = 1
+                        setErr = Interop.NativeMethods.notification_set_launch_option(noti, 1, launchOption);
                         if (setErr != 0) Log.Error($"Failed to set launch option: {setErr}");
                     }
                 }
@@ -795,8 +794,8 @@ namespace NetPopup
                 return;
             }
 
-            // NOTIFICATION_TYPE_NOTI = 1, NOTIFICATION_LY_NOTI_EVENT_SINGLE = 3
-            PostDataUsageNotification(1, 3, NotiDataUsageWarningTitle, "IDS_COM_BODY_DATA_USAGE_WARNING",
+            // Type 1, NOTIFICATION_LY_NOTI_EVENT_SINGLE = 1
+            PostDataUsageNotification(1, 1, NotiDataUsageWarningTitle, "IDS_COM_BODY_DATA_USAGE_WARNING",
                 NotiDataUsageWarningContent, "IDS_SM_SBODY_TAP_HERE_TO_VIEW_YOUR_DATA_USAGE_ABB", "org.tizen.setting");
         }
 
@@ -815,20 +814,20 @@ namespace NetPopup
                 noti = Interop.NativeMethods.notification_create(1);
                 if (noti == IntPtr.Zero) { Log.Error("Failed to create WiFi found notification"); return; }
 
-                Interop.NativeMethods.notification_set_time(noti, (nint)DateTime.Now.Ticks);
+                Interop.NativeMethods.notification_set_time(noti, (nint)DateTimeOffset.Now.ToUnixTimeSeconds());
                 string iconPath = "/usr/share/settings/noti_icon/noti_wifi_in_range.png";
                 int setErr = Interop.NativeMethods.notification_set_image(noti, 0 /* BASE */, iconPath);
                 if (setErr != 0) Log.Error($"Failed to set icon: {setErr}");
 
-                // NOTIFICATION_LY_NOTI_EVENT_SINGLE = 3
-                Interop.NativeMethods.notification_set_layout(noti, 3);
+                // NOTIFICATION_LY_NOTI_EVENT_SINGLE = 1
+                Interop.NativeMethods.notification_set_layout(noti, 1);
                 // The domain string equals NotiAppID. It is written out literally here and in the
                 // two methods that follow.
                 Interop.NativeMethods.notification_set_text_domain(noti, "org.tizen.net-popup", "/usr/share/locale");
 
                 // TITLE, CONTENT
-                Interop.NativeMethods.notification_set_text(noti, 0, NotiWifiFoundTitle, "IDS_COM_BODY_WI_FI_NETWORKS_AVAILABLE", 0, IntPtr.Zero);
-                Interop.NativeMethods.notification_set_text(noti, 1, NotiWifiFoundContent, "IDS_WIFI_SBODY_TAP_HERE_TO_CONNECT", 0, IntPtr.Zero);
+                Interop.NativeMethods.notification_set_text(noti, 0, NotiWifiFoundTitle, "IDS_COM_BODY_WI_FI_NETWORKS_AVAILABLE", -1, IntPtr.Zero);
+                Interop.NativeMethods.notification_set_text(noti, 1, NotiWifiFoundContent, "IDS_WIFI_SBODY_TAP_HERE_TO_CONNECT", -1, IntPtr.Zero);
 
                 // NOTIFICATION_DISPLAY_APP_NOTIFICATION = (1<<0)|(1<<3) = 9
                 int settingApplist = 0x09;
@@ -840,8 +839,8 @@ namespace NetPopup
                     setErr = Interop.NativeMethods.app_control_set_app_id(launchOption, "net.wifi-qs");
                     if (setErr != 0) Log.Error($"Failed to set wifi-qs app_id: {setErr}");
                     
-                    // NOTIFICATION_LAUNCH_OPTION_CONVINIENCE_CONTROL = 0
-                    setErr = Interop.NativeMethods.notification_set_launch_option(noti, 0, launchOption);
+                    // NOTIFICATION_LAUNCH_OPTION_APP_CONTROL = 1
+                    setErr = Interop.NativeMethods.notification_set_launch_option(noti, 1, launchOption);
                     if (setErr != 0) Log.Error($"Failed to set launch option: {setErr}");
                 }
 
@@ -886,7 +885,7 @@ namespace NetPopup
                 noti = Interop.NativeMethods.notification_create(0);
                 if (noti == IntPtr.Zero) { Log.Error("Failed to create portal notification"); return; }
 
-                Interop.NativeMethods.notification_set_time(noti, (nint)DateTime.Now.Ticks);
+                Interop.NativeMethods.notification_set_time(noti, (nint)DateTimeOffset.Now.ToUnixTimeSeconds());
                 string iconPath = "/usr/share/settings/noti_icon/noti_wifi_in_range.png";
                 int setErr = Interop.NativeMethods.notification_set_image(noti, 0 /* BASE */, iconPath);
                 if (setErr != 0) Log.Error($"Failed to set icon: {setErr}");
@@ -898,15 +897,17 @@ namespace NetPopup
                 // Title
                 setErr = Interop.NativeMethods.notification_set_text(noti, 0 /* TITLE */, NotiWifiPortalTitle,
                     "IDS_WIFI_HEADER_SIGN_IN_TO_WI_FI_NETWORK_ABB",
-                    0, IntPtr.Zero);
+                    -1, IntPtr.Zero);
                 if (setErr != 0) Log.Error($"Failed to set portal title: {setErr}");
 
-                // Content with variable (NOTIFICATION_VARIABLE_TYPE_FULL_STRING = 4)
+                // Content with variable (NOTIFICATION_VARIABLE_TYPE_STRING = 2); the library puts it in
+                // place of the text's %s, which GetText turned into {0}, and looks the key up again
+                // in the text domain.
                 if (!string.IsNullOrEmpty(apName))
                 {
-                    setErr = Interop.NativeMethods.notification_set_text(noti, 1 /* CONTENT */, NotiWifiPortalContent,
-                        NotiWifiPortalContent,
-                        4 /* NOTIFICATION_VARIABLE_TYPE_FULL_STRING */, apName, 0);
+                    setErr = Interop.NativeMethods.notification_set_text(noti, 1 /* CONTENT */, NotiWifiPortalContent.Replace("{0}", "%s"),
+                        "IDS_WIFI_SBODY_SIGN_IN_TO_PS_NETWORK_ABB",
+                        2 /* NOTIFICATION_VARIABLE_TYPE_STRING */, apName, -1);
                     if (setErr != 0) Log.Error($"Failed to set portal content with var: {setErr}");
                 }
 
@@ -926,8 +927,8 @@ namespace NetPopup
                     setErr = Interop.NativeMethods.app_control_set_uri(launchOption, "http://www.google.com");
                     if (setErr != 0) Log.Error($"Failed to set URI: {setErr}");
 
-                    // NOTIFICATION_LAUNCH_OPTION_CONVINIENCE_CONTROL = 0
-                    setErr = Interop.NativeMethods.notification_set_launch_option(noti, 0, launchOption);
+                    // NOTIFICATION_LAUNCH_OPTION_APP_CONTROL = 1
+                    setErr = Interop.NativeMethods.notification_set_launch_option(noti, 1, launchOption);
                     if (setErr != 0) Log.Error($"Failed to set launch option: {setErr}");
                 }
 
@@ -971,7 +972,7 @@ namespace NetPopup
                 noti = Interop.NativeMethods.notification_create(0);
                 if (noti == IntPtr.Zero) { Log.Error("Failed to create IP conflict notification"); return; }
 
-                Interop.NativeMethods.notification_set_time(noti, (nint)DateTime.Now.Ticks);
+                Interop.NativeMethods.notification_set_time(noti, (nint)DateTimeOffset.Now.ToUnixTimeSeconds());
                 string iconPath = "/usr/share/settings/noti_icon/noti_wifi_in_range.png";
                 int setErr = Interop.NativeMethods.notification_set_image(noti, 0 /* BASE */, iconPath);
                 if (setErr != 0) Log.Error($"Failed to set icon: {setErr}");
@@ -981,7 +982,7 @@ namespace NetPopup
 
                 // Title
                 setErr = Interop.NativeMethods.notification_set_text(noti, 0 /* TITLE */, NotiIpConflictTitle,
-                    "IDS_IP_CONFLICT", 0, IntPtr.Zero);
+                    "IDS_IP_CONFLICT", -1, IntPtr.Zero);
                 if (setErr != 0) Log.Error($"Failed to set IP conflict title: {setErr}");
 
                 // Content with quoted MAC address
@@ -991,7 +992,7 @@ namespace NetPopup
                     // aa:bb:cc:dd:ee:ff is shown as "aa:bb:cc:dd:ee:ff" including the quotes.
                     string formatStr = string.Format("\"{0}\"", macAddr);
                     setErr = Interop.NativeMethods.notification_set_text(noti, 1 /* CONTENT */, formatStr, formatStr,
-                        4 /* FULL_STRING */, macAddr, 0);
+                        2 /* STRING */, macAddr, -1);
                     if (setErr != 0) Log.Error($"Failed to set IP conflict content: {setErr}");
                 }
 
@@ -1005,8 +1006,8 @@ namespace NetPopup
                     setErr = Interop.NativeMethods.app_control_set_app_id(launchOption, "wifi-efl-ug");
                     if (setErr != 0) Log.Error($"Failed to set settings app_id: {setErr}");
 
-                    // NOTIFICATION_LAUNCH_OPTION_CONVINIENCE_CONTROL = 0
-                    setErr = Interop.NativeMethods.notification_set_launch_option(noti, 0, launchOption);
+                    // NOTIFICATION_LAUNCH_OPTION_APP_CONTROL = 1
+                    setErr = Interop.NativeMethods.notification_set_launch_option(noti, 1, launchOption);
                     if (setErr != 0) Log.Error($"Failed to set launch option: {setErr}");
                 }
 
@@ -1256,7 +1257,7 @@ namespace NetPopup
             var dialog = CreateDialog(strTitle, strMsg);
 
             var cancelBtn = CreateActionButton(StrCancel, (s, e) => {
-                // Cancel reports the user-cancel code, which SendVpnResult maps to reply result 1.
+                // Cancel reports the user-cancel code, which SendVpnResult maps to reply result -2.
                 SendVpnResult(-34209808); // VPN_ERROR_OPERATION_CANCEL_BY_USER
                 ifaceName = null;
                 DismissDialogAndExit();
@@ -1317,14 +1318,14 @@ namespace NetPopup
             // Set up buttons
             var cancelBtn = CreateActionButton(StrDataUsageTurnOnButton, (s, e) => {
                 SendDataUsageMessage(dataUsageAppId, dataUsageIftype);
-                PostDataUsageNotification(1, 3, NotiRestrictionOnTitle, "IDS_SM_TMBODY_MOBILE_DATA_LIMIT_EXCEEDED_ABB", null, null, null);
+                PostDataUsageNotification(1, 1, NotiRestrictionOnTitle, "IDS_SM_TMBODY_MOBILE_DATA_LIMIT_EXCEEDED_ABB", null, null, null);
                 dataUsageAppId = null;
                 dataUsageIftype = null;
                 DismissDialogAndExit();
             });
 
             var okBtn = CreateActionButton(StrOk, (s, e) => {
-                PostDataUsageNotification(1, 3, NotiRestrictionOkTitle, "IDS_SM_HEADER_MOBILE_DATA_TURNED_OFF_ABB2",
+                PostDataUsageNotification(1, 1, NotiRestrictionOkTitle, "IDS_SM_HEADER_MOBILE_DATA_TURNED_OFF_ABB2",
                     NotiRestrictionOkContent, "IDS_SM_SBODY_TAP_HERE_TO_TURN_IT_ON_AGAIN_ABB", "org.tizen.setting");
                 dataUsageAppId = null;
                 dataUsageIftype = null;

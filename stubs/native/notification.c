@@ -54,7 +54,7 @@ int notification_free(notification *noti)
 }
 
 /* The title (0) or content (1), with its message key and the variables that follow, in (type, value) pairs up to
- * type 0: a string is type 4. */
+ * type -1 (none): a string is type 2, an integer type 0. */
 int notification_set_text(notification *noti, int text_type, const char *text, const char *key, int args_type, ...)
 {
 	if (!noti || text_type < 0 || text_type > 1)
@@ -65,8 +65,8 @@ int notification_set_text(notification *noti, int text_type, const char *text, c
 	va_start(args, args_type);
 	char variables[1024] = "";
 	size_t length = 0;
-	for (int type = args_type; type != 0 && length < sizeof variables; type = va_arg(args, int)) {
-		if (type == 4)
+	for (int type = args_type; type != -1 && length < sizeof variables; type = va_arg(args, int)) {
+		if (type == 2)
 			length += snprintf(variables + length, sizeof variables - length, "%s\"%s\"", length ? ", " : "", va_arg(args, const char *));
 		else
 			length += snprintf(variables + length, sizeof variables - length, "%s%d", length ? ", " : "", va_arg(args, int));
@@ -107,11 +107,11 @@ int notification_set_text_domain(notification *noti, const char *domain, const c
 }
 
 /* What a tap on the notification launches: the launch request's application, else its operation and URI. The
- * request is described now, so the caller may free it. */
+ * request is described now, so the caller may free it. The only option type is an app control (1). */
 int notification_set_launch_option(notification *noti, int option_type, app_control *request)
 {
 	char launch[2048];
-	if (!noti || !request)
+	if (!noti || !request || option_type != 1)
 		return -22;
 	if (request->app_id)
 		snprintf(launch, sizeof launch, "%s", request->app_id);

@@ -26,7 +26,7 @@ public class NetPopupJobs
         Assert.Equal(1, up.Commands);
         var down = VpnRequest("tap IDS_COM_SK_CANCEL", "http://tizen.org/appcontrol/data/type=down", "http://tizen.org/appcontrol/data/name=tun0");
         Assert.Contains("Button \"IDS_ST_BUTTON_DISCONNECT_ABB5\"", down.Start);
-        Assert.Equal("[reply] to org.tizen.setting-vpn: result 1 http://tizen.org/appcontrol/data/text=VPNSVC_ERROR_CANCELED\n",
+        Assert.Equal("[reply] to org.tizen.setting-vpn: result -2 http://tizen.org/appcontrol/data/text=VPNSVC_ERROR_CANCELED\n",
             string.Concat(down[1].Split('\n').Where(l => l.StartsWith('[')).Select(l => l + "\n")));
         foreach (var bad in new[] { new[] { "http://tizen.org/appcontrol/data/name=tun0" }, ["http://tizen.org/appcontrol/data/type=up"],
             ["http://tizen.org/appcontrol/data/type=sideways", "http://tizen.org/appcontrol/data/name=tun0"] })
@@ -70,7 +70,7 @@ public class NetPopupJobs
     public void ADataUsageWarningPostsANotificationThatOpensSettings()
     {
         var run = Popup("", "warning_noti", "_APP_ID_=TOTAL_WIFI");
-        Assert.Contains("[notification] posted type 1 layout 3: title \"IDS_COM_BODY_DATA_USAGE_WARNING\" content " +
+        Assert.Contains("[notification] posted type 1 layout 1: title \"IDS_COM_BODY_DATA_USAGE_WARNING\" content " +
             "\"IDS_SM_SBODY_TAP_HERE_TO_VIEW_YOUR_DATA_USAGE_ABB\" image /usr/share/icons/stc_noti_datausage.png display 0x0b launch org.tizen.setting\n", run.Start);
     }
 
@@ -81,7 +81,7 @@ public class NetPopupJobs
         var on = Popup("tap IDS_SM_BUTTON_TURN_ON_ABB3", "restriction_noti", request);
         Assert.Contains("AlertDialog \"IDS_SM_HEADER_MOBILE_DATA_TURNED_OFF_ABB2\"", on.Start);
         Assert.Contains("[stc] restriction lifted: app TOTAL_DATACALL, interface type 1\n" +
-            "[notification] posted type 1 layout 3: title \"IDS_SM_TMBODY_MOBILE_DATA_LIMIT_EXCEEDED_ABB\" image", on[1]);
+            "[notification] posted type 1 layout 1: title \"IDS_SM_TMBODY_MOBILE_DATA_LIMIT_EXCEEDED_ABB\" image", on[1]);
         var ok = Popup("tap IDS_COM_SK_OK", "restriction_noti", request);
         Assert.DoesNotContain("[stc]", ok[1]);
         Assert.Contains("title \"IDS_SM_HEADER_MOBILE_DATA_TURNED_OFF_ABB2\" content \"IDS_SM_SBODY_TAP_HERE_TO_TURN_IT_ON_AGAIN_ABB\"", ok[1]);
