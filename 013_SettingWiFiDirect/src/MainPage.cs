@@ -35,8 +35,10 @@ namespace SettingWiFiDirect
         {
             Logger.Debug($"{nameof(MainPage)} got customization with {items.Count()} items. Recreating view.");
             // Rebuilds the whole view tree, so mScanList is replaced by a new CollectionView bound
-            // to the same mPeerSource.
-            CreateComponents();
+            // to the same mPeerSource; the new views take the old ones' place in the page's view.
+            View view = CreateComponents();
+            foreach (View child in MainView.Children.ToList()) MainView.Remove(child);
+            foreach (View child in view.Children.ToList()) MainView.Add(child);
         }
 
         public override System.Collections.Generic.IEnumerable<View> ProvideMoreActions()
@@ -232,7 +234,9 @@ namespace SettingWiFiDirect
                         mPeerSource.ClearList();
                         StartScan();
                         UpdateScanButton();
-                        ChangeScanningState(true);
+                        // mNeedScanning stays set when discovery did not start, and then nothing
+                        // is scanning.
+                        ChangeScanningState(!mNeedScanning);
                     }
                     else
                     {

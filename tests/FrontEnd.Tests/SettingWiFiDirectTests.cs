@@ -105,6 +105,7 @@ public class SettingWiFiDirectJobs
         Assert.Contains("[wifi-direct] connected to TV\n", run[5]);
         Assert.DoesNotContain("PinDisplayPopup", run[6]);
         Assert.Equal("TV Printer Laptop", SettingWiFiJobs.Rows(run[6]));
+        Assert.Contains("PinDisplayPopup\n", Run("wifidirect request TV; tap Allow; wait 1100", "PinDisplay")[3]);
     }
 
     [Fact]
