@@ -60,4 +60,14 @@ public class SharePanelRules
         var run = SharePanelJobs.Run("tap ug-bluetooth-efl.png");
         Assert.Contains("[launch] ug-bluetooth-efl operation=http://tizen.org/appcontrol/operation/share http://tizen.org/appcontrol/data/path=\n", run[1]);
     }
+
+    [Fact]
+    public void WithoutTheBluetoothAppThePanelShowsNoTargetAndStillCloses()
+    {
+        var run = Transcript.RunIn(Transcript.DataFolder("014_SharePanel", new() { ["apps.json"] = Transcript.AppsWithout("ug-bluetooth-efl") }),
+            "014_SharePanel", "SharePanel", "tap close.png; key A", "--uri", "/media/a.jpg");
+        Assert.Contains("TextLabel \"Share\"", run.Start);
+        Assert.DoesNotContain("ug-bluetooth-efl.png", run.Start);
+        Assert.Equal(1, run.Commands);
+    }
 }

@@ -1,4 +1,3 @@
-using System.Text.Json.Nodes;
 using AppSelectorGadget.Models;
 using AppSelectorGadget.Services;
 using AppSelectorGadget.ViewModels;
@@ -186,10 +185,7 @@ public class SystemUIRules
     [Fact]
     public void HomeWithTheHomeScreenNotInstalledLogsTheErrorAndLaunchesNothing()
     {
-        var apps = JsonNode.Parse(File.ReadAllText(Path.Combine(Transcript.Root, "stubs", "data", "apps.json")));
-        var packages = apps["packages"].AsArray();
-        packages.Remove(packages.Single(package => (string)package["id"] == "org.tizen.homescreen"));
-        var run = Transcript.RunIn(Transcript.DataFolder("015_SystemUI", new() { ["apps.json"] = apps.ToJsonString() }),
+        var run = Transcript.RunIn(Transcript.DataFolder("015_SystemUI", new() { ["apps.json"] = Transcript.AppsWithout("org.tizen.homescreen") }),
             "015_SystemUI", "SystemUI", "tap home.png");
         Assert.DoesNotContain("[launch]", run[1]);
         Assert.Contains("E/SystemUI: Home Error : ", run.Log);

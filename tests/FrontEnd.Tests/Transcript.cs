@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 
 namespace FrontEnd.Tests;
@@ -134,6 +135,15 @@ public class Transcript
             messages.Add($"{kind} {message.Groups[3].Value} {message.Groups[4].Value}.{message.Groups[5].Value}({string.Join(", ", args)})");
         }
         return messages;
+    }
+
+    /// <summary>The installed applications of the device state (apps.json) without the package of that id.</summary>
+    public static string AppsWithout(string package)
+    {
+        var apps = JsonNode.Parse(File.ReadAllText(Path.Combine(Root, "stubs", "data", "apps.json")));
+        var packages = apps["packages"].AsArray();
+        packages.Remove(packages.Single(p => (string)p["id"] == package));
+        return apps.ToJsonString();
     }
 
     static string Output(string part) => Path.Combine(Root, part, "bin", Configuration, "net10.0");

@@ -48,12 +48,12 @@ namespace SharePanel.Common
         public static Size OptionsViewSize = new Size(OptionsViewWidth, OptionsViewHeight);
 
         // item size
-        private static int ItemHeight = 42688/SharePanelHeight;
+        private static int ItemHeight = 116 * SharePanelHeight/368;
         /// <summary>
-        /// 222720/1920 = 116, so at 1920 wide an item is 116 square, matching BluetoothIconLength
-        /// at 1080.
+        /// 116 * 1920/1920 = 116, so at 1920 wide an item is 116 square, matching
+        /// BluetoothIconLength at 1080.
         /// </summary>
-        private static int ItemWidth = 222720/SharePanelWidth;
+        private static int ItemWidth = 116 * SharePanelWidth/1920;
         private static int ItemIconSideLength = ItemWidth;
         private static int ItemLabelWidth = ItemWidth;
         private static int ItemLabelHeight = 20 * WindowHeight/1080;

@@ -58,12 +58,19 @@ namespace SharePanel.ViewModels
             List<ItemModel> itemModelList = new List<ItemModel>();
 
             // Looking up the installed Bluetooth app supplies its icon and label; if no such app
-            // is installed, this constructor call can throw.
-            ApplicationInfo info = new ApplicationInfo("ug-bluetooth-efl");
-            ItemModel itemModel = new ItemModel(info.IconPath, info.Label, info.ApplicationId);
-            // Selecting an item also closes the panel, through this handler.
-            itemModel.CloseApplication += onCloseClicked;
-            itemModelList.Add(itemModel);
+            // is installed, this constructor call throws and the panel shows no target.
+            try
+            {
+                using ApplicationInfo info = new ApplicationInfo("ug-bluetooth-efl");
+                ItemModel itemModel = new ItemModel(info.IconPath, info.Label, info.ApplicationId);
+                // Selecting an item also closes the panel, through this handler.
+                itemModel.CloseApplication += onCloseClicked;
+                itemModelList.Add(itemModel);
+            }
+            catch (ArgumentException e)
+            {
+                Logger.Error("Bluetooth app not found: " + e.Message);
+            }
 
             ItemModelList = itemModelList;
         }

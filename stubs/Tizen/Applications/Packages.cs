@@ -64,7 +64,7 @@ namespace Tizen.Applications
         }
     }
 
-    public class ApplicationInfo
+    public class ApplicationInfo : IDisposable
     {
         /// <summary>An installed application; one that is not installed throws.</summary>
         public ApplicationInfo(string applicationId)
@@ -86,6 +86,11 @@ namespace Tizen.Applications
         public string IconPath { get; }
 
         public bool IsPreload { get; }
+
+        /// <summary>Nothing is held for it here.</summary>
+        public void Dispose()
+        {
+        }
     }
 
     public class RecentApplicationInfo
