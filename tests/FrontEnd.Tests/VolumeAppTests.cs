@@ -124,8 +124,11 @@ public class VolumeAppRules
     }
 
     [Fact]
-    public void KeysStayWithinZeroToFifteenAndDoNothingWhileTheSliderIsDisabled()
+    public void KeysStayWithinZeroAndTheMaximumLevelAndDoNothingWhileTheSliderIsDisabled()
     {
+        var above15 = Transcript.RunIn(Transcript.DataFolder("016_VolumeApp", new() { ["audio.json"] = "{ \"Media\": { \"level\": 15, \"max\": 20 } }" }),
+            "016_VolumeApp", "VolumeApp", "key XF86AudioRaiseVolume");
+        Assert.Contains("[audio] media level set to 16", above15[1]);
         slider.Value = 15;
         view.IncreaseSliderValue();
         Assert.Equal(15, slider.Value);

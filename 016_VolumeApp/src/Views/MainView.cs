@@ -107,8 +107,8 @@ internal class MainView : AbsoluteLayout
     public event Action SliderSlidingFinished;
     public void IncreaseSliderValue()
     {
-        // The upper bound is a fixed 15, not MaxVolume. Key presses at the limit are ignored.
-        if (slider.IsEnabled && slider.Value < 15)
+        // The upper bound is MaxVolume, the slider's own. Key presses at the limit are ignored.
+        if (slider.IsEnabled && slider.Value < MaxVolume)
         {
             slider.Value += 1;
         }
@@ -202,8 +202,10 @@ internal class MainView : AbsoluteLayout
 
     protected override void Dispose(bool disposing)
     {
-        if (disposing)
+        // The handlers and child views are released on an explicit dispose only.
+        if (!disposing)
         {
+            base.Dispose(disposing);
             return;
         }
         SliderSlidingStarted = null;
