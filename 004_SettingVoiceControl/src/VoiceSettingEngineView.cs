@@ -132,11 +132,11 @@ namespace SettingVoiceControl
 
         void ButtonClicked(object sender, ClickedEventArgs ev)
         {
-            var sampleNameString = mPicker.DisplayedValues;
-
             try
             {
-                if (mPicker.CurrentValue >= mPicker.MinValue || mPicker.CurrentValue <= mPicker.MaxValue)
+                // Without a picker (its list could not be read) this throws into the catch below.
+                var sampleNameString = mPicker.DisplayedValues;
+                if (mPicker.CurrentValue >= mPicker.MinValue && mPicker.CurrentValue <= mPicker.MaxValue)
                 {
                     // CurrentValue is 1-based, so subtract 1 to index DisplayedValues.
                     string displayedEngineName = sampleNameString[mPicker.CurrentValue - 1];

@@ -74,9 +74,11 @@ namespace SettingVoiceControl
 
                 for (int i = 0; i < loadList.Count; i++)
                 {
-                    // An id the converter does not know becomes a null entry but still takes a
-                    // slot. This keeps nameList[i + 1] aligned with loadList[i].
-                    nameList.Add(mVoiceSettingLanguageConverter.VoiceSettingLanguageConvertIdToLang(loadList[i]));
+                    // An id the converter does not know has no name to show or to set, so it is
+                    // left out.
+                    string languageName = mVoiceSettingLanguageConverter.VoiceSettingLanguageConvertIdToLang(loadList[i]);
+                    if (languageName != null)
+                        nameList.Add(languageName);
                 }
 
                 if (true == mVoiceSettingManager.VcSettingMgrGetAutoLanguage())
@@ -132,11 +134,11 @@ namespace SettingVoiceControl
 
         void ButtonClicked(object sender, ClickedEventArgs ev)
         {
-            var sampleNameString = mPicker.DisplayedValues;
-
             try
             {
-                if (mPicker.CurrentValue >= mPicker.MinValue || mPicker.CurrentValue <= mPicker.MaxValue)
+                // Without a picker (its list could not be read) this throws into the catch below.
+                var sampleNameString = mPicker.DisplayedValues;
+                if (mPicker.CurrentValue >= mPicker.MinValue && mPicker.CurrentValue <= mPicker.MaxValue)
                 {
                     // CurrentValue is 1-based, so subtract 1 to index DisplayedValues.
                     string displayedLanguageName = sampleNameString[mPicker.CurrentValue - 1];

@@ -91,4 +91,28 @@ public class SettingVoiceControlRules
         var run = SettingVoiceControlJobs.Run("tap \"English(Use system language)\"; tap Deutsch; tap OK; tap Deutsch; tap Français; tap OK; quit");
         Assert.Equal("[voice-control] language set to fr_FR\n", string.Concat(run[6].Split('\n').Where(l => l.StartsWith('[')).Select(l => l + "\n")));
     }
+
+    static Transcript RunOn(string settings, string script) => Transcript.RunIn(
+        Transcript.DataFolder("004_SettingVoiceControl", new() { ["voice-control.tsv"] = settings }), "004_SettingVoiceControl", "SettingVoiceControl", script);
+
+    [Fact]
+    public void APickerThatCouldNotBeFilledChangesNothingAndItsOkStillClosesThePage()
+    {
+        var run = RunOn("engine\torg.tizen.vc-engine-default\tVoice engine\nengine\torg.tizen.vc-engine-lite\tVoice engine\n" +
+            "language\ten_US\nsetting\tengine\torg.tizen.vc-engine-default\nsetting\tlanguage\ten_US\nsetting\tauto-language\t1\n",
+            "tap \"Voice engine\"; tap OK; quit");
+        Assert.DoesNotContain("Picker", run[1]);
+        Assert.DoesNotContain("[voice-control]", run[2]);
+        Assert.DoesNotContain("VoiceSettingEngineView", run[2]);
+    }
+
+    [Fact]
+    public void ALanguageTheConverterDoesNotKnowIsLeftOutAndNothingIsChosenForIt()
+    {
+        var run = RunOn("engine\torg.tizen.vc-engine-default\tDefault voice engine\nlanguage\ten_US\nlanguage\txx_XX\n" +
+            "setting\tengine\torg.tizen.vc-engine-default\nsetting\tlanguage\txx_XX\nsetting\tauto-language\t0\n",
+            "tap DefaultLinearItem#5; tap OK; quit");
+        Assert.Contains("Picker [value 0]\n          PickerItem \"Use system language\"\n          PickerItem \"English\"\n        Button", run[1]);
+        Assert.DoesNotContain("[voice-control]", run[2]);
+    }
 }
