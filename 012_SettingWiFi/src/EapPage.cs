@@ -108,15 +108,13 @@ namespace SettingWiFi
             };
 
             TextLabel myTextLabel1 = new TextLabel(ResourceManager.TextResourceManager.GetString("IDS_WIFI_BODY_IDENTITY"));
-            // This sets the page's own Margin, not the label's, and the next assignment below
-            // overwrites it.
-            Margin = new Extents(0, 0, 10, 20);
+            myTextLabel1.Margin = new Extents(0, 0, 10, 20);
             infoContainer.Add(myTextLabel1);
             infoContainer.Add(CreateIdentityEntryItem());
             infoContainer.Add(CreateUnderline());
 
             TextLabel myTextLabel2 = new TextLabel(ResourceManager.TextResourceManager.GetString("IDS_WIFI_HEADER_PASSWORD"));
-            Margin = new Extents(0, 0, 30, 20);
+            myTextLabel2.Margin = new Extents(0, 0, 30, 20);
             infoContainer.Add(myTextLabel2);
             infoContainer.Add(CreatePasswordEntryItem());
             infoContainer.Add(CreateUnderline());

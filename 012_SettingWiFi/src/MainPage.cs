@@ -80,8 +80,11 @@ namespace SettingWiFi
             Logger.Debug($"MainPage got customization with {items.Count()} items. Recreating view.");
 
             // A minimal implementation. Since there's no customizable components,
-            // "recreation" uses the stored default values.
-            CreateComponents();
+            // "recreation" uses the stored default values; the new views take the old ones' place
+            // in the page's view.
+            View view = CreateComponents();
+            foreach (View child in MainView.Children.ToList()) MainView.Remove(child);
+            foreach (View child in view.Children.ToList()) MainView.Add(child);
         }
 
         /// <summary>
@@ -272,6 +275,8 @@ namespace SettingWiFi
                 }
             };
 
+            // Taken off first, since CreateComponents runs again on a customization update.
+            mWifi.WiFiStateChangedEventArgs -= OnWiFiStateChanged;
             mWifi.WiFiStateChangedEventArgs += OnWiFiStateChanged;
 
             mAddNetwork = new Button { Text = ResourceManager.TextResourceManager.NUIGadgetResourceManager.GetString("IDS_ST_BODY_ADD_NETWORK") };
