@@ -50,6 +50,16 @@ namespace SystemUI
             // Returns the native result code unchanged; callers decide what a nonzero value means.
             var result = Interop.Vconf.vconf_notify_key_changed(key, callback, userData);
 
+            // A failed registration is forgotten, so that a retry with the same delegate registers
+            // again.
+            if (result != 0)
+            {
+                lock (_locker)
+                {
+                    _registeredCallbacks[key].Remove(callback);
+                }
+            }
+
             return result;
         }
     }
