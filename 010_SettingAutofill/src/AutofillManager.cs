@@ -28,8 +28,11 @@ namespace SettingAutofill
         {
             Tizen.Log.Info(AutofillManagerCSharp.LogTag, string.Format("Initialize AutofillManager. already initialized : {0}", _isInitialized.ToString()));
 
-            // Calling Initialize again releases the previous handle before creating a new one.
+            // Calling Initialize again releases the previous handle before creating a new one, and
+            // leaves the manager uninitialized until the new one is connected.
             _AMHandle?.Dispose();
+            _AMHandle = null;
+            _isInitialized = false;
 
             // Kept in a field so the delegate stays reachable while native code can still call it;
             // a local would be garbage-collected.
@@ -51,6 +54,7 @@ namespace SettingAutofill
             if (ret != AutofillManagerErrorCode.None)
             {
                 Tizen.Log.Error(AutofillManagerCSharp.LogTag, "Failed to connect " + ret);
+                handle.Dispose();
                 throw AutofillManagerError.CreateException(ret);
             }
 
