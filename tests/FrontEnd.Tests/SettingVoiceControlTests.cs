@@ -6,7 +6,9 @@ namespace FrontEnd.Tests;
 /// from stubs/data/voice-control.tsv (default engine, English with auto language on, wake-up off).</summary>
 public class SettingVoiceControlJobs
 {
-    internal static Transcript Run(string script) => Transcript.Run("004_SettingVoiceControl", "SettingVoiceControl", script);
+    /// <summary>A run with the stand-in data files named by <paramref name="data"/> replaced.</summary>
+    internal static Transcript Run(string script, Dictionary<string, string> data = null) =>
+        Transcript.RunIn(Transcript.DataFolder("004_SettingVoiceControl", data), "004_SettingVoiceControl", "SettingVoiceControl", script);
 
     [Fact]
     public void ThePageShowsWakeUpTheEngineAndTheLanguage()
@@ -92,15 +94,14 @@ public class SettingVoiceControlRules
         Assert.Equal("[voice-control] language set to fr_FR\n", string.Concat(run[6].Split('\n').Where(l => l.StartsWith('[')).Select(l => l + "\n")));
     }
 
-    static Transcript RunOn(string settings, string script) => Transcript.RunIn(
-        Transcript.DataFolder("004_SettingVoiceControl", new() { ["voice-control.tsv"] = settings }), "004_SettingVoiceControl", "SettingVoiceControl", script);
-
     [Fact]
     public void APickerThatCouldNotBeFilledChangesNothingAndItsOkStillClosesThePage()
     {
-        var run = RunOn("engine\torg.tizen.vc-engine-default\tVoice engine\nengine\torg.tizen.vc-engine-lite\tVoice engine\n" +
-            "language\ten_US\nsetting\tengine\torg.tizen.vc-engine-default\nsetting\tlanguage\ten_US\nsetting\tauto-language\t1\n",
-            "tap \"Voice engine\"; tap OK; quit");
+        var run = SettingVoiceControlJobs.Run("tap \"Voice engine\"; tap OK; quit", new()
+        {
+            ["voice-control.tsv"] = "engine\torg.tizen.vc-engine-default\tVoice engine\nengine\torg.tizen.vc-engine-lite\tVoice engine\n" +
+                "language\ten_US\nsetting\tengine\torg.tizen.vc-engine-default\nsetting\tlanguage\ten_US\nsetting\tauto-language\t1\n",
+        });
         Assert.DoesNotContain("Picker", run[1]);
         Assert.DoesNotContain("[voice-control]", run[2]);
         Assert.DoesNotContain("VoiceSettingEngineView", run[2]);
@@ -109,9 +110,11 @@ public class SettingVoiceControlRules
     [Fact]
     public void ALanguageTheConverterDoesNotKnowIsLeftOutAndNothingIsChosenForIt()
     {
-        var run = RunOn("engine\torg.tizen.vc-engine-default\tDefault voice engine\nlanguage\ten_US\nlanguage\txx_XX\n" +
-            "setting\tengine\torg.tizen.vc-engine-default\nsetting\tlanguage\txx_XX\nsetting\tauto-language\t0\n",
-            "tap DefaultLinearItem#5; tap OK; quit");
+        var run = SettingVoiceControlJobs.Run("tap DefaultLinearItem#5; tap OK; quit", new()
+        {
+            ["voice-control.tsv"] = "engine\torg.tizen.vc-engine-default\tDefault voice engine\nlanguage\ten_US\nlanguage\txx_XX\n" +
+                "setting\tengine\torg.tizen.vc-engine-default\nsetting\tlanguage\txx_XX\nsetting\tauto-language\t0\n",
+        });
         Assert.Contains("Picker [value 0]\n          PickerItem \"Use system language\"\n          PickerItem \"English\"\n        Button", run[1]);
         Assert.DoesNotContain("[voice-control]", run[2]);
     }

@@ -8,7 +8,9 @@ namespace FrontEnd.Tests;
 /// 7 of 15 in stubs/data/audio.json).</summary>
 public class VolumeAppJobs
 {
-    static Transcript Run(string script) => Transcript.Run("016_VolumeApp", "VolumeApp", script);
+    /// <summary>A run with the stand-in data files named by <paramref name="data"/> replaced.</summary>
+    internal static Transcript Run(string script, Dictionary<string, string> data = null) =>
+        Transcript.RunIn(Transcript.DataFolder("016_VolumeApp", data), "016_VolumeApp", "VolumeApp", script);
 
     const string WindowCall = "[window] VolumeApp: ";
 
@@ -126,8 +128,7 @@ public class VolumeAppRules
     [Fact]
     public void KeysStayWithinZeroAndTheMaximumLevelAndDoNothingWhileTheSliderIsDisabled()
     {
-        var above15 = Transcript.RunIn(Transcript.DataFolder("016_VolumeApp", new() { ["audio.json"] = "{ \"Media\": { \"level\": 15, \"max\": 20 } }" }),
-            "016_VolumeApp", "VolumeApp", "key XF86AudioRaiseVolume");
+        var above15 = VolumeAppJobs.Run("key XF86AudioRaiseVolume", new() { ["audio.json"] = "{ \"Media\": { \"level\": 15, \"max\": 20 } }" });
         Assert.Contains("[audio] media level set to 16", above15[1]);
         slider.Value = 15;
         view.IncreaseSliderValue();
