@@ -115,7 +115,7 @@ namespace AppSelectorGadget
                 _mainPage.BindingContext.AppLaunchedEvent += () =>
                 {
                     Tizen.Log.Info("AppSelector", "App launched, finishing gadget");
-                    Finish();  // ✅ Finish만 호출 - OnDestroy에서 정리됨
+                    Finish();  // Finish만 호출 - OnDestroy에서 정리됨
                 };
             }
 
@@ -217,7 +217,7 @@ namespace AppSelectorGadget
             _mainPage?.Dispose();
             _mainPage = null;
             
-            // ✅ 윈도우 정리
+            // 윈도우 정리
             if (_window != null)
             {
                 // Handlers are detached before disposal so a late key or focus event cannot reach

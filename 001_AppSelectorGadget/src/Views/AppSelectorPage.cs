@@ -48,27 +48,27 @@ namespace AppSelectorGadget.Views
             BackgroundColor = Color.White;
             // Only the two top corners are rounded, since the sheet is anchored to the bottom
             // edge.
-            CornerRadius = new CornerRadius((float)28.Dp(),  (float)28.Dp(), 0, 0);
+            CornerRadius = new CornerRadius(28.Dp(),  28.Dp(), 0, 0);
             
             // 그림자 효과 추가 (웹의 sheet 컨테이너와 유사)
             SetShadow(new Shadow()
             {
-                BlurRadius = (float)16.Dp(),
+                BlurRadius = 16.Dp(),
                 Color = new Color(0, 0, 0, 0.2f),
-                Extends = new Size(0, -(float)4.Dp())
+                Extends = new Size(0, -4.Dp())
             });
 
             // 타이틀 라벨
             _titleLabel = new TextView
             {
                 Text = "Select Application",
-                FontSize = (float)38.Dp(),
+                FontSize = 38.Dp(),
                 TextColor = new Color(0.1f, 0.1f, 0.1f, 1.0f),  // 더 진한 색상
                 HorizontalAlignment = TextAlignment.Center,
                 VerticalAlignment = TextAlignment.Center,
                 HeightResizePolicy = ResizePolicy.Fit
             };
-            _titleLabel.SetPadding(new Thickness(0, (float)32.Dp(), 0, (float)16.Dp()));
+            _titleLabel.SetPadding(new Thickness(0, 32.Dp(), 0, 16.Dp()));
 
             // 앱 목록 컨테이너 (더 넓은 간격)
             _appListContainer = new HStack()
@@ -76,7 +76,7 @@ namespace AppSelectorGadget.Views
                 WidthResizePolicy = ResizePolicy.Fit,
                 HeightResizePolicy = ResizePolicy.Fit,
                 BackgroundColor = Color.Transparent,
-                Spacing = (float)32.Dp()  // 앱 간격 증가
+                Spacing = 32.Dp()  // 앱 간격 증가
             };
 
             // 스크롤 가능한 앱 목록 (더 넓은 패딩)
@@ -87,33 +87,33 @@ namespace AppSelectorGadget.Views
                 Content = _appListContainer,
                 ScrollDirection = ScrollDirection.Horizontal,
                 BackgroundColor = Color.Transparent,
-                Padding = new Thickness((float)48.Dp(), (float)16.Dp(), (float)48.Dp(), (float)24.Dp())
+                Padding = new Thickness(48.Dp(), 16.Dp(), 48.Dp(), 24.Dp())
             };
 
             // Always 버튼
             _alwaysButton = new Button
             {
                 Text = "Always",
-                DesiredWidth = (float)180.Dp(),
-                DesiredHeight = (float)64.Dp(),
+                DesiredWidth = 180.Dp(),
+                DesiredHeight = 64.Dp(),
                 IsEnabled = false,
-                CornerRadius = new CornerRadius((float)30.Dp()),
+                CornerRadius = new CornerRadius(30.Dp()),
                 BackgroundColor = new Color(0.35f, 0.25f, 0.75f, 1.0f),  // 보라색
                 TextColor = Color.White,
-                FontSize = (float)24.Dp()
+                FontSize = 24.Dp()
             };
 
             // JustOnce 버튼 추가
             _justOnceButton = new Button
             {
                 Text = "Just Once",
-                DesiredWidth = (float)180.Dp(),
-                DesiredHeight = (float)64.Dp(),
+                DesiredWidth = 180.Dp(),
+                DesiredHeight = 64.Dp(),
                 IsEnabled = false,
-                CornerRadius = new CornerRadius((float)30.Dp()),
+                CornerRadius = new CornerRadius(30.Dp()),
                 BackgroundColor = new Color(0.35f, 0.25f, 0.75f, 1.0f),  // 보라색
                 TextColor = Color.White,
-                FontSize = (float)24.Dp()
+                FontSize = 24.Dp()
             };
 
             // 버튼 이벤트
@@ -127,8 +127,8 @@ namespace AppSelectorGadget.Views
                 HeightResizePolicy = ResizePolicy.Fit,
                 ItemAlignment = LayoutAlignment.Center,
                 BackgroundColor = Color.White,
-                Spacing = (float)24.Dp(),
-                Padding = new Thickness((float)32.Dp(), (float)16.Dp(), (float)32.Dp(), (float)32.Dp())
+                Spacing = 24.Dp(),
+                Padding = new Thickness(32.Dp(), 16.Dp(), 32.Dp(), 32.Dp())
             };
 
             (_buttonContainer as ViewGroup)?.Children.Add(_alwaysButton);    // 먼저 Always
@@ -140,9 +140,9 @@ namespace AppSelectorGadget.Views
                 HeightResizePolicy = ResizePolicy.Fit
             };
             
-            (mainContent as ViewGroup)?.Children.Add(_titleLabel);
-            (mainContent as ViewGroup)?.Children.Add(_scrollView);
-            (mainContent as ViewGroup)?.Children.Add(_buttonContainer);
+            mainContent.Children.Add(_titleLabel);
+            mainContent.Children.Add(_scrollView);
+            mainContent.Children.Add(_buttonContainer);
             
             // Title, app row and buttons are stacked in this order; the horizontal scroll view
             // lets a long list exceed the sheet width.
@@ -162,7 +162,7 @@ namespace AppSelectorGadget.Views
             // still calls UpdateApps once per change.
             if (e.PropertyName == nameof(AppSelectorViewModel.Apps))
             {
-                // ✅ Apps 속성이 변경될 때마다 CollectionChanged 이벤트 핸들러를 다시 등록
+                // Apps 속성이 변경될 때마다 CollectionChanged 이벤트 핸들러를 다시 등록
                 Tizen.Log.Info("AppSelector", $"Apps changed: Count={_viewModel?.Apps?.Count ?? 0}");
                 
                 if (_viewModel?.Apps != null)
@@ -220,7 +220,7 @@ namespace AppSelectorGadget.Views
                 return;
             }
 
-            // ✅ LayoutConfig가 null일 수 있으므로 체크 추가
+            // LayoutConfig가 null일 수 있으므로 체크 추가
             if (_viewModel.LayoutConfig == null)
             {
                 Tizen.Log.Warn("AppSelector", "LayoutConfig is null, skipping UpdateApps");
@@ -252,14 +252,14 @@ namespace AppSelectorGadget.Views
             {
                 Width = itemWidth,
                 Height = itemHeight,
-                Padding = new Thickness((float)10.Dp(), (float)20.Dp(), (float)10.Dp(), (float)20.Dp()),
+                Padding = new Thickness(10.Dp(), 20.Dp(), 10.Dp(), 20.Dp()),
                 BackgroundColor = app.IsSelected ? new Color(0.92f, 0.88f, 1.0f, 1.0f) : Color.Transparent,
-                CornerRadius = new CornerRadius((float)16.Dp())
+                CornerRadius = new CornerRadius(16.Dp())
             }.Center<VStack>();
 
             if (app.IsSelected)
             {
-                itemView.BorderlineWidth = (float)2.Dp();
+                itemView.BorderlineWidth = 2.Dp();
                 itemView.BorderlineColor = new Color(0.35f, 0.25f, 0.75f, 1.0f);
             }
 
@@ -267,7 +267,7 @@ namespace AppSelectorGadget.Views
             
             Tizen.Log.Info("AppSelector", $"AppItemView created for {app.Name}: Size={itemWidth}x{itemHeight}");
 
-            // ✅ 아이콘 경로 정리
+            // 아이콘 경로 정리
             string? iconPath = app?.IconPath;
             
             // file:// 프로토콜 제거
@@ -287,10 +287,10 @@ namespace AppSelectorGadget.Views
             // 아이콘 컨테이너
             var iconContainer = new VStack()
             {
-                Width = _viewModel.LayoutConfig.ItemIconWidth + (float)16.Dp(),
-                Height = _viewModel.LayoutConfig.ItemIconHeight + (float)16.Dp(),
+                Width = _viewModel.LayoutConfig.ItemIconWidth + 16.Dp(),
+                Height = _viewModel.LayoutConfig.ItemIconHeight + 16.Dp(),
                 BackgroundColor = new Color(0.95f, 0.95f, 0.95f, 1.0f),
-                CornerRadius = new CornerRadius((_viewModel.LayoutConfig.ItemIconWidth + (float)16.Dp()) / 2)
+                CornerRadius = new CornerRadius((_viewModel.LayoutConfig.ItemIconWidth + 16.Dp()) / 2)
             };
 
             // ImageView 생성
@@ -302,24 +302,24 @@ namespace AppSelectorGadget.Views
                 CornerRadius = _viewModel.LayoutConfig.ItemIconWidth / 2f
             };
 
-            (iconContainer as ViewGroup)?.Add(iconView);
+            iconContainer.Add(iconView);
             
-            (itemView as ViewGroup)?.Add(iconContainer);
+            itemView.Add(iconContainer);
 
             // 앱 이름
             var nameLabel = new TextView
             {
                 Text = app.Name,
-                FontSize = (float)18.Dp(),  // 폰트 크기 증가
+                FontSize = 18.Dp(),  // 폰트 크기 증가
                 TextColor = app.IsSelected ? (new Color(0.35f, 0.25f, 0.75f, 1.0f)) : new Color(0.3f, 0.3f, 0.3f, 1.0f),
                 IsMultiline = true,
                 WidthResizePolicy = ResizePolicy.FillToParent,
                 HeightResizePolicy = ResizePolicy.Fit
             }.Center<TextView>();
 
-            nameLabel.SetPadding(new Thickness(0, 0, (float)8.Dp(), 0));
+            nameLabel.SetPadding(new Thickness(0, 0, 8.Dp(), 0));
 
-            (itemView as ViewGroup)?.Add(nameLabel);
+            itemView.Add(nameLabel);
 
             // 이벤트 핸들러 등록 추가
             PropertyChangedEventHandler onAppChanged = (sender, e) =>
@@ -328,7 +328,7 @@ namespace AppSelectorGadget.Views
                 {
                     itemView.BackgroundColor = app.IsSelected ? (new Color(0.92f, 0.88f, 1.0f, 1.0f)) : Color.Transparent;
                     // A zero border width on deselection takes off the border set at creation.
-                    itemView.BorderlineWidth = app.IsSelected ? (float)2.Dp() : 0;
+                    itemView.BorderlineWidth = app.IsSelected ? 2.Dp() : 0;
                     itemView.BorderlineColor = app.IsSelected ? (new Color(0.35f, 0.25f, 0.75f, 1.0f)) : Color.Transparent;
                     nameLabel.TextColor = app.IsSelected ? (new Color(0.35f, 0.25f, 0.75f, 1.0f)) : (new Color(0.3f, 0.3f, 0.3f, 1.0f));
                 }
