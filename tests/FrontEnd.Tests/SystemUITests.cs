@@ -75,7 +75,7 @@ public class SystemUIJobs
     }
 }
 
-/// <summary>001_AppSelectorGadget, through 015 as the platform starts it.</summary>
+/// <summary>AppSelectorGadget, through 015 as the platform starts it.</summary>
 public class AppSelectorJobs
 {
     static Transcript Run(string script) => SystemUIJobs.Run(script);
@@ -129,7 +129,7 @@ public class AppSelectorJobs
     }
 }
 
-/// <summary>001_AppSelectorGadget: the rules the jobs rest on.</summary>
+/// <summary>AppSelectorGadget: the rules the jobs rest on.</summary>
 public class AppSelectorRules
 {
     [Fact]
