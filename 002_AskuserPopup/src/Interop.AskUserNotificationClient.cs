@@ -29,7 +29,7 @@ internal static partial class Interop
 		/// <summary>
 		/// privileges[i] pairs with responses[i], and privacyCount is the length both arrays share.
 		/// </summary>
-		[DllImport("libcapi-privacy-privilege-manager.so.0", EntryPoint = "ppm_popup_send_response")]
+		[DllImport(Libraries.AskUserNotificationClient, EntryPoint = "ppm_popup_send_response")]
 		internal static extern ErrorCode SendResponse(int popupId, string[] privileges, AskUserNotificationClient.PopupResponse[] responses, uint privacyCount);
 	}
 }
