@@ -1,6 +1,6 @@
 namespace FrontEnd.Tests;
 
-/// <summary>002_AskuserPopup: consent requests sent to Program.Main as app controls, answered by taps.</summary>
+/// <summary>AskuserPopup: consent requests sent to Program.Main as app controls, answered by taps.</summary>
 public class AskuserPopupJobs
 {
     const string Camera = "http://tizen.org/privacy/camera", Location = "http://tizen.org/privacy/location",
@@ -13,7 +13,7 @@ public class AskuserPopupJobs
         "--extra-list", "privacy_list=" + string.Join(",", privacies),
     ];
 
-    static Transcript Run(string script, params string[] launch) => Transcript.Run("002_AskuserPopup", "AskuserPopup", script, launch);
+    static Transcript Run(string script, params string[] launch) => Transcript.Run("AskuserPopup", "AskuserPopup", script, launch);
 
     [Fact]
     public void ARequestShapesTheWindowAndAsksForTheFirstPrivacy()
@@ -89,7 +89,7 @@ public class AskuserPopupJobs
     }
 }
 
-/// <summary>002_AskuserPopup: the rules the answers rest on.</summary>
+/// <summary>AskuserPopup: the rules the answers rest on.</summary>
 public class AskuserPopupRules
 {
     const string Camera = "http://tizen.org/privacy/camera", Location = "http://tizen.org/privacy/location";
@@ -100,7 +100,7 @@ public class AskuserPopupRules
         var script = string.Concat(Enumerable.Range(2, 13).Select(id =>
             "appcontrol " + string.Join(" ", AskuserPopupJobs.Request("org.tizen.gallery", id, Camera)) + "; "));
         script += string.Join("; ", Enumerable.Repeat("tap Allow", 14));
-        var run = Transcript.Run("002_AskuserPopup", "AskuserPopup", script, AskuserPopupJobs.Request("org.tizen.gallery", 1, Camera));
+        var run = Transcript.Run("AskuserPopup", "AskuserPopup", script, AskuserPopupJobs.Request("org.tizen.gallery", 1, Camera));
         var answered = run.All.Split('\n').Where(line => line.StartsWith("[privacy] popup")).ToList();
         Assert.Equal(Enumerable.Range(1, 13).Select(id => $"[privacy] popup {id} answered: {Camera}=ALLOW_FOREVER"), answered);
     }
@@ -108,7 +108,7 @@ public class AskuserPopupRules
     [Fact]
     public void ATickedDontRepeatStaysTickedForTheNextDialogAndMakesItsDenyForever()
     {
-        var run = Transcript.Run("002_AskuserPopup", "AskuserPopup", "tap \"Don't repeat\"; tap Allow; tap Deny",
+        var run = Transcript.Run("AskuserPopup", "AskuserPopup", "tap \"Don't repeat\"; tap Allow; tap Deny",
             AskuserPopupJobs.Request("org.tizen.gallery", 3, Camera, Location));
         Assert.Contains("CheckBox \"Don't repeat\" [on]", run[2]);
         Assert.Contains($"[privacy] popup 3 answered: {Camera}=ALLOW_FOREVER {Location}=DENY_FOREVER", run[3]);
@@ -117,12 +117,12 @@ public class AskuserPopupRules
     [Fact]
     public void TheTesterPackageIsAnsweredWithoutADialogWhenEveryPrivacyIsPredefined()
     {
-        var run = Transcript.Run("002_AskuserPopup", "AskuserPopup", "key A",
+        var run = Transcript.Run("AskuserPopup", "AskuserPopup", "key A",
             AskuserPopupJobs.Request("org.tizen.askuser-tester", 4, "http://tizen.org/privacy/userhistory", "http://tizen.org/privacy/microphone"));
         Assert.Contains("[privacy] popup 4 answered: http://tizen.org/privacy/userhistory=ALLOW_FOREVER http://tizen.org/privacy/microphone=DENY_ONCE", run.Start);
         Assert.DoesNotContain("AlertDialog", run.Start);
         Assert.Equal(0, run.Commands);
-        var waiting = Transcript.Run("002_AskuserPopup", "AskuserPopup",
+        var waiting = Transcript.Run("AskuserPopup", "AskuserPopup",
             "appcontrol " + string.Join(" ", AskuserPopupJobs.Request("org.tizen.askuser-tester", 6, "http://tizen.org/privacy/userhistory")) + "; tap Allow; key A",
             AskuserPopupJobs.Request("org.tizen.gallery", 5, Camera));
         Assert.Contains("[privacy] popup 6 answered: http://tizen.org/privacy/userhistory=ALLOW_FOREVER", waiting[2]);
