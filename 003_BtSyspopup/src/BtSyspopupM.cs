@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
-using textlabel = Tizen.NUI.BaseComponents.TextLabel;
 using Tizen.NUI.Components;
 using TextField = Tizen.NUI.BaseComponents.TextField;
 using static BtSyspopup.Interop.NativeMethods;
@@ -273,7 +272,7 @@ internal class BtSyspopupM
                 NotifyEvent();
                 WakeDisplay();
             }
-            else if (operationData == "http://tizen.org/appcontrol/operation/setting/bt_visibility")
+            else if (operationData == APP_CONTROL_OPERATION_SETTING_BT_VISIBILITY)
             {
                 ParseEvent("visibility-request");
                 ret = LaunchHandler(bundle, "visibility-request");
@@ -436,7 +435,7 @@ internal class BtSyspopupM
         {
             // A return of 1 arms a one-second timer, and its expiry sends the Cancel confirmation
             // through RemoveAllEvent.
-            return 1;
+            return Constants.BtErrorTimeout;
         }
         return 0;
     }
@@ -450,10 +449,10 @@ internal class BtSyspopupM
             // int.Parse throws on a non-numeric "timeout" extra. The displayed value is clamped to
             // 1..600 seconds, while the returned timer length is the parsed value itself.
             intTimeout = int.Parse(_visibilityTimeout);
-            if (intTimeout <= 1)
-                timeout = "1";
-            else if (intTimeout >= 600)
-                timeout = "600";
+            if (intTimeout <= Constants.BtVisibilityTimeoutMin)
+                timeout = Constants.BtVisibilityTimeoutMinStr;
+            else if (intTimeout >= Constants.BtVisibilityTimeoutMax)
+                timeout = Constants.BtVisibilityTimeoutMaxStr;
             else
                 timeout = _visibilityTimeout;
         }
@@ -461,7 +460,7 @@ internal class BtSyspopupM
         {
             // With no timeout extra, 120 seconds is shown and the method returns 0, so no timer is
             // armed.
-            timeout = "120";
+            timeout = Constants.BtVisibilityTimeoutDefaultStr;
         }
 
         string textStr = $"Requesting permission to turn on Bluetooth and to set Visibility during {timeout} seconds. Do you want to do this?";
@@ -499,7 +498,7 @@ internal class BtSyspopupM
         {
             // With no device name or passkey, no popup is drawn, and the one-second timer closes
             // the app.
-            timeout = 1;
+            timeout = Constants.BtErrorTimeout;
         }
         return timeout;
     }
@@ -514,14 +513,14 @@ internal class BtSyspopupM
 
         string textStr = string.Format(StrAllowPsToConnectQ, deviceName ?? "");
         DrawAuthPopup(textStr, StrCancel, StrAccept, AuthorizationRequestCb);
-        return 25;
+        return Constants.BtAuthorizationTimeout;
     }
 
     private int HandleAppConfirmRequest(IntPtr bundle)
     {
         // If the type is missing or unrecognised, nothing is drawn, but the 25-second timer still
         // runs and then sends the negative Response.
-        int timeout = 25;
+        int timeout = Constants.BtAuthorizationTimeout;
         string title = BundleGetStr(bundle, "title");
         string type = BundleGetStr(bundle, "type");
         if (title == null)
@@ -532,12 +531,12 @@ internal class BtSyspopupM
         else if (type != null && type.Equals("onebtn", StringComparison.OrdinalIgnoreCase))
         {
             // One-button and no-button notices close themselves after 2 seconds.
-            timeout = 2;
+            timeout = Constants.BtNotificationTimeout;
             DrawPopup(null, title, StrOk, null, AppConfirmCb);
         }
         else if (type != null && type.Equals("none", StringComparison.OrdinalIgnoreCase))
         {
-            timeout = 2;
+            timeout = Constants.BtNotificationTimeout;
             DrawPopup(null, title, null, null, AppConfirmCb);
         }
         return timeout;
@@ -554,7 +553,7 @@ internal class BtSyspopupM
             textStr = string.Format(StrReceivePsFromPsQ, fileName ?? "", deviceName);
 
         DrawPopup(StrReceiveFile, textStr, StrCancel, StrOk, PushAuthorizationRequestCb);
-        return 25;
+        return Constants.BtAuthorizationTimeout;
     }
 
     private int HandleConfirmOverwriteRequest(IntPtr bundle)
@@ -562,7 +561,7 @@ internal class BtSyspopupM
         string fileName = BundleGetStr(bundle, "file");
         string textStr = string.Format(StrOverwriteFileQ, fileName ?? "");
         DrawPopup(StrReceiveFile, textStr, StrCancel, StrOk, AppConfirmCb);
-        return 25;
+        return Constants.BtAuthorizationTimeout;
     }
 
     private int HandleBtInformation(IntPtr bundle)
@@ -583,7 +582,7 @@ internal class BtSyspopupM
 
         // Information popups always close after 2 seconds. Their event type has no case in
         // RemoveAllEvent, so only the window is removed.
-        return 2;
+        return Constants.BtNotificationTimeout;
     }
 
     private int HandleExchangeRequest(IntPtr bundle)
@@ -599,7 +598,7 @@ internal class BtSyspopupM
             textStr = string.Format(StrWantsToSendYouAFile, deviceName);
 
         DrawPopup(StrReceiveFile, textStr, StrCancel, StrAccept, AuthorizationRequestCb);
-        return 25;
+        return Constants.BtAuthorizationTimeout;
     }
 
     private int HandlePbAndMsgRequest(IntPtr bundle, string stmsStr)
@@ -612,7 +611,7 @@ internal class BtSyspopupM
 
         string textStr = string.Format(stmsStr, deviceName ?? "");
         DrawAccessRequestPopup(StrAllowAppPermission, textStr, StrCancel, StrAllow, AuthorizationRequestCb);
-        return 25;
+        return Constants.BtAuthorizationTimeout;
     }
 
     private void HandlePairingRetryRequest(IntPtr bundle)
@@ -757,7 +756,7 @@ internal class BtSyspopupM
             // The signal sends 0 for Ok and 1 for every other button. The timeout and Back-key
             // paths also send 1.
             int resp = button.Text == StrOk ? 0 : 1;
-            GDBusEmitSignalInt(_gdbusConn, "/org/projectx/bt_syspopup_res", "User.Bluetooth.syspopup", "Response", resp);
+            GDBusEmitSignalInt(_gdbusConn, Constants.BtSysPopupIpcResponseObject, Constants.BtSysPopupInterface, Constants.BtSysPopupMethodResponse, resp);
             DismissPopup();
             WinDelete();
         }
@@ -837,7 +836,7 @@ internal class BtSyspopupM
 
             // Clamped to 1..600 seconds, as AdapterStateChangedCb and the popup's text do.
             // int.Parse throws on non-numeric text.
-            int timeout = _visibilityTimeout != null ? Math.Clamp(int.Parse(_visibilityTimeout), 1, 600) : 120;
+            int timeout = _visibilityTimeout != null ? Math.Clamp(int.Parse(_visibilityTimeout), Constants.BtVisibilityTimeoutMin, Constants.BtVisibilityTimeoutMax) : Constants.BtVisibilityTimeoutDefault;
             bt_adapter_set_visibility(1, timeout);
         }
 
@@ -862,14 +861,14 @@ internal class BtSyspopupM
                 // Clamped to 1..600 seconds. For example, 0 becomes 1, 900 becomes 600, and 300 is
                 // kept.
                 timeout = int.Parse(_visibilityTimeout);
-                if (timeout <= 1)
-                    timeout = 1;
-                else if (timeout >= 600)
-                    timeout = 600;
+                if (timeout <= Constants.BtVisibilityTimeoutMin)
+                    timeout = Constants.BtVisibilityTimeoutMin;
+                else if (timeout >= Constants.BtVisibilityTimeoutMax)
+                    timeout = Constants.BtVisibilityTimeoutMax;
             }
             else
             {
-                timeout = 120;
+                timeout = Constants.BtVisibilityTimeoutDefault;
             }
 
             int ret = bt_adapter_set_visibility(1, timeout);
@@ -921,7 +920,7 @@ internal class BtSyspopupM
                 GDBusProxyCallU(_agentProxy, "ReplyAuthorize", (uint)BtAgentAcceptType.Cancel);
                 break;
             case BtPopupEventType.AppConfirmRequest:
-                GDBusEmitSignalInt(_gdbusConn, "/org/projectx/bt_syspopup_res", "User.Bluetooth.syspopup", "Response", 1);
+                GDBusEmitSignalInt(_gdbusConn, Constants.BtSysPopupIpcResponseObject, Constants.BtSysPopupInterface, Constants.BtSysPopupMethodResponse, 1);
                 break;
             case BtPopupEventType.PushAuthorizeRequest:
                 // The file offer is answered on the OBEX proxy, as its OK and Cancel are.
@@ -933,10 +932,10 @@ internal class BtSyspopupM
                 GDBusProxyCallU(_agentProxy, "ReplyAuthorize", (uint)BtAgentAcceptType.Cancel);
                 break;
             case BtPopupEventType.ConfirmOverwriteRequest:
-                GDBusEmitSignalInt(_gdbusConn, "/org/projectx/bt_syspopup_res", "User.Bluetooth.syspopup", "Response", 1);
+                GDBusEmitSignalInt(_gdbusConn, Constants.BtSysPopupIpcResponseObject, Constants.BtSysPopupInterface, Constants.BtSysPopupMethodResponse, 1);
                 break;
             case BtPopupEventType.RetryPairRequest:
-                GDBusEmitSignalInt(_gdbusConn, "/org/projectx/bt_syspopup_res", "User.Bluetooth.syspopup", "Response", 1);
+                GDBusEmitSignalInt(_gdbusConn, Constants.BtSysPopupIpcResponseObject, Constants.BtSysPopupInterface, Constants.BtSysPopupMethodResponse, 1);
                 break;
         }
         WinDelete();
@@ -983,7 +982,7 @@ internal class BtSyspopupM
 
         var box = new View { Layout = new LinearLayout { LinearOrientation = LinearLayout.Orientation.Vertical, CellPadding = new Size2D(0, 10) }, WidthSpecification = LayoutParamPolicies.MatchParent, HeightSpecification = LayoutParamPolicies.WrapContent };
 
-        var label = new textlabel { Text = title ?? "", MultiLine = true, WidthSpecification = LayoutParamPolicies.MatchParent, HeightSpecification = LayoutParamPolicies.WrapContent, PointSize = 14f };
+        var label = new TextLabel { Text = title ?? "", MultiLine = true, WidthSpecification = LayoutParamPolicies.MatchParent, HeightSpecification = LayoutParamPolicies.WrapContent, PointSize = 14f };
         box.Add(label);
 
         var checkButton = new CheckBox { Text = StrDontAskAgain, IsSelected = false, WidthSpecification = LayoutParamPolicies.MatchParent, HeightSpecification = LayoutParamPolicies.WrapContent };
@@ -1020,7 +1019,7 @@ internal class BtSyspopupM
 
         var box = new View { Layout = new LinearLayout { LinearOrientation = LinearLayout.Orientation.Vertical, CellPadding = new Size2D(0, 10) }, WidthSpecification = LayoutParamPolicies.MatchParent, HeightSpecification = LayoutParamPolicies.WrapContent };
 
-        var label = new textlabel { Text = text ?? "", MultiLine = true, WidthSpecification = LayoutParamPolicies.MatchParent, HeightSpecification = LayoutParamPolicies.WrapContent, PointSize = 14f };
+        var label = new TextLabel { Text = text ?? "", MultiLine = true, WidthSpecification = LayoutParamPolicies.MatchParent, HeightSpecification = LayoutParamPolicies.WrapContent, PointSize = 14f };
         box.Add(label);
 
         var checkButton = new CheckBox { Text = StrDoNotShowAgain, IsSelected = false, WidthSpecification = LayoutParamPolicies.MatchParent, HeightSpecification = LayoutParamPolicies.WrapContent };
@@ -1056,7 +1055,7 @@ internal class BtSyspopupM
 
         var box = new View { Layout = new LinearLayout { LinearOrientation = LinearLayout.Orientation.Vertical, CellPadding = new Size2D(0, 10) }, WidthSpecification = LayoutParamPolicies.MatchParent, HeightSpecification = LayoutParamPolicies.WrapContent };
 
-        var label = new textlabel { Text = text ?? "", MultiLine = true, WidthSpecification = LayoutParamPolicies.MatchParent, HeightSpecification = LayoutParamPolicies.WrapContent, PointSize = 14f };
+        var label = new TextLabel { Text = text ?? "", MultiLine = true, WidthSpecification = LayoutParamPolicies.MatchParent, HeightSpecification = LayoutParamPolicies.WrapContent, PointSize = 14f };
         box.Add(label);
 
         // The length limit depends on the request: 16 characters for a PIN, 6 digits for a
@@ -1324,7 +1323,7 @@ internal class BtSyspopupM
         {
             // The message ringtone path picks the alert style. An empty or missing path falls back
             // to haptic feedback.
-            IntPtr ptr = vconf_get_str("db/setting/sound/noti/msg_ringtone_path");
+            IntPtr ptr = vconf_get_str(Constants.VconfNotiSound);
             string ringtonePath = ptr != IntPtr.Zero ? Marshal.PtrToStringAnsi(ptr) : null;
             free(ptr);
 
@@ -1401,7 +1400,7 @@ internal class BtSyspopupM
 
     private void WakeDisplay()
     {
-        int ret = device_display_change_state(0); // DISPLAY_STATE_NORMAL
+        int ret = device_display_change_state(DEVICE_DISPLAY_STATE_NORMAL);
         if (ret != 0)
             Log.Err($"device_display_change_state failed: {ret}");
     }
@@ -1458,7 +1457,7 @@ internal class BtSyspopupM
             case BtPopupEventType.AppConfirmRequest:
             case BtPopupEventType.ConfirmOverwriteRequest:
             case BtPopupEventType.RetryPairRequest:
-                GDBusEmitSignalInt(_gdbusConn, "/org/projectx/bt_syspopup_res", "User.Bluetooth.syspopup", "Response", 1);
+                GDBusEmitSignalInt(_gdbusConn, Constants.BtSysPopupIpcResponseObject, Constants.BtSysPopupInterface, Constants.BtSysPopupMethodResponse, 1);
                 break;
         }
 

@@ -248,7 +248,7 @@ internal class BtSyspopupW
         if (operation != null)
             Log.Info("operation: " + operation);
 
-        if (operation == "http://tizen.org/appcontrol/operation/setting/bt_visibility")
+        if (operation == NativeMethods.APP_CONTROL_OPERATION_SETTING_BT_VISIBILITY)
         {
             // Cleared first so a timeout left over from an earlier launch is never reused when
             // this one has no "timeout" extra.
@@ -261,7 +261,7 @@ internal class BtSyspopupW
             }
             _eventType = BtPopupEventType.VisibilityRequest;
         }
-        else if (operation == "http://tizen.org/appcontrol/operation/setting/bt_enable")
+        else if (operation == NativeMethods.APP_CONTROL_OPERATION_SETTING_BT_ENABLE)
         {
             _eventType = BtPopupEventType.EnableRequest;
         }
@@ -351,7 +351,7 @@ internal class BtSyspopupW
                 break;
             case BtPopupEventType.AuthorizeRequest:
                 // An authorization dialog left unanswered is cancelled after 25 seconds.
-                ret = 25;
+                ret = Constants.BtAuthorizationTimeout;
                 HandleAuthorizeRequest(bundle);
                 break;
             case BtPopupEventType.UnableToPairing:
@@ -426,7 +426,7 @@ internal class BtSyspopupW
         {
             // Missing name or passkey: LaunchHandler uses this 1 as a one-second timeout, which
             // cancels the confirmation and exits.
-            return 1;
+            return Constants.BtErrorTimeout;
         }
         return 0;
     }
@@ -444,8 +444,7 @@ internal class BtSyspopupW
             // user input.
             DrawTextPopupNoButton(deviceName, passkey);
             SendSignalPairingConfirmResult(1);
-            // 0 is the Accept value of BtAgentAcceptType.
-            NativeMethods.GDBusProxyCallU(_agentProxy, "ReplyConfirmation", 0);
+            NativeMethods.GDBusProxyCallU(_agentProxy, "ReplyConfirmation", (uint)BtAgentAcceptType.Accept);
         }
     }
 
@@ -473,7 +472,7 @@ internal class BtSyspopupW
         }
         else
         {
-            ret = 1;
+            ret = Constants.BtErrorTimeout;
         }
         return ret;
     }
@@ -542,13 +541,13 @@ internal class BtSyspopupW
             // The value is clamped to 1..600 seconds: "0" shows 1, "900" shows 600, "45" stays 45.
             // Without a timeout extra, 120 is shown.
             var t = int.Parse(_visibilityTimeout);
-            if (t <= 1) timeoutStr = "1";
-            else if (t >= 600) timeoutStr = "600";
+            if (t <= Constants.BtVisibilityTimeoutMin) timeoutStr = Constants.BtVisibilityTimeoutMinStr;
+            else if (t >= Constants.BtVisibilityTimeoutMax) timeoutStr = Constants.BtVisibilityTimeoutMaxStr;
             else timeoutStr = _visibilityTimeout;
         }
         else
         {
-            timeoutStr = "120";
+            timeoutStr = Constants.BtVisibilityTimeoutDefaultStr;
         }
         var msg = string.Format("Requesting permission to turn on Bluetooth and to set Visibility during {0} seconds. Do you want to do this?", timeoutStr);
         DrawTextPopup(msg, VisibilityConfirmCb);
@@ -648,12 +647,11 @@ internal class BtSyspopupW
             if (string.IsNullOrEmpty(_pincode)) return;
             if (_eventType == BtPopupEventType.PinRequest)
             {
-                // The first argument 0 is the accept code. RemoveAllEvent sends 2 for cancel.
-                NativeMethods.GDBusProxyCallUs(_agentProxy, "ReplyPinCode", 0, _pincode);
+                NativeMethods.GDBusProxyCallUs(_agentProxy, "ReplyPinCode", (int)BtAgentAcceptType.Accept, _pincode);
             }
             else
             {
-                NativeMethods.GDBusProxyCallUs(_agentProxy, "ReplyPasskey", 0, _pincode);
+                NativeMethods.GDBusProxyCallUs(_agentProxy, "ReplyPasskey", (int)BtAgentAcceptType.Accept, _pincode);
             }
             // Cleared so the entered code is not kept once it has been sent.
             _pincode = null;
@@ -700,8 +698,8 @@ internal class BtSyspopupW
                 return;
             }
             // The same 1..600 clamp as the displayed text, defaulting to 120 seconds.
-            var timeout = _visibilityTimeout != null ? Math.Clamp(int.Parse(_visibilityTimeout), 1, 600) : 120;
-            NativeMethods.bt_adapter_set_visibility(1, (int)timeout);
+            var timeout = _visibilityTimeout != null ? Math.Clamp(int.Parse(_visibilityTimeout), Constants.BtVisibilityTimeoutMin, Constants.BtVisibilityTimeoutMax) : Constants.BtVisibilityTimeoutDefault;
+            NativeMethods.bt_adapter_set_visibility(1, timeout);
         }
         DismissPopup();
         WinDelete();
@@ -730,12 +728,12 @@ internal class BtSyspopupW
                 if (_visibilityTimeout != null)
                 {
                     timeout = int.Parse(_visibilityTimeout);
-                    if (timeout <= 1) timeout = 1;
-                    else if (timeout >= 600) timeout = 600;
+                    if (timeout <= Constants.BtVisibilityTimeoutMin) timeout = Constants.BtVisibilityTimeoutMin;
+                    else if (timeout >= Constants.BtVisibilityTimeoutMax) timeout = Constants.BtVisibilityTimeoutMax;
                 }
                 else
                 {
-                    timeout = 120;
+                    timeout = Constants.BtVisibilityTimeoutDefault;
                 }
                 var ret = NativeMethods.bt_adapter_set_visibility(1, timeout);
                 Log.Info($"set visibility, returns: {ret}");
@@ -771,8 +769,7 @@ internal class BtSyspopupW
         switch (_eventType)
         {
             case BtPopupEventType.PinRequest:
-                // 2 matches BtAgentAcceptType.Cancel.
-                NativeMethods.GDBusProxyCallUs(_agentProxy, "ReplyPinCode", 2 /* CANCEL */, "");
+                NativeMethods.GDBusProxyCallUs(_agentProxy, "ReplyPinCode", (int)BtAgentAcceptType.Cancel, "");
                 break;
             case BtPopupEventType.PasskeyDisplayRequest:
             case BtPopupEventType.KeyboardPasskeyRequest:
@@ -782,7 +779,7 @@ internal class BtSyspopupW
                 NativeMethods.GDBusProxyCallU(_agentProxy, "ReplyConfirmation", (uint)BtAgentAcceptType.Cancel);
                 break;
             case BtPopupEventType.PasskeyRequest:
-                NativeMethods.GDBusProxyCallUs(_agentProxy, "ReplyPasskey", 2 /* CANCEL */, "");
+                NativeMethods.GDBusProxyCallUs(_agentProxy, "ReplyPasskey", (int)BtAgentAcceptType.Cancel, "");
                 break;
             case BtPopupEventType.AuthorizeRequest:
             case BtPopupEventType.PushAuthorizeRequest:
@@ -792,7 +789,7 @@ internal class BtSyspopupW
             case BtPopupEventType.AppConfirmRequest:
             case BtPopupEventType.ConfirmOverwriteRequest:
                 // These types are answered only through the Response signal, with value 1.
-                NativeMethods.GDBusEmitSignalInt(_gdbusConn, "/org/projectx/bt_syspopup_res", "User.Bluetooth.syspopup", "Response", 1);
+                NativeMethods.GDBusEmitSignalInt(_gdbusConn, Constants.BtSysPopupIpcResponseObject, Constants.BtSysPopupInterface, Constants.BtSysPopupMethodResponse, 1);
                 break;
             case BtPopupEventType.SystemResetRequest:
                 NativeMethods.GDBusProxyCallU(_agentProxy, "ReplyConfirmation", (uint)BtAgentAcceptType.Cancel);
@@ -1007,14 +1004,14 @@ internal class BtSyspopupW
 
     private void SendSignalPairingConfirmResult(int response)
     {
-        NativeMethods.GDBusEmitSignalInt(_gdbusConn, "/org/projectx/bt_syspopup_res", "User.Bluetooth.syspopup", "Response", response);
+        NativeMethods.GDBusEmitSignalInt(_gdbusConn, Constants.BtSysPopupIpcResponseObject, Constants.BtSysPopupInterface, Constants.BtSysPopupMethodResponse, response);
     }
 
     private void SendSignalResetConfirmResult(int response)
     {
         // Parsed as (IsSelected ?? false) ? 1 : 0. With no checkbox drawn, this sends 0.
         int alwaysAllow = _popupCheck?.IsSelected ?? false ? 1 : 0;
-        NativeMethods.GDBusEmitSignalTwoInts(_gdbusConn, "/org/projectx/bt_syspopup_res", "User.Bluetooth.syspopup", "ResetResponse", response, alwaysAllow);
+        NativeMethods.GDBusEmitSignalTwoInts(_gdbusConn, Constants.BtSysPopupIpcResponseObject, Constants.BtSysPopupInterface, Constants.BtSysPopupMethodResetResponse, response, alwaysAllow);
     }
 
     // -----------------------------------------------------------------------
@@ -1095,7 +1092,7 @@ internal class BtSyspopupW
 
             _obexProxy = NativeMethods.g_dbus_proxy_new_sync(
                 conn,
-                0,
+                NativeMethods.G_DBUS_PROXY_FLAGS_NONE,
                 nint.Zero, /* NULL GDBusInterfaceInfo */
                 "org.bluez.frwk_agent",
                 "/org/obex/ops_agent",
@@ -1141,7 +1138,7 @@ internal class BtSyspopupW
 
         var proxy = NativeMethods.g_dbus_proxy_new_sync(
             conn,
-            0,
+            NativeMethods.G_DBUS_PROXY_FLAGS_NONE,
             nint.Zero,
             "org.projectx.bt",
             path,
