@@ -1,6 +1,6 @@
 namespace FrontEnd.Tests;
 
-/// <summary>003_BtSyspopup: one Bluetooth request a run, on a session bus of its own, answered by taps; the replies
+/// <summary>BtSyspopup: one Bluetooth request a run, on a session bus of its own, answered by taps; the replies
 /// and signals are read from the bus. With no message catalog, the texts are their message ids.</summary>
 public class BtSyspopupJobs
 {
@@ -15,7 +15,7 @@ public class BtSyspopupJobs
     internal static Transcript Event(string script, string type, params string[] extras) => Run(script, null, type, extras);
 
     internal static Transcript Run(string script, Dictionary<string, string> data, string type, params string[] extras) =>
-        Transcript.RunOnBus("003_BtSyspopup", "BtSyspopup", script, data,
+        Transcript.RunOnBus("BtSyspopup", "BtSyspopup", script, data,
             [.. (type == null ? [] : new[] { "--extra", "event-type=" + type }), .. extras.SelectMany(e => e.StartsWith("--") ? e.Split(' ', 2) : ["--extra", e])]);
 
     internal static readonly string[] Pairing = ["device-name=Headset", "agent-path=/org/bluez/agent"];
@@ -135,7 +135,7 @@ public class BtSyspopupJobs
     }
 }
 
-/// <summary>003_BtSyspopup on the wearable profile (BtSyspopupW).</summary>
+/// <summary>BtSyspopup on the wearable profile (BtSyspopupW).</summary>
 public class BtSyspopupWearableJobs
 {
     static Transcript Event(string script, string type, params string[] extras) =>
@@ -219,7 +219,7 @@ public class BtSyspopupWearableJobs
     }
 }
 
-/// <summary>003_BtSyspopup: the rules the answers rest on.</summary>
+/// <summary>BtSyspopup: the rules the answers rest on.</summary>
 public class BtSyspopupRules
 {
     [Fact]
