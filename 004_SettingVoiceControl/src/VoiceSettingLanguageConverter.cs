@@ -4,7 +4,6 @@ using Tizen.NUI.Components;
 using Tizen.NUI.Accessibility;
 using Tizen.Applications;
 
-using Accessibility = System.Reflection.Assembly;
 
 namespace SettingVoiceControl
 {

@@ -7,7 +7,6 @@ using System;
 using System.Diagnostics;
 using Tizen.Applications;
 
-using Accessibility = System.Reflection.Assembly;
 using System.Collections.Generic;
 using SettingVoiceControl;
 

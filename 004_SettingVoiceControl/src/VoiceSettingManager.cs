@@ -2,7 +2,6 @@ using Tizen;
 using System;
 using System.Diagnostics;
 using System.Collections.Generic;
-using Accessibility = System.Reflection.Assembly;
 using SettingVoiceControl.VoiceControlSetting;
 
 namespace SettingVoiceControl
