@@ -2,13 +2,13 @@ using SettingVoiceControl;
 
 namespace FrontEnd.Tests;
 
-/// <summary>004_SettingVoiceControl: the widget app started from Program.Main; the voice-control settings start
+/// <summary>SettingVoiceControl: the widget app started from Program.Main; the voice-control settings start
 /// from stubs/data/voice-control.tsv (default engine, English with auto language on, wake-up off).</summary>
 public class SettingVoiceControlJobs
 {
     /// <summary>A run with the stand-in data files named by <paramref name="data"/> replaced.</summary>
     internal static Transcript Run(string script, Dictionary<string, string> data = null) =>
-        Transcript.RunIn(Transcript.DataFolder("004_SettingVoiceControl", data), "004_SettingVoiceControl", "SettingVoiceControl", script);
+        Transcript.RunIn(Transcript.DataFolder("SettingVoiceControl", data), "SettingVoiceControl", "SettingVoiceControl", script);
 
     [Fact]
     public void ThePageShowsWakeUpTheEngineAndTheLanguage()
@@ -69,7 +69,7 @@ public class SettingVoiceControlJobs
     }
 }
 
-/// <summary>004_SettingVoiceControl: the rules the pages rest on.</summary>
+/// <summary>SettingVoiceControl: the rules the pages rest on.</summary>
 public class SettingVoiceControlRules
 {
     [Fact]
