@@ -7,7 +7,7 @@ namespace FrontEnd.Tests;
 public class SettingSTTJobs
 {
     internal static Transcript Run(string script, Dictionary<string, string> data = null) =>
-        data == null ? Transcript.Run("005_SettingSTT", "SettingSTT", script)
+        data == null ? Transcript.Run("SettingSTT", "SettingSTT", script)
         : Transcript.RunGadget("011_SettingSTT", "SettingSttGadget", "Language.STT", script, data);
 
     [Fact]
