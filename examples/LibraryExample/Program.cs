@@ -1,4 +1,4 @@
-// Shows what the libraries 006_ISEDefaultNUI, 007_TizenUIComponentsMaterial and 010_SettingAutofill offer, one
+// Shows what the libraries ISEDefaultNUI, 007_TizenUIComponentsMaterial and 010_SettingAutofill offer, one
 // line a result.
 using System;
 using System.Globalization;
@@ -12,14 +12,14 @@ static class Program
 {
     static void Main()
     {
-        Console.WriteLine("006 keyboard settings: " + Resources.IDS_IME_BODY_KEYBOARD_SETTINGS);
-        Console.WriteLine("006 languages: " + string.Format(Resources.IDS_IME_TPOP_UP_TO_PD_LANGUAGES_SUPPORTED_ABB.Replace("%d", "{0}"), 4));
+        Console.WriteLine("ISEDefaultNUI keyboard settings: " + Resources.IDS_IME_BODY_KEYBOARD_SETTINGS);
+        Console.WriteLine("ISEDefaultNUI languages: " + string.Format(Resources.IDS_IME_TPOP_UP_TO_PD_LANGUAGES_SUPPORTED_ABB.Replace("%d", "{0}"), 4));
         Resources.Culture = CultureInfo.GetCultureInfo("de-DE");
-        Console.WriteLine($"006 {Resources.Culture} (no table of its own): " + Resources.IDS_IME_BUTTON_SEARCH_M_KEYBOARD);
-        Console.WriteLine("006 window request: show " + new VisibleChangedEventArgs(true).Visible + ", show " + new VisibleChangedEventArgs(false).Visible);
+        Console.WriteLine($"ISEDefaultNUI {Resources.Culture} (no table of its own): " + Resources.IDS_IME_BUTTON_SEARCH_M_KEYBOARD);
+        Console.WriteLine("ISEDefaultNUI window request: show " + new VisibleChangedEventArgs(true).Visible + ", show " + new VisibleChangedEventArgs(false).Visible);
         var position = new WindowAttribute.Position(0, 1520, 0, 640);
         var colour = new WindowAttribute.BackgroundColor(32, 32, 32, 255);
-        Console.WriteLine($"006 window: at {position.X},{position.Y} (rotated {position.rotationX},{position.rotationY}), " +
+        Console.WriteLine($"ISEDefaultNUI window: at {position.X},{position.Y} (rotated {position.rotationX},{position.rotationY}), " +
             $"colour {colour.Red},{colour.Green},{colour.Blue},{colour.Alpha}, {WindowAttribute.DisplayMode.Landscape}, {WindowAttribute.WindowType.Popup}");
 
         var button = new ExampleActionButton("/usr/share/icons/material/add.png");

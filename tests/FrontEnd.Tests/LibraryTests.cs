@@ -4,7 +4,7 @@ using Autofill::SettingAutofill;
 
 namespace FrontEnd.Tests;
 
-/// <summary>The libraries 006, 007 and 010 as examples/LibraryExample uses them; the autofill services start from
+/// <summary>The libraries ISEDefaultNUI, 007 and 010 as examples/LibraryExample uses them; the autofill services start from
 /// stubs/data/autofill.tsv (keys active, notes installed).</summary>
 public class LibraryJobs
 {
@@ -13,10 +13,10 @@ public class LibraryJobs
     [Fact]
     public void TheKeyboardStringsComeFromTheTableAndItsTypesCarryTheWindowRequests()
     {
-        Assert.Contains("006 keyboard settings: Keyboard settings\n006 languages: Up to 4 languages supported.\n", printed.Value);
-        Assert.Contains("006 de-DE (no table of its own): Search\n", printed.Value);
-        Assert.Contains("006 window request: show True, show False\n", printed.Value);
-        Assert.Contains("006 window: at 0,1520 (rotated 0,640), colour 32,32,32,255, Landscape, Popup\n", printed.Value);
+        Assert.Contains("ISEDefaultNUI keyboard settings: Keyboard settings\nISEDefaultNUI languages: Up to 4 languages supported.\n", printed.Value);
+        Assert.Contains("ISEDefaultNUI de-DE (no table of its own): Search\n", printed.Value);
+        Assert.Contains("ISEDefaultNUI window request: show True, show False\n", printed.Value);
+        Assert.Contains("ISEDefaultNUI window: at 0,1520 (rotated 0,640), colour 32,32,32,255, Landscape, Popup\n", printed.Value);
     }
 
     [Fact]
