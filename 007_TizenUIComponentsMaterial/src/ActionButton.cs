@@ -1,6 +1,5 @@
 using Tizen.UI.Components.Foundation;
 using Tizen.UI.Components.Shared;
-using AppBarManagement = Tizen.UI.Components.Foundation.AppBar;
 
 namespace Tizen.UI.Components.Material;
 
@@ -40,12 +39,12 @@ public class ActionButton : IconButton, IAppBarContent
     }
 
 	/// <inheritdoc/>
-	public virtual void OnAttached(AppBarManagement appBar)
+	public virtual void OnAttached(AppBar appBar)
 	{
 	}
 
 	/// <inheritdoc/>
-	public virtual void OnDetached(AppBarManagement appBar)
+	public virtual void OnDetached(AppBar appBar)
 	{
 	}
 
