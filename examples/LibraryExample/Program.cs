@@ -1,4 +1,4 @@
-// Shows what the libraries ISEDefaultNUI, 007_TizenUIComponentsMaterial and 010_SettingAutofill offer, one
+// Shows what the libraries ISEDefaultNUI, TizenUIComponentsMaterial and 010_SettingAutofill offer, one
 // line a result.
 using System;
 using System.Globalization;
@@ -23,11 +23,11 @@ static class Program
             $"colour {colour.Red},{colour.Green},{colour.Blue},{colour.Alpha}, {WindowAttribute.DisplayMode.Landscape}, {WindowAttribute.WindowType.Popup}");
 
         var button = new ExampleActionButton("/usr/share/icons/material/add.png");
-        Console.WriteLine($"007 action button: {button.IconResourceUrl}, default look {new ActionButton().Variables == IconButtonVariables.ActionButton}");
+        Console.WriteLine($"TizenUIComponentsMaterial action button: {button.IconResourceUrl}, default look {new ActionButton().Variables == IconButtonVariables.ActionButton}");
         var appBar = new AppBar { ContentColor = Tizen.UI.Color.FromHex("#FF6200") };
         appBar.Add(button);
         var tint = button.IconMultipliedColor.Value;
-        Console.WriteLine($"007 icon colour: {tint.R * 255:0},{tint.G * 255:0},{tint.B * 255:0}");
+        Console.WriteLine($"TizenUIComponentsMaterial icon colour: {tint.R * 255:0},{tint.G * 255:0},{tint.B * 255:0}");
         appBar.Remove(button);
 
         using (var autofill = new AutofillManager())
@@ -59,12 +59,12 @@ static class Program
 
         public override void OnAttached(AppBar appBar)
         {
-            Console.WriteLine("007 attached to the app bar");
+            Console.WriteLine("TizenUIComponentsMaterial attached to the app bar");
         }
 
         public override void OnDetached(AppBar appBar)
         {
-            Console.WriteLine("007 detached from the app bar");
+            Console.WriteLine("TizenUIComponentsMaterial detached from the app bar");
         }
     }
 }

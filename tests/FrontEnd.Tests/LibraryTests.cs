@@ -4,7 +4,7 @@ using Autofill::SettingAutofill;
 
 namespace FrontEnd.Tests;
 
-/// <summary>The libraries ISEDefaultNUI, 007 and 010 as examples/LibraryExample uses them; the autofill services start from
+/// <summary>The libraries ISEDefaultNUI, TizenUIComponentsMaterial and 010 as examples/LibraryExample uses them; the autofill services start from
 /// stubs/data/autofill.tsv (keys active, notes installed).</summary>
 public class LibraryJobs
 {
@@ -22,8 +22,9 @@ public class LibraryJobs
     [Fact]
     public void AnActionButtonShowsItsIconAndFollowsTheAppBar()
     {
-        Assert.Contains("007 action button: /usr/share/icons/material/add.png, default look True\n007 attached to the app bar\n" +
-            "007 icon colour: 255,98,0\n007 detached from the app bar\n", printed.Value);
+        Assert.Contains("TizenUIComponentsMaterial action button: /usr/share/icons/material/add.png, default look True\n" +
+            "TizenUIComponentsMaterial attached to the app bar\nTizenUIComponentsMaterial icon colour: 255,98,0\n" +
+            "TizenUIComponentsMaterial detached from the app bar\n", printed.Value);
     }
 
     [Fact]
