@@ -51,7 +51,7 @@ namespace NetPopup
             // Without a translation dgettext returns the id it was given, so the id stays allocated
             // until the result is read.
             IntPtr id = Marshal.StringToHGlobalAnsi(key);
-            var ptr = Interop.NativeMethods.dgettext("net-popup", id);
+            var ptr = Interop.NativeMethods.dgettext(Constants.DomainName, id);
             string str = ptr != IntPtr.Zero ? Marshal.PtrToStringAnsi(ptr) : key;
             Marshal.FreeHGlobal(id);
             // Convert C printf format specifiers (%s/%d) to .NET format (RegEx replace reordering sequentially)
@@ -139,7 +139,7 @@ namespace NetPopup
             Log.Info("OnCreate()");
 
             // Bind text domain so dgettext looks in /usr/share/locale
-            Interop.NativeMethods.bindtextdomain("net-popup", "/usr/share/locale");
+            Interop.NativeMethods.bindtextdomain(Constants.DomainName, Constants.LocaleDir);
 
             Window window = Window.Instance;
             window.BackgroundColor = Color.Transparent;
@@ -219,7 +219,7 @@ namespace NetPopup
                 }
                 
                 Log.Info("[DEBUG] Calling GetExtraData for _SYSPOPUP_TYPE_...");
-                string popupType = GetExtraData(request, "_SYSPOPUP_TYPE_");
+                string popupType = GetExtraData(request, Constants.SyspopupType);
                 Log.Info("[DEBUG] _SYSPOPUP_TYPE_ = " + (popupType ?? "null"));
                 if (popupType == null)
                 {
@@ -381,15 +381,15 @@ namespace NetPopup
                 if (rv != 0) { Log.Error($"Failed to create reply: {rv}"); return false; }
 
                 string checkboxState = state ? "TRUE" : "FALSE";
-                rv = Interop.NativeMethods.app_control_add_extra_data(reply, "_SYSPOPUP_RESP_", resp);
+                rv = Interop.NativeMethods.app_control_add_extra_data(reply, Constants.SyspopupResp, resp);
                 if (rv != 0) { Log.Error($"Failed to add resp data: {rv}"); return false; }
                 
-                rv = Interop.NativeMethods.app_control_add_extra_data(reply, "_SYSPOPUP_CHECKBOX_RESP_", checkboxState);
+                rv = Interop.NativeMethods.app_control_add_extra_data(reply, Constants.SyspopupCheckboxResp, checkboxState);
                 if (rv != 0) { Log.Error($"Failed to add checkbox data: {rv}"); return false; }
 
                 // The last argument is the app_control result code, and 0 means success to the
                 // requester.
-                rv = Interop.NativeMethods.app_control_reply_to_launch_request(reply, gReqHandle, 0); // 0 = OK
+                rv = Interop.NativeMethods.app_control_reply_to_launch_request(reply, gReqHandle, Constants.AppControlResultSucceeded);
                 if (rv == 0) { Log.Info("Service reply success"); return true; }
                 Log.Error($"Service reply failed: {rv}");
                 return false;
@@ -414,9 +414,9 @@ namespace NetPopup
                 // cancelled, and -1 for any other error. The full error code is still described in
                 // the text extra.
                 int vpnRes;
-                if (result == 0) vpnRes = 0; // OK
-                else if (result == -34209808) vpnRes = -2; // CANCEL
-                else vpnRes = -1; // Failed
+                if (result == Constants.VpnsvcErrorNone) vpnRes = Constants.AppControlResultSucceeded;
+                else if (result == VpnService.VPNSVC_ERROR_CANCELED) vpnRes = Constants.AppControlResultCanceled;
+                else vpnRes = Constants.AppControlResultFailed;
 
                 string vpnMsg = GetVpnErrorMessage(result);
                 rv = Interop.NativeMethods.app_control_add_extra_data(reply, "http://tizen.org/appcontrol/data/text", vpnMsg);
@@ -658,24 +658,24 @@ namespace NetPopup
                 // The time is in Unix seconds.
                 Interop.NativeMethods.notification_set_time(noti, (nint)DateTimeOffset.Now.ToUnixTimeSeconds());
 
-                string iconPath = "/usr/share/icons/stc_noti_datausage.png";
+                string iconPath = Constants.StcNotiDataUsageIconPath + Constants.StcNotiDataUsageIconName;
                 int setErr = Interop.NativeMethods.notification_set_image(noti, 0 /* BASE_IMAGE */, iconPath);
                 if (setErr != 0) Log.Error($"Failed to set notification icon: {setErr}");
 
                 setErr = Interop.NativeMethods.notification_set_layout(noti, layoutType);
                 if (setErr != 0) Log.Error($"Failed to set layout: {setErr}");
 
-                setErr = Interop.NativeMethods.notification_set_text_domain(noti, NotiAppID, "/usr/share/locale");
+                setErr = Interop.NativeMethods.notification_set_text_domain(noti, NotiAppID, Constants.LocaleDir);
                 if (setErr != 0) Log.Error($"Failed to set text domain: {setErr}");
                 
-                setErr = Interop.NativeMethods.notification_set_text(noti, 0 /* TITLE */, titleText, titleKey,
-                    -1 /* NOTIFICATION_VARIABLE_TYPE_NONE */, IntPtr.Zero);
+                setErr = Interop.NativeMethods.notification_set_text(noti, Constants.NotificationTextTypeTitle, titleText, titleKey,
+                    Constants.NotificationVariableTypeNone, IntPtr.Zero);
                 if (setErr != 0) Log.Error($"Failed to set title: {setErr}");
 
                 if (contentText != null)
                 {
-                    setErr = Interop.NativeMethods.notification_set_text(noti, 1 /* CONTENT */, contentText,
-                        contentKey ?? "", -1, IntPtr.Zero);
+                    setErr = Interop.NativeMethods.notification_set_text(noti, Constants.NotificationTextTypeContent, contentText,
+                        contentKey ?? "", Constants.NotificationVariableTypeNone, IntPtr.Zero);
                     if (setErr != 0) Log.Error($"Failed to set content: {setErr}");
                 }
 
@@ -698,8 +698,7 @@ namespace NetPopup
                         setErr = Interop.NativeMethods.app_control_add_extra_data(launchOption, "caller", "notification");
                         if (setErr != 0) Log.Error($"Failed to add caller data: {setErr}");
                         
-                        // Type: NOTIFICATION_LAUNCH_OPTION_APP_CONTROL = 1
-                        setErr = Interop.NativeMethods.notification_set_launch_option(noti, 1, launchOption);
+                        setErr = Interop.NativeMethods.notification_set_launch_option(noti, Constants.NotificationLaunchOptionAppControl, launchOption);
                         if (setErr != 0) Log.Error($"Failed to set launch option: {setErr}");
                     }
                 }
@@ -724,7 +723,7 @@ namespace NetPopup
         private void ShowNotification(IntPtr request)
         {
             Log.Info("ShowNotification()");
-            string content = GetExtraData(request, "_SYSPOPUP_CONTENT_");
+            string content = GetExtraData(request, Constants.SyspopupContent);
             // Returning without Exit is fine here, because the dispatcher always exits after this
             // call.
             if (content == null) return;
@@ -757,13 +756,13 @@ namespace NetPopup
                     PostStatusMessage(StrLengthyPassword);
                     break;
                 case "Portal Login":
-                    PostStatusMessage("Login required to access Internet");
+                    PostStatusMessage(Constants.CaptivePortalLogin);
                     break;
                 case "Portal Login Error":
-                    PostStatusMessage("Login not completed. Disconnected active Wifi");
+                    PostStatusMessage(Constants.CaptivePortalLoginError);
                     break;
                 case "wifi connected":
-                    string apName = GetExtraData(request, "_AP_NAME_");
+                    string apName = GetExtraData(request, Constants.ApNameKey);
                     // StrWifiConnected has had its %s turned into {0}, so the access point name
                     // fills it. A missing name gives an empty string rather than the literal
                     // "{0}".
@@ -782,21 +781,21 @@ namespace NetPopup
         private void ShowWarningNotification(IntPtr request)
         {
             Log.Info("ShowWarningNotification()");
-            dataUsageAppId = GetExtraData(request, "_APP_ID_");
+            dataUsageAppId = GetExtraData(request, Constants.AppIdKey);
             // The warning only applies to the three total-usage ids. Per-app ids end the process
             // silently.
             if (dataUsageAppId == null) { Exit(); return; }
 
-            if (dataUsageAppId != "TOTAL_DATACALL" && dataUsageAppId != "TOTAL_WIFI" && dataUsageAppId != "TOTAL_BLUETOOTH")
+            if (dataUsageAppId != Constants.StcTotalDatacall && dataUsageAppId != Constants.StcTotalWifi && dataUsageAppId != Constants.StcTotalBluetooth)
             {
                 Log.Info("Not total data usage [" + dataUsageAppId + "]");
                 Exit(); 
                 return;
             }
 
-            // Type 1, NOTIFICATION_LY_NOTI_EVENT_SINGLE = 1
-            PostDataUsageNotification(1, 1, NotiDataUsageWarningTitle, "IDS_COM_BODY_DATA_USAGE_WARNING",
-                NotiDataUsageWarningContent, "IDS_SM_SBODY_TAP_HERE_TO_VIEW_YOUR_DATA_USAGE_ABB", "org.tizen.setting");
+            // Type 1
+            PostDataUsageNotification(1, Constants.NotificationLyNotiEventSingle, NotiDataUsageWarningTitle, "IDS_COM_BODY_DATA_USAGE_WARNING",
+                NotiDataUsageWarningContent, "IDS_SM_SBODY_TAP_HERE_TO_VIEW_YOUR_DATA_USAGE_ABB", Constants.DataUsageAppId);
         }
 
         private void AddFoundApNotification()
@@ -819,15 +818,12 @@ namespace NetPopup
                 int setErr = Interop.NativeMethods.notification_set_image(noti, 0 /* BASE */, iconPath);
                 if (setErr != 0) Log.Error($"Failed to set icon: {setErr}");
 
-                // NOTIFICATION_LY_NOTI_EVENT_SINGLE = 1
-                Interop.NativeMethods.notification_set_layout(noti, 1);
-                // The domain string equals NotiAppID. It is written out literally here and in the
-                // two methods that follow.
-                Interop.NativeMethods.notification_set_text_domain(noti, "org.tizen.net-popup", "/usr/share/locale");
+                Interop.NativeMethods.notification_set_layout(noti, Constants.NotificationLyNotiEventSingle);
+                Interop.NativeMethods.notification_set_text_domain(noti, NotiAppID, Constants.LocaleDir);
 
                 // TITLE, CONTENT
-                Interop.NativeMethods.notification_set_text(noti, 0, NotiWifiFoundTitle, "IDS_COM_BODY_WI_FI_NETWORKS_AVAILABLE", -1, IntPtr.Zero);
-                Interop.NativeMethods.notification_set_text(noti, 1, NotiWifiFoundContent, "IDS_WIFI_SBODY_TAP_HERE_TO_CONNECT", -1, IntPtr.Zero);
+                Interop.NativeMethods.notification_set_text(noti, Constants.NotificationTextTypeTitle, NotiWifiFoundTitle, "IDS_COM_BODY_WI_FI_NETWORKS_AVAILABLE", Constants.NotificationVariableTypeNone, IntPtr.Zero);
+                Interop.NativeMethods.notification_set_text(noti, Constants.NotificationTextTypeContent, NotiWifiFoundContent, "IDS_WIFI_SBODY_TAP_HERE_TO_CONNECT", Constants.NotificationVariableTypeNone, IntPtr.Zero);
 
                 // NOTIFICATION_DISPLAY_APP_NOTIFICATION = (1<<0)|(1<<3) = 9
                 int settingApplist = 0x09;
@@ -836,11 +832,10 @@ namespace NetPopup
                 int createErr = Interop.NativeMethods.app_control_create(out launchOption);
                 if (createErr == 0)
                 {
-                    setErr = Interop.NativeMethods.app_control_set_app_id(launchOption, "net.wifi-qs");
+                    setErr = Interop.NativeMethods.app_control_set_app_id(launchOption, Constants.NetWifiQsAppId);
                     if (setErr != 0) Log.Error($"Failed to set wifi-qs app_id: {setErr}");
                     
-                    // NOTIFICATION_LAUNCH_OPTION_APP_CONTROL = 1
-                    setErr = Interop.NativeMethods.notification_set_launch_option(noti, 1, launchOption);
+                    setErr = Interop.NativeMethods.notification_set_launch_option(noti, Constants.NotificationLaunchOptionAppControl, launchOption);
                     if (setErr != 0) Log.Error($"Failed to set launch option: {setErr}");
                 }
 
@@ -871,7 +866,7 @@ namespace NetPopup
         private void AddPortalNotification(IntPtr request)
         {
             Log.Info("AddPortalNotification()");
-            string apName = GetExtraData(request, "_AP_NAME_");
+            string apName = GetExtraData(request, Constants.ApNameKey);
             // Returning here without Exit is covered by the dispatcher's Exit that follows.
             if (apName == null) { Log.Error("Failed to retrieve connected AP name"); return; }
 
@@ -890,14 +885,13 @@ namespace NetPopup
                 int setErr = Interop.NativeMethods.notification_set_image(noti, 0 /* BASE */, iconPath);
                 if (setErr != 0) Log.Error($"Failed to set icon: {setErr}");
 
-                // NOTIFICATION_LY_NOTI_EVENT_TICKER = 1
-                Interop.NativeMethods.notification_set_layout(noti, 1);
-                Interop.NativeMethods.notification_set_text_domain(noti, "org.tizen.net-popup", "/usr/share/locale");
+                Interop.NativeMethods.notification_set_layout(noti, Constants.NotificationLyNotiEventSingle);
+                Interop.NativeMethods.notification_set_text_domain(noti, NotiAppID, Constants.LocaleDir);
 
                 // Title
-                setErr = Interop.NativeMethods.notification_set_text(noti, 0 /* TITLE */, NotiWifiPortalTitle,
+                setErr = Interop.NativeMethods.notification_set_text(noti, Constants.NotificationTextTypeTitle, NotiWifiPortalTitle,
                     "IDS_WIFI_HEADER_SIGN_IN_TO_WI_FI_NETWORK_ABB",
-                    -1, IntPtr.Zero);
+                    Constants.NotificationVariableTypeNone, IntPtr.Zero);
                 if (setErr != 0) Log.Error($"Failed to set portal title: {setErr}");
 
                 // Content with variable (NOTIFICATION_VARIABLE_TYPE_STRING = 2); the library puts it in
@@ -905,9 +899,9 @@ namespace NetPopup
                 // in the text domain.
                 if (!string.IsNullOrEmpty(apName))
                 {
-                    setErr = Interop.NativeMethods.notification_set_text(noti, 1 /* CONTENT */, NotiWifiPortalContent.Replace("{0}", "%s"),
+                    setErr = Interop.NativeMethods.notification_set_text(noti, Constants.NotificationTextTypeContent, NotiWifiPortalContent.Replace("{0}", "%s"),
                         "IDS_WIFI_SBODY_SIGN_IN_TO_PS_NETWORK_ABB",
-                        2 /* NOTIFICATION_VARIABLE_TYPE_STRING */, apName, -1);
+                        Constants.NotificationVariableTypeString, apName, Constants.NotificationVariableTypeNone);
                     if (setErr != 0) Log.Error($"Failed to set portal content with var: {setErr}");
                 }
 
@@ -927,8 +921,7 @@ namespace NetPopup
                     setErr = Interop.NativeMethods.app_control_set_uri(launchOption, "http://www.google.com");
                     if (setErr != 0) Log.Error($"Failed to set URI: {setErr}");
 
-                    // NOTIFICATION_LAUNCH_OPTION_APP_CONTROL = 1
-                    setErr = Interop.NativeMethods.notification_set_launch_option(noti, 1, launchOption);
+                    setErr = Interop.NativeMethods.notification_set_launch_option(noti, Constants.NotificationLaunchOptionAppControl, launchOption);
                     if (setErr != 0) Log.Error($"Failed to set launch option: {setErr}");
                 }
 
@@ -959,7 +952,7 @@ namespace NetPopup
         private void AddIpConflictNotification(IntPtr request)
         {
             Log.Info("AddIpConflictNotification()");
-            string macAddr = GetExtraData(request, "_MAC_ADDRESS_");
+            string macAddr = GetExtraData(request, Constants.MacAddress);
             if (macAddr == null) return;
 
             IntPtr noti = IntPtr.Zero;
@@ -977,12 +970,12 @@ namespace NetPopup
                 int setErr = Interop.NativeMethods.notification_set_image(noti, 0 /* BASE */, iconPath);
                 if (setErr != 0) Log.Error($"Failed to set icon: {setErr}");
 
-                Interop.NativeMethods.notification_set_layout(noti, 1); // TICKER
-                Interop.NativeMethods.notification_set_text_domain(noti, "org.tizen.net-popup", "/usr/share/locale");
+                Interop.NativeMethods.notification_set_layout(noti, Constants.NotificationLyNotiEventSingle);
+                Interop.NativeMethods.notification_set_text_domain(noti, NotiAppID, Constants.LocaleDir);
 
                 // Title
-                setErr = Interop.NativeMethods.notification_set_text(noti, 0 /* TITLE */, NotiIpConflictTitle,
-                    "IDS_IP_CONFLICT", -1, IntPtr.Zero);
+                setErr = Interop.NativeMethods.notification_set_text(noti, Constants.NotificationTextTypeTitle, NotiIpConflictTitle,
+                    "IDS_IP_CONFLICT", Constants.NotificationVariableTypeNone, IntPtr.Zero);
                 if (setErr != 0) Log.Error($"Failed to set IP conflict title: {setErr}");
 
                 // Content with quoted MAC address
@@ -991,8 +984,8 @@ namespace NetPopup
                     // The display text wraps the MAC address in double quotes. For example,
                     // aa:bb:cc:dd:ee:ff is shown as "aa:bb:cc:dd:ee:ff" including the quotes.
                     string formatStr = string.Format("\"{0}\"", macAddr);
-                    setErr = Interop.NativeMethods.notification_set_text(noti, 1 /* CONTENT */, formatStr, formatStr,
-                        2 /* STRING */, macAddr, -1);
+                    setErr = Interop.NativeMethods.notification_set_text(noti, Constants.NotificationTextTypeContent, formatStr, formatStr,
+                        Constants.NotificationVariableTypeString, macAddr, Constants.NotificationVariableTypeNone);
                     if (setErr != 0) Log.Error($"Failed to set IP conflict content: {setErr}");
                 }
 
@@ -1003,11 +996,10 @@ namespace NetPopup
                 int createErr = Interop.NativeMethods.app_control_create(out launchOption);
                 if (createErr == 0)
                 {
-                    setErr = Interop.NativeMethods.app_control_set_app_id(launchOption, "wifi-efl-ug");
+                    setErr = Interop.NativeMethods.app_control_set_app_id(launchOption, Constants.WifiEflUg);
                     if (setErr != 0) Log.Error($"Failed to set settings app_id: {setErr}");
 
-                    // NOTIFICATION_LAUNCH_OPTION_APP_CONTROL = 1
-                    setErr = Interop.NativeMethods.notification_set_launch_option(noti, 1, launchOption);
+                    setErr = Interop.NativeMethods.notification_set_launch_option(noti, Constants.NotificationLaunchOptionAppControl, launchOption);
                     if (setErr != 0) Log.Error($"Failed to set launch option: {setErr}");
                 }
 
@@ -1041,7 +1033,7 @@ namespace NetPopup
         private void ShowToastPopup(IntPtr request)
         {
             Log.Info("ShowToastPopup()");
-            string content = GetExtraData(request, "_SYSPOPUP_CONTENT_");
+            string content = GetExtraData(request, Constants.SyspopupContent);
             if (content == null) { Exit(); return; }
 
             string message = "";
@@ -1051,12 +1043,12 @@ namespace NetPopup
                 case "no ap found": message = StrNoApFound; break;
                 case "unable to connect": message = StrErrConnect; break;
                 case "wifi connected":
-                    string apName = GetExtraData(request, "_AP_NAME_");
+                    string apName = GetExtraData(request, Constants.ApNameKey);
                     message = string.Format(StrWifiConnected, apName ?? "");
                     break;
                 case "warn threshold crossed": message = StrDataUsageWarning; break;
                 case "security restriction":
-                    string restType = GetExtraData(request, "_RESTRICTED_TYPE_");
+                    string restType = GetExtraData(request, Constants.RestrictedType);
                     // A restricted type other than these four, or a missing one, leaves the
                     // message empty, so an empty toast shows for two seconds.
                     if (restType == "wifi") message = StrRestrictedUseWifi;
@@ -1083,7 +1075,7 @@ namespace NetPopup
         private void ShowAlertPopup(IntPtr request)
         {
             Log.Info("ShowAlertPopup()");
-            string content = GetExtraData(request, "_SYSPOPUP_CONTENT_");
+            string content = GetExtraData(request, Constants.SyspopupContent);
             if (content == null) { Exit(); return; }
 
             string message = "";
@@ -1097,7 +1089,7 @@ namespace NetPopup
                 case "wifi restricted": message = StrRestrictedUseWifi; break;
                 case "no ap found": message = StrNoApFound; break;
                 case "wifi connected":
-                    string apName = GetExtraData(request, "_AP_NAME_");
+                    string apName = GetExtraData(request, Constants.ApNameKey);
                     message = string.Format(StrWifiConnected, apName ?? "");
                     break;
                 default: message = content; break;
@@ -1113,7 +1105,7 @@ namespace NetPopup
         private void ShowNetworkErrorPopup(IntPtr request)
         {
             Log.Info("ShowNetworkErrorPopup()");
-            string content = GetExtraData(request, "_SYSPOPUP_CONTENT_");
+            string content = GetExtraData(request, Constants.SyspopupContent);
             if (content == null) { Exit(); return; }
 
             // This is the only branch that does not open with the "no network connection" title.
@@ -1132,7 +1124,7 @@ namespace NetPopup
                 var okBtn = CreateActionButton(StrVpnConnectButton, (s, e) => {
                     // Connect turns mobile data on by writing 1 to the data_3g_enable vconf key,
                     // then closes.
-                    Interop.NativeMethods.vconf_set_bool("db/menu/data_3g_enable", 1);
+                    Interop.NativeMethods.vconf_set_bool(Constants.Vconfkey3gEnable, 1);
                     DismissDialogAndExit();
                 });
 
@@ -1177,7 +1169,7 @@ namespace NetPopup
                     var retryBtn = CreateActionButton(StrRetry, (s, e) => {
                         // Retry enables mobile data in the same way as connect, and does not
                         // rescan.
-                        Interop.NativeMethods.vconf_set_bool("db/menu/data_3g_enable", 1);
+                        Interop.NativeMethods.vconf_set_bool(Constants.Vconfkey3gEnable, 1);
                         DismissDialogAndExit();
                     });
                     dialog.Actions = new List<View> { cancelBtn, retryBtn };
@@ -1192,7 +1184,7 @@ namespace NetPopup
                     var okBtn = CreateActionButton(StrOk, (s, e) => {
                         // The roaming flag is written on OK whichever way it is set. Leaving the
                         // box unchecked writes 0.
-                        Interop.NativeMethods.vconf_set_bool("db/menu/data_roaming", turnOnRoaming ? 1 : 0);
+                        Interop.NativeMethods.vconf_set_bool(Constants.VconfkeyDataRoaming, turnOnRoaming ? 1 : 0);
                         DismissDialogAndExit();
                     });
                     dialog.Actions = new List<View> { okBtn };
@@ -1258,7 +1250,7 @@ namespace NetPopup
 
             var cancelBtn = CreateActionButton(StrCancel, (s, e) => {
                 // Cancel reports the user-cancel code, which SendVpnResult maps to reply result -2.
-                SendVpnResult(-34209808); // VPN_ERROR_OPERATION_CANCEL_BY_USER
+                SendVpnResult(VpnService.VPNSVC_ERROR_CANCELED);
                 ifaceName = null;
                 DismissDialogAndExit();
             });
@@ -1295,18 +1287,18 @@ namespace NetPopup
         private void ShowRestrictionPopup(IntPtr request)
         {
             Log.Info("ShowRestrictionPopup()");
-            dataUsageAppId = GetExtraData(request, "_APP_ID_");
+            dataUsageAppId = GetExtraData(request, Constants.AppIdKey);
             if (dataUsageAppId == null) { Exit(); return; }
 
             // Only the three total-usage ids open this dialog. Any other id exits without a
             // dialog.
-            if (dataUsageAppId != "TOTAL_DATACALL" && dataUsageAppId != "TOTAL_WIFI" && dataUsageAppId != "TOTAL_BLUETOOTH")
+            if (dataUsageAppId != Constants.StcTotalDatacall && dataUsageAppId != Constants.StcTotalWifi && dataUsageAppId != Constants.StcTotalBluetooth)
             { Exit(); return; }
 
-            dataUsageIftype = GetExtraData(request, "_IF_TYPE_");
+            dataUsageIftype = GetExtraData(request, Constants.IfTypeKey);
             if (dataUsageIftype == null) { Exit(); return; }
 
-            string dataLimit = GetExtraData(request, "_RESTRICTION_LIMIT_");
+            string dataLimit = GetExtraData(request, Constants.RestrictionLimit);
             if (dataLimit == null) { Exit(); return; }
             
             // The limit string fills the {0} that came from the %s in the translated template.
@@ -1318,15 +1310,15 @@ namespace NetPopup
             // Set up buttons
             var cancelBtn = CreateActionButton(StrDataUsageTurnOnButton, (s, e) => {
                 SendDataUsageMessage(dataUsageAppId, dataUsageIftype);
-                PostDataUsageNotification(1, 1, NotiRestrictionOnTitle, "IDS_SM_TMBODY_MOBILE_DATA_LIMIT_EXCEEDED_ABB", null, null, null);
+                PostDataUsageNotification(1, Constants.NotificationLyNotiEventSingle, NotiRestrictionOnTitle, "IDS_SM_TMBODY_MOBILE_DATA_LIMIT_EXCEEDED_ABB", null, null, null);
                 dataUsageAppId = null;
                 dataUsageIftype = null;
                 DismissDialogAndExit();
             });
 
             var okBtn = CreateActionButton(StrOk, (s, e) => {
-                PostDataUsageNotification(1, 1, NotiRestrictionOkTitle, "IDS_SM_HEADER_MOBILE_DATA_TURNED_OFF_ABB2",
-                    NotiRestrictionOkContent, "IDS_SM_SBODY_TAP_HERE_TO_TURN_IT_ON_AGAIN_ABB", "org.tizen.setting");
+                PostDataUsageNotification(1, Constants.NotificationLyNotiEventSingle, NotiRestrictionOkTitle, "IDS_SM_HEADER_MOBILE_DATA_TURNED_OFF_ABB2",
+                    NotiRestrictionOkContent, "IDS_SM_SBODY_TAP_HERE_TO_TURN_IT_ON_AGAIN_ABB", Constants.DataUsageAppId);
                 dataUsageAppId = null;
                 dataUsageIftype = null;
                 DismissDialogAndExit();
@@ -1340,7 +1332,7 @@ namespace NetPopup
         private void ShowTetheringPopup(IntPtr request)
         {
             Log.Info("ShowTetheringPopup()");
-            string mode = GetExtraData(request, "_SYSPOPUP_CONTENT_");
+            string mode = GetExtraData(request, Constants.SyspopupContent);
             if (mode == null) { Exit(); return; }
 
             // Only the two Wi-Fi tethering modes are handled. Any other mode exits without
@@ -1358,14 +1350,14 @@ namespace NetPopup
             var cancelBtn = CreateActionButton(StrCancel, (s, e) => {
                 // Cancel replies with RESP_TETHERING_ON, meaning tethering stays on. Both buttons
                 // report the checkbox as FALSE, because this dialog has no checkbox.
-                SendUserResponse("RESP_TETHERING_ON", false);
+                SendUserResponse(Constants.RespTetheringOn, false);
                 DismissDialogAndExit();
             });
 
             var okBtn = CreateActionButton(StrOk, (s, e) => {
                 // The reply names which tethering mode the user agreed to turn off, so the
                 // requester can disable the matching one.
-                string respType = mode == "TETHERING_TYPE_WIFI" ? "RESP_TETHERING_TYPE_WIFI_OFF" : "RESP_TETHERING_TYPE_WIFI_AP_OFF";
+                string respType = mode == "TETHERING_TYPE_WIFI" ? Constants.RespWifiTetheringOff : Constants.RespWifiApTetheringOff;
                 SendUserResponse(respType, false);
                 DismissDialogAndExit();
             });
