@@ -2,13 +2,13 @@ using NetPopup;
 
 namespace FrontEnd.Tests;
 
-/// <summary>008_NetPopup: one request a run, sent to Program.Main as launch options. With no message catalog, the
+/// <summary>NetPopup: one request a run, sent to Program.Main as launch options. With no message catalog, the
 /// texts are their message ids.</summary>
 public class NetPopupJobs
 {
     internal const string Vpn = "http://tizen.org/appcontrol/operation/setting/vpn";
 
-    internal static Transcript Run(string script, params string[] launch) => Transcript.Run("008_NetPopup", "NetPopup", script, launch);
+    internal static Transcript Run(string script, params string[] launch) => Transcript.Run("NetPopup", "NetPopup", script, launch);
 
     /// <summary>A request of a popup type, with extras given as KEY=VALUE.</summary>
     internal static Transcript Popup(string script, string type, params string[] extras) =>
@@ -104,12 +104,12 @@ public class NetPopupJobs
 
     /// <summary>A request of a popup type on the device state in a folder that runs share.</summary>
     static Transcript PopupIn(string folder, string type) =>
-        Transcript.RunIn(folder, "008_NetPopup", "NetPopup", "", "--caller", "org.tizen.wifi", "--extra", "_SYSPOPUP_TYPE_=" + type);
+        Transcript.RunIn(folder, "NetPopup", "NetPopup", "", "--caller", "org.tizen.wifi", "--extra", "_SYSPOPUP_TYPE_=" + type);
 
     [Fact]
     public void AFoundNetworksNotificationStaysPostedUntilALaterRunDeletesIt()
     {
-        string folder = Transcript.DataFolder("008_NetPopup");
+        string folder = Transcript.DataFolder("NetPopup");
         Assert.Contains("[notification] posted type 1 ", PopupIn(folder, "add_found_ap_noti").Start);
         Assert.Contains("[notification] deleted all of type 1 (1)\n", PopupIn(folder, "del_found_ap_noti").Start);
     }
@@ -117,7 +117,7 @@ public class NetPopupJobs
     [Fact]
     public void ASecondFoundNetworksRequestPostsNothingWhileOneIsPosted()
     {
-        string folder = Transcript.DataFolder("008_NetPopup");
+        string folder = Transcript.DataFolder("NetPopup");
         PopupIn(folder, "add_found_ap_noti");
         Assert.DoesNotContain("[notification]", PopupIn(folder, "add_found_ap_noti").All);
     }
@@ -162,7 +162,7 @@ public class NetPopupJobs
     }
 }
 
-/// <summary>008_NetPopup: the rules the answers rest on.</summary>
+/// <summary>NetPopup: the rules the answers rest on.</summary>
 public class NetPopupRules
 {
     [Fact]
