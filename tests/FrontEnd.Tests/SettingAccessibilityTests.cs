@@ -1,11 +1,11 @@
 namespace FrontEnd.Tests;
 
-/// <summary>009_SettingAccessibility under SettingsHost, opened at TalkBack; the switches start from
+/// <summary>SettingAccessibility under SettingsHost, opened at TalkBack; the switches start from
 /// stubs/data/vconf.tsv and the voices from stubs/data/tts.json (default Female en_US, speeds 1..15, normal 8).</summary>
 public class SettingAccessibilityJobs
 {
     internal static Transcript Run(string script, Dictionary<string, string> data = null, string open = "TalkBack") =>
-        Transcript.RunGadget("009_SettingAccessibility", "SettingAccessibility", open, script, data);
+        Transcript.RunGadget("SettingAccessibility", "SettingAccessibility", open, script, data);
 
     const string Key = "[vconf] db/setting/accessibility/";
 
@@ -96,7 +96,7 @@ public class SettingAccessibilityJobs
     }
 }
 
-/// <summary>009_SettingAccessibility: the rules the pages rest on.</summary>
+/// <summary>SettingAccessibility: the rules the pages rest on.</summary>
 public class SettingAccessibilityRules
 {
     static string Tts(string defaultVoice, string speed) =>
