@@ -1,4 +1,4 @@
-// Shows what the libraries ISEDefaultNUI, TizenUIComponentsMaterial and 010_SettingAutofill offer, one
+// Shows what the libraries ISEDefaultNUI, TizenUIComponentsMaterial and SettingAutofill offer, one
 // line a result.
 using System;
 using System.Globalization;
@@ -32,22 +32,22 @@ static class Program
 
         using (var autofill = new AutofillManager())
         {
-            autofill.ConnectionStatusChanged += (s, e) => Console.WriteLine($"010 connection: {e.Status} ({e.Result})");
+            autofill.ConnectionStatusChanged += (s, e) => Console.WriteLine($"SettingAutofill connection: {e.Status} ({e.Result})");
             autofill.Initialize();
-            Console.WriteLine("010 services: " + string.Join(", ", autofill.GetAutofillServices()));
-            Console.WriteLine("010 active: " + autofill.GetAutofillService());
+            Console.WriteLine("SettingAutofill services: " + string.Join(", ", autofill.GetAutofillServices()));
+            Console.WriteLine("SettingAutofill active: " + autofill.GetAutofillService());
             autofill.SetAutofillService("org.tizen.autofill-service-notes");
-            Console.WriteLine("010 active: " + autofill.GetAutofillService());
+            Console.WriteLine("SettingAutofill active: " + autofill.GetAutofillService());
             try
             {
                 autofill.SetAutofillService("org.example.not-installed");
             }
             catch (ArgumentException e)
             {
-                Console.WriteLine("010 not installed: " + e.GetType().Name);
+                Console.WriteLine("SettingAutofill not installed: " + e.GetType().Name);
             }
         }
-        Console.WriteLine("010 disposed");
+        Console.WriteLine("SettingAutofill disposed");
     }
 
     /// <summary>Prints what the app bar tells it.</summary>

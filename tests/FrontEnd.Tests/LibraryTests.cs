@@ -4,8 +4,8 @@ using Autofill::SettingAutofill;
 
 namespace FrontEnd.Tests;
 
-/// <summary>The libraries ISEDefaultNUI, TizenUIComponentsMaterial and 010 as examples/LibraryExample uses them; the autofill services start from
-/// stubs/data/autofill.tsv (keys active, notes installed).</summary>
+/// <summary>The libraries ISEDefaultNUI, TizenUIComponentsMaterial and SettingAutofill as examples/LibraryExample uses
+/// them; the autofill services start from stubs/data/autofill.tsv (keys active, notes installed).</summary>
 public class LibraryJobs
 {
     static readonly Lazy<string> printed = new(() => Transcript.Run("examples/LibraryExample", "LibraryExample", "").All);
@@ -30,14 +30,16 @@ public class LibraryJobs
     [Fact]
     public void TheAutofillClientConnectsListsReadsAndSetsTheServiceThenReleasesItsHandle()
     {
-        Assert.Contains("010 connection: Connected (None)\n010 services: org.tizen.autofill-service-keys, org.tizen.autofill-service-notes\n" +
-            "010 active: org.tizen.autofill-service-keys\n[autofill] service set to org.tizen.autofill-service-notes\n" +
-            "010 active: org.tizen.autofill-service-notes\n010 not installed: ArgumentException\n[autofill] manager destroyed\n010 disposed\n",
+        Assert.Contains("SettingAutofill connection: Connected (None)\n" +
+            "SettingAutofill services: org.tizen.autofill-service-keys, org.tizen.autofill-service-notes\n" +
+            "SettingAutofill active: org.tizen.autofill-service-keys\n[autofill] service set to org.tizen.autofill-service-notes\n" +
+            "SettingAutofill active: org.tizen.autofill-service-notes\nSettingAutofill not installed: ArgumentException\n" +
+            "[autofill] manager destroyed\nSettingAutofill disposed\n",
             printed.Value);
     }
 }
 
-/// <summary>010_SettingAutofill: the rules its calls rest on.</summary>
+/// <summary>SettingAutofill: the rules its calls rest on.</summary>
 public class AutofillRules
 {
     [Fact]
