@@ -2,13 +2,13 @@ using SettingSTT;
 
 namespace FrontEnd.Tests;
 
-/// <summary>SettingSTT (005 + 011): the widget app started from Program.Main; the STT settings start from
+/// <summary>SettingSTT and SettingSttGadget: the widget app started from Program.Main; the STT settings start from
 /// stubs/data/stt.tsv (default engine with English, German and Korean; English with auto language on).</summary>
 public class SettingSTTJobs
 {
     internal static Transcript Run(string script, Dictionary<string, string> data = null) =>
         data == null ? Transcript.Run("SettingSTT", "SettingSTT", script)
-        : Transcript.RunGadget("011_SettingSTT", "SettingSttGadget", "Language.STT", script, data);
+        : Transcript.RunGadget("SettingSttGadget", "SettingSttGadget", "Language.STT", script, data);
 
     [Fact]
     public void ThePageShowsTheEngineAndTheLanguage()
