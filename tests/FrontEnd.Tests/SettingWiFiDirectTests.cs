@@ -124,7 +124,7 @@ public class SettingWiFiDirectJobs
     public void ClosingThePageStopsFollowingWiFiDirect()
     {
         var run = Transcript.RunGadgets("WiFi", "open WiFi.WiFiDirect; back; wifidirect request TV",
-            ("012_SettingWiFi", "SettingWiFi"), ("013_SettingWiFiDirect", "SettingWiFiDirect"));
+            ("SettingWiFi", "SettingWiFi"), ("013_SettingWiFiDirect", "SettingWiFiDirect"));
         Assert.Contains("[settings] closed WiFi.WiFiDirect\n", run[2]);
         Assert.Contains("AppBar \"Wi-Fi\"", run[3]);
         Assert.DoesNotContain("ConnectionPopup", run[3]);

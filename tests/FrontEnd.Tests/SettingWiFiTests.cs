@@ -1,12 +1,12 @@
 namespace FrontEnd.Tests;
 
-/// <summary>012_SettingWiFi under SettingsHost, opened at WiFi; the radio and the access points start from
+/// <summary>SettingWiFi under SettingsHost, opened at WiFi; the radio and the access points start from
 /// stubs/data/wifi.json: Wi-Fi on, Home (WPA2, WPS, excellent signal) connected, Cafe (open, weak), Office (EAP, good),
 /// Lab (WPA, passphrase lab-12345, very weak) and the hidden Attic. A scan takes a second.</summary>
 public class SettingWiFiJobs
 {
     internal static Transcript Run(string script, Dictionary<string, string> data = null) =>
-        Transcript.RunGadget("012_SettingWiFi", "SettingWiFi", "WiFi", script, data);
+        Transcript.RunGadget("SettingWiFi", "SettingWiFi", "WiFi", script, data);
 
     /// <summary>A row of the main list: its name, signal icon and state text.</summary>
     internal static string Row(string essid, string icon, string state) =>
@@ -219,7 +219,7 @@ public class SettingWiFiJobs
     public void WiFiDirectOpensTheWiFiDirectSettings()
     {
         var run = Transcript.RunGadgets("WiFi", "tap more.png; tap \"Wi-Fi Direct\"; tap back.png",
-            ("012_SettingWiFi", "SettingWiFi"), ("013_SettingWiFiDirect", "SettingWiFiDirect"));
+            ("SettingWiFi", "SettingWiFi"), ("013_SettingWiFiDirect", "SettingWiFiDirect"));
         Assert.Contains("[wifi-direct] activated\n[wifi-direct] discovery started\n", run[2]);
         Assert.Contains("WiFiDirectPage\n      AppBar \"Wi-Fi Direct\"\n        Button \"back.png\"\n        Button \"Stop\"\n" +
             "      View\n        TextLabel \"Your device My tablet is currently visible to nearby devices.\"\n", run[2]);
@@ -227,7 +227,7 @@ public class SettingWiFiJobs
     }
 }
 
-/// <summary>012_SettingWiFi: the rules the list and the info page rest on.</summary>
+/// <summary>SettingWiFi: the rules the list and the info page rest on.</summary>
 public class SettingWiFiRules
 {
     static string AccessPoint(string essid, string level, string security, string more = "") =>
