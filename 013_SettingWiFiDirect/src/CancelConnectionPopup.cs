@@ -109,6 +109,6 @@ namespace SettingWiFiDirect
         /// Relies on MainPage having set the global TextResourceManager before this dialog is
         /// built.
         /// </summary>
-        private string GetText(string str) => ((NUIGadget)ResourceManager.TextResourceManager).NUIGadgetResourceManager.GetString(str);
+        private string GetText(string str) => ResourceManager.TextResourceManager.NUIGadgetResourceManager.GetString(str);
     }
 }

@@ -491,7 +491,7 @@ namespace SettingWiFiDirect
             }
         }
 
-        private string GetText(string str) => ((NUIGadget)ResourceManager.TextResourceManager).NUIGadgetResourceManager.GetString(str);
+        private string GetText(string str) => ResourceManager.TextResourceManager.NUIGadgetResourceManager.GetString(str);
 
         private void EnableCancelButton()
         {
