@@ -3,13 +3,13 @@ using Tizen.Network.WiFiDirect;
 
 namespace FrontEnd.Tests;
 
-/// <summary>013_SettingWiFiDirect under SettingsHost, opened at WiFi.WiFiDirect; the device (My tablet, push-button
+/// <summary>SettingWiFiDirect under SettingsHost, opened at WiFi.WiFiDirect; the device (My tablet, push-button
 /// WPS, PIN 12345670) and the devices nearby (Laptop -70 dBm, TV -40, Printer -55) start from
 /// stubs/data/wifi-direct.json.</summary>
 public class SettingWiFiDirectJobs
 {
     internal static Transcript Run(string script, string wpsType = "Pbc") =>
-        Transcript.RunGadget("013_SettingWiFiDirect", "SettingWiFiDirect", "WiFi.WiFiDirect", script, new()
+        Transcript.RunGadget("SettingWiFiDirect", "SettingWiFiDirect", "WiFi.WiFiDirect", script, new()
         {
             ["wifi-direct.json"] = File.ReadAllText(Path.Combine(Transcript.Root, "stubs/data/wifi-direct.json")).Replace("Pbc", wpsType),
         });
@@ -124,14 +124,14 @@ public class SettingWiFiDirectJobs
     public void ClosingThePageStopsFollowingWiFiDirect()
     {
         var run = Transcript.RunGadgets("WiFi", "open WiFi.WiFiDirect; back; wifidirect request TV",
-            ("SettingWiFi", "SettingWiFi"), ("013_SettingWiFiDirect", "SettingWiFiDirect"));
+            ("SettingWiFi", "SettingWiFi"), ("SettingWiFiDirect", "SettingWiFiDirect"));
         Assert.Contains("[settings] closed WiFi.WiFiDirect\n", run[2]);
         Assert.Contains("AppBar \"Wi-Fi\"", run[3]);
         Assert.DoesNotContain("ConnectionPopup", run[3]);
     }
 }
 
-/// <summary>013_SettingWiFiDirect: the rules the list and the action rest on.</summary>
+/// <summary>SettingWiFiDirect: the rules the list and the action rest on.</summary>
 public class SettingWiFiDirectRules
 {
     [Fact]

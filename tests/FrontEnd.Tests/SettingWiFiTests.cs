@@ -219,7 +219,7 @@ public class SettingWiFiJobs
     public void WiFiDirectOpensTheWiFiDirectSettings()
     {
         var run = Transcript.RunGadgets("WiFi", "tap more.png; tap \"Wi-Fi Direct\"; tap back.png",
-            ("SettingWiFi", "SettingWiFi"), ("013_SettingWiFiDirect", "SettingWiFiDirect"));
+            ("SettingWiFi", "SettingWiFi"), ("SettingWiFiDirect", "SettingWiFiDirect"));
         Assert.Contains("[wifi-direct] activated\n[wifi-direct] discovery started\n", run[2]);
         Assert.Contains("WiFiDirectPage\n      AppBar \"Wi-Fi Direct\"\n        Button \"back.png\"\n        Button \"Stop\"\n" +
             "      View\n        TextLabel \"Your device My tablet is currently visible to nearby devices.\"\n", run[2]);
