@@ -1,11 +1,11 @@
 namespace FrontEnd.Tests;
 
-/// <summary>014_SharePanel: the share sheet started from Program.Main with the files to share.</summary>
+/// <summary>SharePanel: the share sheet started from Program.Main with the files to share.</summary>
 public class SharePanelJobs
 {
     const string PathKey = "http://tizen.org/appcontrol/data/path";
 
-    internal static Transcript Run(string script, params string[] launch) => Transcript.Run("014_SharePanel", "SharePanel", script, launch);
+    internal static Transcript Run(string script, params string[] launch) => Transcript.Run("SharePanel", "SharePanel", script, launch);
 
     [Fact]
     public void ThePanelShowsItsTitleCloseButtonAndTheBluetoothTarget()
@@ -51,7 +51,7 @@ public class SharePanelJobs
     }
 }
 
-/// <summary>014_SharePanel: the choice between share and multi_share.</summary>
+/// <summary>SharePanel: the choice between share and multi_share.</summary>
 public class SharePanelRules
 {
     [Fact]
@@ -64,8 +64,8 @@ public class SharePanelRules
     [Fact]
     public void WithoutTheBluetoothAppThePanelShowsNoTargetAndStillCloses()
     {
-        var run = Transcript.RunIn(Transcript.DataFolder("014_SharePanel", new() { ["apps.json"] = Transcript.AppsWithout("ug-bluetooth-efl") }),
-            "014_SharePanel", "SharePanel", "tap close.png; key A", "--uri", "/media/a.jpg");
+        var run = Transcript.RunIn(Transcript.DataFolder("SharePanel", new() { ["apps.json"] = Transcript.AppsWithout("ug-bluetooth-efl") }),
+            "SharePanel", "SharePanel", "tap close.png; key A", "--uri", "/media/a.jpg");
         Assert.Contains("TextLabel \"Share\"", run.Start);
         Assert.DoesNotContain("ug-bluetooth-efl.png", run.Start);
         Assert.Equal(1, run.Commands);
