@@ -5,14 +5,14 @@ using Tizen.Applications;
 
 namespace FrontEnd.Tests;
 
-/// <summary>015_SystemUI: the taskbar and gadget host started from Program.Main (1920 wide, so 1 dp is 2 pixels).</summary>
+/// <summary>SystemUI: the taskbar and gadget host started from Program.Main (1920 wide, so 1 dp is 2 pixels).</summary>
 public class SystemUIJobs
 {
     internal const string View = "http://tizen.org/appcontrol/operation/view";
     internal const string Selector = "appcontrol --app-id org.tizen.app-selector --operation " + View;
     internal const string Region = "[window] SystemUI: input region ";
 
-    internal static Transcript Run(string script) => Transcript.Run("015_SystemUI", "SystemUI", script);
+    internal static Transcript Run(string script) => Transcript.Run("SystemUI", "SystemUI", script);
 
     [Fact]
     public void StartPlacesTheTaskbarAtTheBottomWithBackAndHomeAndLogsTheMissingVolumeGadget()
@@ -75,7 +75,7 @@ public class SystemUIJobs
     }
 }
 
-/// <summary>AppSelectorGadget, through 015 as the platform starts it.</summary>
+/// <summary>AppSelectorGadget, through SystemUI as the platform starts it.</summary>
 public class AppSelectorJobs
 {
     static Transcript Run(string script) => SystemUIJobs.Run(script);
@@ -179,14 +179,14 @@ public class AppSelectorRules
     }
 }
 
-/// <summary>015_SystemUI: where a drag leaves the bar, and a Home launch that is refused.</summary>
+/// <summary>SystemUI: where a drag leaves the bar, and a Home launch that is refused.</summary>
 public class SystemUIRules
 {
     [Fact]
     public void HomeWithTheHomeScreenNotInstalledLogsTheErrorAndLaunchesNothing()
     {
-        var run = Transcript.RunIn(Transcript.DataFolder("015_SystemUI", new() { ["apps.json"] = Transcript.AppsWithout("org.tizen.homescreen") }),
-            "015_SystemUI", "SystemUI", "tap home.png");
+        var run = Transcript.RunIn(Transcript.DataFolder("SystemUI", new() { ["apps.json"] = Transcript.AppsWithout("org.tizen.homescreen") }),
+            "SystemUI", "SystemUI", "tap home.png");
         Assert.DoesNotContain("[launch]", run[1]);
         Assert.Contains("E/SystemUI: Home Error : ", run.Log);
     }
