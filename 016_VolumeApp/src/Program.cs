@@ -1,6 +1,7 @@
 using Tizen.Applications;
 using Tizen.UI.Components;
 using Tizen.UI;
+using VolumeApp.Common;
 using VolumeApp.Core;
 
 
@@ -20,7 +21,7 @@ class Program : UIApplication
 
     protected override void OnCreate()
     {
-        Tizen.Log.Debug("VOLUME_APP", "On Create called ");
+        Tizen.Log.Debug(Resources.LogTag, "On Create called ");
         base.OnCreate();
         window = Tizen.UI.Window.Default;
         window.SetTransparency(true);
@@ -44,7 +45,7 @@ class Program : UIApplication
     }
     protected override void OnTerminate()
     {
-        Tizen.Log.Debug("VOLUME_APP", "On Terminate called");
+        Tizen.Log.Debug(Resources.LogTag, "On Terminate called");
         base.OnTerminate();
         UnGrabKeys();
         viewManager = null;
@@ -52,7 +53,7 @@ class Program : UIApplication
 
     protected override void OnAppControlReceived(AppControlReceivedEventArgs e)
     {
-        Tizen.Log.Debug("VOLUME_APP", "On AppControlReceived ");
+        Tizen.Log.Debug(Resources.LogTag, "On AppControlReceived ");
         base.OnAppControlReceived(e);
         // The first app control arrives with the launch itself. Only later ones show the overlay
         // and restart the hide timer.

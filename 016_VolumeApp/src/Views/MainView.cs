@@ -165,7 +165,7 @@ internal class MainView : AbsoluteLayout
         }
         catch (Exception exp)
         {
-            Tizen.Log.Error("VOLUME_APP", "Exception thrown is : " + exp.Message);
+            Tizen.Log.Error(Resources.LogTag, "Exception thrown is : " + exp.Message);
         }
 
         volumeValueLabel.Text = slider.Value.ToString("0");
