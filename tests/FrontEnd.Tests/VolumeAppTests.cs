@@ -4,13 +4,13 @@ using VolumeApp.Views;
 
 namespace FrontEnd.Tests;
 
-/// <summary>016_VolumeApp: the overlay started from Program.Main and driven by commands (the audio level starts at
+/// <summary>VolumeApp: the overlay started from Program.Main and driven by commands (the audio level starts at
 /// 7 of 15 in stubs/data/audio.json).</summary>
 public class VolumeAppJobs
 {
     /// <summary>A run with the stand-in data files named by <paramref name="data"/> replaced.</summary>
     internal static Transcript Run(string script, Dictionary<string, string> data = null) =>
-        Transcript.RunIn(Transcript.DataFolder("016_VolumeApp", data), "016_VolumeApp", "VolumeApp", script);
+        Transcript.RunIn(Transcript.DataFolder("VolumeApp", data), "VolumeApp", "VolumeApp", script);
 
     const string WindowCall = "[window] VolumeApp: ";
 
@@ -92,7 +92,7 @@ public class VolumeAppJobs
     }
 }
 
-/// <summary>016_VolumeApp: the rules the jobs rest on, through MainView in process.</summary>
+/// <summary>VolumeApp: the rules the jobs rest on, through MainView in process.</summary>
 public class VolumeAppRules
 {
     readonly MainView view;
@@ -144,7 +144,7 @@ public class VolumeAppRules
     [Fact]
     public void TheEchoOfTheAppsOwnWriteIsSkippedSoTheNextOutsideChangeIsFollowed()
     {
-        var run = Transcript.Run("016_VolumeApp", "VolumeApp", "key XF86AudioRaiseVolume; audio media 2; audio media 4");
+        var run = Transcript.Run("VolumeApp", "VolumeApp", "key XF86AudioRaiseVolume; audio media 2; audio media 4");
         Assert.Contains("VolumeSlider [value 2]", run[2]);
         Assert.Contains("VolumeSlider [value 4]", run[3]);
         Assert.Single(run[3].Split('\n'), line => line.StartsWith("[audio]"));
