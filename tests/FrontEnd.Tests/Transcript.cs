@@ -64,11 +64,12 @@ public class Transcript
 
     const string Host = "stubs/SettingCore/SettingsHost";
 
-    /// <summary>A new copy of the device state beside the part's program (its stub-data/), with the files named by
-    /// <paramref name="data"/> replaced: each run starts from its own, unless runs are given one to share.</summary>
+    /// <summary>A new copy of the device state that the build ships (stubs/data, which the part's stub-data/ copies),
+    /// with the files named by <paramref name="data"/> replaced: each run starts from its own, unless runs are given
+    /// one to share.</summary>
     public static string DataFolder(string part, Dictionary<string, string> data = null)
     {
-        string source = Path.Combine(Output(part), "stub-data"), folder = Directory.CreateTempSubdirectory("stub-data").FullName;
+        string source = Path.Combine(Root, "stubs", "data"), folder = Directory.CreateTempSubdirectory("stub-data").FullName;
         foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
         {
             string copy = Path.Combine(folder, Path.GetRelativePath(source, file));
