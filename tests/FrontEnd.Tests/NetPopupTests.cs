@@ -109,7 +109,7 @@ public class NetPopupJobs
     [Fact]
     public void AFoundNetworksNotificationStaysPostedUntilALaterRunDeletesIt()
     {
-        string folder = Transcript.DataFolder("NetPopup");
+        string folder = Transcript.DataFolder();
         Assert.Contains("[notification] posted type 1 ", PopupIn(folder, "add_found_ap_noti").Start);
         Assert.Contains("[notification] deleted all of type 1 (1)\n", PopupIn(folder, "del_found_ap_noti").Start);
     }
@@ -117,7 +117,7 @@ public class NetPopupJobs
     [Fact]
     public void ASecondFoundNetworksRequestPostsNothingWhileOneIsPosted()
     {
-        string folder = Transcript.DataFolder("NetPopup");
+        string folder = Transcript.DataFolder();
         PopupIn(folder, "add_found_ap_noti");
         Assert.DoesNotContain("[notification]", PopupIn(folder, "add_found_ap_noti").All);
     }

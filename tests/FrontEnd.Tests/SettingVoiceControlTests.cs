@@ -8,7 +8,7 @@ public class SettingVoiceControlJobs
 {
     /// <summary>A run with the stand-in data files named by <paramref name="data"/> replaced.</summary>
     internal static Transcript Run(string script, Dictionary<string, string> data = null) =>
-        Transcript.RunIn(Transcript.DataFolder("SettingVoiceControl", data), "SettingVoiceControl", "SettingVoiceControl", script);
+        Transcript.RunIn(Transcript.DataFolder(data), "SettingVoiceControl", "SettingVoiceControl", script);
 
     [Fact]
     public void ThePageShowsWakeUpTheEngineAndTheLanguage()

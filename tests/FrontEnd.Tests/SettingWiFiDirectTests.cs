@@ -11,7 +11,7 @@ public class SettingWiFiDirectJobs
     internal static Transcript Run(string script, string wpsType = "Pbc") =>
         Transcript.RunGadget("SettingWiFiDirect", "SettingWiFiDirect", "WiFi.WiFiDirect", script, new()
         {
-            ["wifi-direct.json"] = File.ReadAllText(Path.Combine(Transcript.Root, "stubs/data/wifi-direct.json")).Replace("Pbc", wpsType),
+            ["wifi-direct.json"] = File.ReadAllText(Path.Combine(Transcript.DeviceState, "wifi-direct.json")).Replace("Pbc", wpsType),
         });
 
     static string Row(string name, string state) =>

@@ -43,7 +43,7 @@ public class SettingWiFiJobs
     {
         var run = Run("tap Switch; wait 1000; tap more.png; tap more.png; tap Switch; tap more.png", new()
         {
-            ["wifi.json"] = File.ReadAllText(Path.Combine(Transcript.Root, "stubs/data/wifi.json")).Replace("\"active\": true", "\"active\": false")
+            ["wifi.json"] = File.ReadAllText(Path.Combine(Transcript.DeviceState, "wifi.json")).Replace("\"active\": true", "\"active\": false")
                 .Replace("\"connected\": true", "\"connected\": false"),
         });
         Assert.Contains("Button \"Scan\" [disabled]\n", run.Start);
@@ -185,7 +185,7 @@ public class SettingWiFiJobs
     {
         var run = Run("tap Switch; tap more.png; tap Advanced", new()
         {
-            ["wifi.json"] = File.ReadAllText(Path.Combine(Transcript.Root, "stubs/data/wifi.json")).Replace("\"active\": true", "\"active\": false"),
+            ["wifi.json"] = File.ReadAllText(Path.Combine(Transcript.DeviceState, "wifi.json")).Replace("\"active\": true", "\"active\": false"),
         });
         Assert.Contains("AdvancedPage\n      AppBar \"Advanced\"\n        Button \"back.png\"\n      View\n        DefaultLinearItem \"Sort by\"\n", run[3]);
     }

@@ -64,7 +64,7 @@ public class SharePanelRules
     [Fact]
     public void WithoutTheBluetoothAppThePanelShowsNoTargetAndStillCloses()
     {
-        var run = Transcript.RunIn(Transcript.DataFolder("SharePanel", new() { ["apps.json"] = Transcript.AppsWithout("ug-bluetooth-efl") }),
+        var run = Transcript.RunIn(Transcript.DataFolder(new() { ["apps.json"] = Transcript.AppsWithout("ug-bluetooth-efl") }),
             "SharePanel", "SharePanel", "tap close.png; key A", "--uri", "/media/a.jpg");
         Assert.Contains("TextLabel \"Share\"", run.Start);
         Assert.DoesNotContain("ug-bluetooth-efl.png", run.Start);

@@ -185,7 +185,7 @@ public class SystemUIRules
     [Fact]
     public void HomeWithTheHomeScreenNotInstalledLogsTheErrorAndLaunchesNothing()
     {
-        var run = Transcript.RunIn(Transcript.DataFolder("SystemUI", new() { ["apps.json"] = Transcript.AppsWithout("org.tizen.homescreen") }),
+        var run = Transcript.RunIn(Transcript.DataFolder(new() { ["apps.json"] = Transcript.AppsWithout("org.tizen.homescreen") }),
             "SystemUI", "SystemUI", "tap home.png");
         Assert.DoesNotContain("[launch]", run[1]);
         Assert.Contains("E/SystemUI: Home Error : ", run.Log);

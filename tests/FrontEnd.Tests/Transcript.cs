@@ -40,7 +40,7 @@ public class Transcript
     public List<string> Bus { get; }
 
     public static Transcript Run(string part, string program, string script, params string[] launch) =>
-        Launch(part, program, script, launch, false, DataFolder(part));
+        Launch(part, program, script, launch, false, DataFolder());
 
     /// <summary>Runs the program on the device state in <paramref name="folder"/> (see DataFolder), which runs may
     /// share: what one changes, the next finds.</summary>
@@ -50,26 +50,28 @@ public class Transcript
     /// <summary>Runs a settings gadget under SettingsHost, opened at a menu path, with the stand-in data files named
     /// by <paramref name="data"/> replaced.</summary>
     public static Transcript RunGadget(string part, string gadget, string open, string script, Dictionary<string, string> data = null) =>
-        Launch(Host, "SettingsHost", script, [Path.Combine(Output(part), gadget + ".dll"), "--open", open], false, DataFolder(Host, data));
+        Launch(Host, "SettingsHost", script, [Path.Combine(Output(part), gadget + ".dll"), "--open", open], false, DataFolder(data));
 
     /// <summary>Runs several settings gadgets, each given by its part and assembly name, under SettingsHost.</summary>
     public static Transcript RunGadgets(string open, string script, params (string Part, string Gadget)[] gadgets) =>
         Launch(Host, "SettingsHost", script,
-            [.. gadgets.Select(g => Path.Combine(Output(g.Part), g.Gadget + ".dll")), "--open", open], false, DataFolder(Host));
+            [.. gadgets.Select(g => Path.Combine(Output(g.Part), g.Gadget + ".dll")), "--open", open], false, DataFolder());
 
     /// <summary>Runs the program on a session bus of its own, with a bus monitor beside it, and with the stand-in data
     /// files named by <paramref name="data"/> replaced.</summary>
     public static Transcript RunOnBus(string part, string program, string script, Dictionary<string, string> data, params string[] launch) =>
-        Launch(part, program, script, launch, true, DataFolder(part, data));
+        Launch(part, program, script, launch, true, DataFolder(data));
 
     const string Host = "stubs/SettingCore/SettingsHost";
 
-    /// <summary>A new copy of the device state that the build ships (stubs/data, which the part's stub-data/ copies),
-    /// with the files named by <paramref name="data"/> replaced: each run starts from its own, unless runs are given
-    /// one to share.</summary>
-    public static string DataFolder(string part, Dictionary<string, string> data = null)
+    /// <summary>The device state that the build ships, which every program's stub-data/ copies.</summary>
+    internal static string DeviceState => Path.Combine(Root, "stubs", "data");
+
+    /// <summary>A new copy of the device state that the build ships, with the files named by <paramref name="data"/>
+    /// replaced: each run starts from its own, unless runs are given one to share.</summary>
+    public static string DataFolder(Dictionary<string, string> data = null)
     {
-        string source = Path.Combine(Root, "stubs", "data"), folder = Directory.CreateTempSubdirectory("stub-data").FullName;
+        string source = DeviceState, folder = Directory.CreateTempSubdirectory("stub-data").FullName;
         foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
         {
             string copy = Path.Combine(folder, Path.GetRelativePath(source, file));
@@ -141,7 +143,7 @@ public class Transcript
     /// <summary>The installed applications of the device state (apps.json) without the package of that id.</summary>
     public static string AppsWithout(string package)
     {
-        var apps = JsonNode.Parse(File.ReadAllText(Path.Combine(Root, "stubs", "data", "apps.json")));
+        var apps = JsonNode.Parse(File.ReadAllText(Path.Combine(DeviceState, "apps.json")));
         var packages = apps["packages"].AsArray();
         packages.Remove(packages.Single(p => (string)p["id"] == package));
         return apps.ToJsonString();

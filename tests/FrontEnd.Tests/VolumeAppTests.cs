@@ -10,7 +10,7 @@ public class VolumeAppJobs
 {
     /// <summary>A run with the stand-in data files named by <paramref name="data"/> replaced.</summary>
     internal static Transcript Run(string script, Dictionary<string, string> data = null) =>
-        Transcript.RunIn(Transcript.DataFolder("VolumeApp", data), "VolumeApp", "VolumeApp", script);
+        Transcript.RunIn(Transcript.DataFolder(data), "VolumeApp", "VolumeApp", script);
 
     const string WindowCall = "[window] VolumeApp: ";
 
